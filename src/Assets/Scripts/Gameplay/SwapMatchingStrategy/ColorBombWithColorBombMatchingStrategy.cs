@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+using Assets.Scripts.Gameplay;
+
+namespace Assets.Scripts.Gameplay.SwapMatchingStrategy
+{
+    /// <summary>
+    /// Two color bombs swapped together trigger total demolition.
+    /// </summary>
+    public class ColorBombWithColorBombMatchingStrategy : ISwapMatchingStrategy
+    {
+        public void Match(Item item1, Item item2)
+        {
+            SingleScript<BoardPhysicsEffects>.Instance.TotalDemolitionMatchingEffect(item1, item2);
+        }
+
+        public bool ValidMatch(Cell cell1, Cell cell2, out List<Position> matchedPositions)
+        {
+            if (cell1.CurrentItem.SpecialType == SpecialItemType.ColorBomb && cell2.CurrentItem.SpecialType == SpecialItemType.ColorBomb)
+            {
+                matchedPositions = new List<Position> { cell1.Position, cell2.Position };
+                return true;
+            }
+
+            matchedPositions = null;
+            return false;
+        }
+    }
+}

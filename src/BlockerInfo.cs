@@ -1,0 +1,17 @@
+using Assets.Scripts.Extensions;
+using Assets.Scripts.GameFlowSystem;
+using Assets.Scripts.Support;
+using UnityEngine;
+using JsonSerializability;
+
+/// <summary>
+/// Level and Started are plain strings, both null in a default instance.
+/// </summary>
+public struct BlockerInfo
+{
+    public string Level;
+
+    public BlockerState Status;
+
+    public string Started;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Declares no members; attaching it does nothing by itself.
+/// </summary>
+public class CheatsActivator : MonoBehaviour {
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Zero default is TotallyAchieved, so an unset result reads as achieved.
+/// </summary>
+public enum CheckGoalAchievedResult
+{
+    TotallyAchieved,
+    LocallyAchieved,
+    NotAchieved
+}

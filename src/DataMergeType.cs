@@ -1,0 +1,9 @@
+/// <summary>
+/// Zero default is TakeLocal.
+/// </summary>
+public enum DataMergeType
+{
+    TakeLocal,    
+    TakeRemote,    
+    Merge
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Uses only the base LocalizationsProvider behaviour.
+/// </summary>
+public class EmptyLocalizationsProvider : LocalizationsProvider {}

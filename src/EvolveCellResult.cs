@@ -1,0 +1,9 @@
+/// <summary>
+/// None sits in the middle, so the zero default is ActivateItem.
+/// </summary>
+public enum EvolveCellResult
+{
+    ActivateItem,
+    None,
+    CellExploded
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Zero default is Granted.
+/// </summary>
+public enum FB_PermissionStatus
+{
+    Granted,
+    Declined
+}

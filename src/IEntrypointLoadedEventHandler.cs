@@ -1,0 +1,4 @@
+public interface IEntrypointLoadedEventHandler
+    {
+        void Invoke();
+    }

@@ -1,0 +1,9 @@
+/// <summary>
+/// Lock and Unlock take no lock object, unlike ILockable.
+/// </summary>
+public interface ILocker
+    {
+        void Lock();
+
+        void Unlock();
+    }

@@ -1,0 +1,8 @@
+/// <summary>
+/// Zero default is Library.
+/// </summary>
+public enum ISN_ImageSource {
+	Library,
+	Album,
+	Camera
+}
