@@ -1,5 +1,4 @@
 using System.Collections;
-using Assets.Scripts.Common.Managers;
 using UnityEngine;
 
 public class AdvSceneAvatarsDirector : SSingleton<AdvSceneAvatarsDirector>

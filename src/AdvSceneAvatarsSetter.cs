@@ -1,5 +1,5 @@
-using Assets.Scripts.Utils.Singletons;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public class AdvSceneAvatarsSetter : NSSingleton<AdvSceneAvatarsSetter> {

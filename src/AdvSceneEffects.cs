@@ -1,5 +1,5 @@
+using System.Linq;
 using Assets.Scripts.Gameplay;
-using Assets.Scripts.Utils.Singletons;
 using UnityEngine;
 
 public class AdvSceneEffects : SingleScript<AdvSceneEffects> {

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Assets.Scripts.Extensions;
-using Assets.Scripts.FriendsSystem;
 
 public enum AskerType
 {

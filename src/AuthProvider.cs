@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 
 using LitJson;
-using VK;
 
 public class AuthProvider : SingleScript<AuthProvider>
 {

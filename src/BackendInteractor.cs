@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Assets.Scripts.Exceptions;
 using LitJson;
 
 /// <summary>

@@ -1,8 +1,4 @@
-using Assets.Scripts.Extensions;
-using Assets.Scripts.GameFlowSystem;
-using Assets.Scripts.Support;
 using UnityEngine;
-using JsonSerializability;
 
 /// <summary>
 /// Level and Started are plain strings, both null in a default instance.

@@ -5,20 +5,9 @@ using System.Linq;
 using System.Reflection;
 using Lanmevio.Taldador.Container;
 using Assets.Scripts.Gameplay;
-using Assets.Scripts.Gameplay.BoardSeating;
 using Assets.Scripts.Gameplay.Cells;
 using Assets.Scripts.Gameplay.Models;
-using Assets.Scripts.Gameplay.Resources;
-using Assets.Scripts.Gameplay.Serialization;
-using Assets.Scripts.Gameplay.SpecialEffects;
-using Assets.Scripts.Gameplay.SuggestionTypes;
 using Assets.Scripts.Gameplay.SwapMatchingStrategy;
-using Assets.Scripts.Gameplay.UI;
-using Assets.Scripts.Gameplay.Win;
-using Assets.Scripts.Shop;
-using ObviLixDependencies.Utils;
-using ObviLixProject.GameService;
-using ObviLixProject.GameService.Achievement;
 using UnityEngine;
 
 

@@ -1,6 +1,4 @@
 using System.Linq;
-using Assets.Scripts.Lib.ApplicationManagers;
-using Assets.Scripts.Lib.GameToolsRelocated;
 using UnityEngine;
 
 /// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Gameplay;
 using Assets.Scripts.Gameplay.Cells;
-using Assets.Scripts.Lib.GameToolsRelocated;
 using UnityEngine;
 
 

@@ -1,8 +1,6 @@
 using System;
-using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using DG.Tweening;
 
 public class BuyGoldButton : MonoBehaviour
 {

@@ -1,4 +1,3 @@
-using Assets.Scripts.Utils.Singletons;
 using UnityEngine;
 
 public class ComingSoonSetter : SingleScript<ComingSoonSetter> {

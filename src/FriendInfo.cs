@@ -1,4 +1,3 @@
-using Assets.Scripts.FriendsSystem;
 
 /// <summary>
 /// A default instance has all three strings null.

@@ -1,4 +1,3 @@
-using Common.Classes.Collections;
 
 /// <summary>
 /// List of bonus card rewards shown on the game result screen.

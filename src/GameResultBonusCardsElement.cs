@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Common.Classes.Collections;
 
 /// <summary>
 /// One bonus card reward row on the game result screen.

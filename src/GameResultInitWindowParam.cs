@@ -1,4 +1,3 @@
-using Common.Classes.Collections;
 
 /// <summary>
 /// Game result plus any card collection rewards earned.

@@ -1,4 +1,3 @@
-using GameplayEntities;
 using UnityEngine;
 
 [CreateAssetMenu(fileName = "GoldShopIconsContainer", menuName = "Taldador/GoldShopIconsContainer", order = 0)]

@@ -1,5 +1,4 @@
 using System;
-using Assets.Scripts.FriendsSystem;
 
 /// <summary>
 /// Both overloads default to a 5-second limit with needTicket true; the second also takes an

@@ -1,4 +1,3 @@
-using UnityNotifications;
 
 public interface INotificationController
 {

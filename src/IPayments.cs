@@ -1,8 +1,4 @@
 using System;
-using Collections.Generics;
-using Core.Popups.Structures;
-using Game;
-using Assets.Scripts.Scenes;
 using UnityEngine;
 
 public abstract class IPayments

@@ -1,11 +1,6 @@
 using System;
-using Assets.Scripts.Common.UI;
-using GalnoZaUtils.GameObject;
-using GalnoZaUtils.Singleton;
-using Tools;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.Serialization;
 
 /// <summary>
 /// Turns a single raw touch into began, moved, stationary and ended events, and raises the hardware

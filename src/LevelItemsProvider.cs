@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Assets.Scripts.Common.Managers;
 
 public class LevelItemsProvider : SingleScript<LevelItemsProvider>
 {

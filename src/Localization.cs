@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using LitJson;
 using System.Linq;
 using System.Xml.Serialization;
-using GalnoZaUtils.Singleton;
 
 /// <summary>
 /// Holds the key to text table for the current language and refreshes registered Localize texts

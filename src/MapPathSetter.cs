@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Assets.Scripts.Utils.Singletons;
 using UnityEngine;
 
 public class MapPathSetterResult

@@ -1,4 +1,3 @@
-using GameplayEvents;
 using System;
 using System.Collections;
 using System.Collections.Generic;

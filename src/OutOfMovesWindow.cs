@@ -1,13 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Gui;
-using Vp1;
 using TMPro;
-using VP_Framework;
-using VP_Framework.Sound;
-using Alg;
-using LibOrbits2;
 
 //Окно диалога спрашивающее ножно ли увеличить количество ходов (мы должны знать что за предмет мы добавляем).
 public class OutOfMovesWindow : BaseWindow

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Assets.Scripts.Gameplay;
 using Assets.Scripts.Gameplay.Models;
-using GalnoZaUtils.Singleton;
 using Threading = System.Threading;
 
 /// <summary>

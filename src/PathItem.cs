@@ -1,4 +1,4 @@
-using Assets.Scripts.Extensions;
+using System.Linq;
 using UnityEngine;
 
 public class PathItem : MonoBehaviour

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.IO;
-using GalnoZaUtils.Singleton;
 
 public class PersistentFilesManager : NSSingleton< PersistentFilesManager > {
     string PathPrefix

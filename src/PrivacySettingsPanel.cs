@@ -1,5 +1,4 @@
 using UnityEngine;
-using RollingYarn.Audio;
 
 public class PrivacySettingsPanel : ISettingPanel {
     const string PRIVACY_POLICY_URL = "http://games-studio.example/rollingyarn/policy.txt";

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using LibOrbits2;
 using TMPro;
 using UnityEngine;
  

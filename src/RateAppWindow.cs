@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using VP_Framework;
-using VP_Framework.Сommon;
-using Vp1;
 
 
 #pragma warning disable 649

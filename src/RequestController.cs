@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using Assets.Scripts.Client;
 using Assets.Scripts.System;
 
 using LitJson;

@@ -1,5 +1,4 @@
 using System;
-using Core.Gui.Controller;
 using UnityEngine;
 
 [Serializable]

@@ -2,11 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.Holiday;
 using UnityEngine;
 using UnityEngine.UI;
-using Spine.Unity;
-using UnityStandardAssets.CrossPlatformInput;
 using Random = UnityEngine.Random;
 using Assets.Scripts.Gameplay;
 

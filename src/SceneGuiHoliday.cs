@@ -1,4 +1,3 @@
-using Assets.Scripts.Holiday;
 using UnityEngine;
 
 public class SceneGuiHoliday : SceneGuiLvlsMap<SceneGuiHoliday>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using RollingYarn.Audio;
 
 /// <summary>
 /// Volume panel where a slider value of zero means sound is switched off and any positive value

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Assets.Scripts.Gameplay;
 using UnityEngine;
 
 public class SpecialItemBoosterApplier : StartBoosterApplier

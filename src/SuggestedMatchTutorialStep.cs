@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 /// <summary>
 /// One scripted step that highlights a suggested swap and locks every other item until a swap

@@ -1,5 +1,4 @@
 using UnityEngine;
-using RollingYarn.Audio;
 
 public class SupportSettingsPanel : ISettingPanel {
     const string SUPPORT_SUBJECT_KEY = "customer_care.mail_subject";

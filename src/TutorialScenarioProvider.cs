@@ -1,4 +1,3 @@
-using Assets.Scripts.Common.Extensions;
 
 using System;
 
@@ -8,7 +7,6 @@ using System.Linq;
 
 using Assets.Scripts.Gameplay;
 
-using Assets.Scripts.Tutorial;
 
 using UnityEngine;
 

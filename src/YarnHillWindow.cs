@@ -1,4 +1,3 @@
-using Holders;
 using System;
 using System.Linq;
 using UnityEngine;

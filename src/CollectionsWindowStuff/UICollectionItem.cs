@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Common.Classes.Collections;
 
 namespace CollectionsWindowStuff
 {

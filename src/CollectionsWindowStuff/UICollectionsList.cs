@@ -1,5 +1,4 @@
 using UnityEngine;
-using Common.Classes.Collections;
 
 namespace CollectionsWindowStuff
 {

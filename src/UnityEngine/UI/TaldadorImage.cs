@@ -1,9 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.Serialization;
 using UnityEngine.Sprites;
-using UnityEngineInternal;
 namespace UnityEngine.UI
 {
 	public class TaldadorImage : Image, IEventSystemHandler, IPointerClickHandler, ISubmitHandler, IMoveHandler, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler

@@ -1,9 +1,8 @@
 using UnityEngine;
 using System.Collections;
-using GameplayEntities;
-using GameplayActions;
 using System.Collections.Generic;
 using System;
+using System.Linq;
 using UnityEngine.SceneManagement;
 
 namespace Assets.Scripts.Gameplay

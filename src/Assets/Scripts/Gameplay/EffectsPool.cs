@@ -2,10 +2,10 @@ using UnityEngine;
 
 namespace Assets.Scripts.Gameplay
 {
-    [System.Serializable]
+    [global::System.Serializable]
     public class EffectsTransforms : SerializableDictionary<EffectType, Transform> { }
 
-    [System.Serializable]
+    [global::System.Serializable]
     public class EffectPoolObject
     {
         public string name;
@@ -16,6 +16,6 @@ namespace Assets.Scripts.Gameplay
         public int PoolCount = 10;
     }
 
-    [System.Serializable]
+    [global::System.Serializable]
     public class EffectsObject : SerializableDictionary<EffectType, EffectPoolObject> { }
 }

@@ -116,7 +116,7 @@ namespace Assets.Scripts.Gameplay
         /// Counts the goal as collected right away, spawns the matching child effect, and runs
         /// ShowAnimationEnded once the animator's effect finishes.
         /// </summary>
-        public void InitEffect(GoalInfo.GoalType goalType, bool decreaseGoalCounter = true, System.Action finishedAct = null)
+        public void InitEffect(GoalInfo.GoalType goalType, bool decreaseGoalCounter = true, global::System.Action finishedAct = null)
         {
             _goalType = goalType;
             _shouldDecreaseGoalCounter = decreaseGoalCounter;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Assets.Scripts.Gameplay.MatchingEffect;
 using Assets.Scripts.Gameplay.MatchingStrategy;
 using UnityEngine;

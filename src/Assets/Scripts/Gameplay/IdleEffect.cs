@@ -6,7 +6,7 @@ namespace Assets.Scripts.Gameplay
     {
         public Item target;
 
-        public System.Action finishedCallback;
+        public global::System.Action finishedCallback;
         
         /// <summary>
         /// Callback runs once per assignment and is cleared so later animation events do not invoke

@@ -1,5 +1,3 @@
-using Assets.Imported.DG.Tweening;
-using RSG;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

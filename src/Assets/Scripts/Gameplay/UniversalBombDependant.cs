@@ -16,7 +16,7 @@ namespace Assets.Scripts.Gameplay
             Sprite sprite = sprites.FirstOrDefault(a => a.name == itemType.ToString()).sprite;
             item.sprite = sprite;
         }
-        [System.Serializable] class NamedSprite
+        [global::System.Serializable] class NamedSprite
         {
             public string name;
             public Sprite sprite;

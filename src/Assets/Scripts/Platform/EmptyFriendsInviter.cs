@@ -1,4 +1,3 @@
-using Assets.Scripts.Social;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

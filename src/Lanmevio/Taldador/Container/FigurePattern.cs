@@ -1,3 +1,4 @@
+using System.Linq;
 using Assets.Scripts.Gameplay;
 
 namespace Lanmevio.Taldador.Container

@@ -6,7 +6,7 @@ namespace Assets.Scripts.Gameplay.Cells
 	/// </summary>
 	public abstract class RockStackableCell : IStackableCell
 	{
-		public abstract System.Collections.Generic.IEnumerable<System.Type> CanSitOn();
+		public abstract global::System.Collections.Generic.IEnumerable<global::System.Type> CanSitOn();
 		public abstract void Draw(Position position);
 
 		public bool IsBlockingMoves()

@@ -1,0 +1,176 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+namespace Host
+{
+    // The start: loads scene 0, runs frames, and plays the typed commands of standard input, one a line.
+    public static class Program
+    {
+        public const float StartSeconds = 10f;
+
+        public static int Main(string[] args)
+        {
+            var game = new Game();
+            game.Start();
+            string line;
+            while (!Engine.QuitRequested && (line = Console.In.ReadLine()) != null)
+            {
+                Console.WriteLine("> " + line);
+                if (!game.Command(line))
+                {
+                    break;
+                }
+            }
+            return 0;
+        }
+    }
+
+    // The running game and the commands a player's phone would deliver to it.
+    public class Game
+    {
+        public TextWriter Out = Console.Out;
+
+        public void Start()
+        {
+            Engine.Start(SceneTable.Scenes);
+            Engine.Run(Program.StartSeconds);
+        }
+
+        // Plays one command; false when the player quits.
+        public bool Command(string line)
+        {
+            string[] parts = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0)
+            {
+                return true;
+            }
+            try
+            {
+                switch (parts[0])
+                {
+                    case "wait":
+                        Engine.Run(Number(parts[1]));
+                        break;
+                    case "touch":
+                        Touch(new Vector2(Number(parts[1]), Number(parts[2])));
+                        break;
+                    case "drag":
+                        Drag(new Vector2(Number(parts[1]), Number(parts[2])), new Vector2(Number(parts[3]), Number(parts[4])));
+                        break;
+                    case "call":
+                        Call(parts[1], parts.Skip(2).ToArray());
+                        Engine.Run(1f);
+                        break;
+                    case "key":
+                        Input.PressKey(parts[1] == "escape" ? KeyCode.Escape : (KeyCode)Enum.Parse(typeof(KeyCode), parts[1], true));
+                        Engine.Run(1f);
+                        break;
+                    case "show":
+                        Show();
+                        break;
+                    case "quit":
+                        return false;
+                    default:
+                        Out.WriteLine("unknown command: " + parts[0]);
+                        break;
+                }
+            }
+            catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)
+            {
+                Out.WriteLine("bad command: " + line + " (" + e.Message + ")");
+            }
+            return !Engine.QuitRequested;
+        }
+
+        private static float Number(string text)
+        {
+            return float.Parse(text, CultureInfo.InvariantCulture);
+        }
+
+        private static void Finger(TouchPhase phase, Vector2 position, Vector2 delta)
+        {
+            Input.SetTouches(new Touch { fingerId = 0, position = position, deltaPosition = delta, phase = phase, tapCount = 1 });
+            Engine.Step();
+        }
+
+        public void Touch(Vector2 at)
+        {
+            Finger(TouchPhase.Began, at, Vector2.zero);
+            Finger(TouchPhase.Ended, at, Vector2.zero);
+            Input.SetTouches();
+            Engine.Run(1f);
+        }
+
+        public void Drag(Vector2 from, Vector2 to)
+        {
+            const int steps = 6;
+            Finger(TouchPhase.Began, from, Vector2.zero);
+            Vector2 last = from;
+            for (int i = 1; i <= steps; i++)
+            {
+                Vector2 p = Vector2.Lerp(from, to, i / (float)steps);
+                Finger(TouchPhase.Moved, p, p - last);
+                last = p;
+            }
+            Finger(TouchPhase.Ended, to, Vector2.zero);
+            Input.SetTouches();
+            Engine.Run(1f);
+        }
+
+        // What a UI button wired in the scene does: the method of the live component of that class.
+        public void Call(string target, string[] args)
+        {
+            int dot = target.LastIndexOf('.');
+            string className = target.Substring(0, dot);
+            string methodName = target.Substring(dot + 1);
+            Type type = typeof(EntrypointLoaderInvoker).Assembly.GetTypes().FirstOrDefault(t => t.Name == className);
+            if (type == null)
+            {
+                Out.WriteLine("no class " + className);
+                return;
+            }
+            UnityEngine.Object component = UnityEngine.Object.FindObjectOfType(type);
+            if (component == null)
+            {
+                Out.WriteLine("no live " + className);
+                return;
+            }
+            MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == args.Length);
+            if (method == null)
+            {
+                Out.WriteLine("no method " + methodName + " with " + args.Length + " arguments on " + className);
+                return;
+            }
+            object[] values = method.GetParameters()
+                .Select((p, i) => p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i]) : Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture))
+                .ToArray();
+            try
+            {
+                method.Invoke(component, values);
+            }
+            catch (TargetInvocationException e)
+            {
+                Debug.LogException(e.InnerException);
+            }
+        }
+
+        // The loaded scenes and the texts on screen.
+        public void Show()
+        {
+            Out.WriteLine("scenes: " + string.Join(", ", Engine.LoadedScenes));
+            foreach (Component text in UnityEngine.Object.FindObjectsOfType<Component>())
+            {
+                PropertyInfo property = text.GetType().GetProperty("text");
+                if (property != null && property.PropertyType == typeof(string) && text is Behaviour b && b.isActiveAndEnabled)
+                {
+                    Out.WriteLine("text " + text.name + ": " + property.GetValue(text));
+                }
+            }
+        }
+    }
+}

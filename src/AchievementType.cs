@@ -1,0 +1,7 @@
+public enum AchievementType
+{
+    Bomberman,
+    Collector,
+    Millionaire,
+    Optimist
+}

@@ -1,0 +1,5 @@
+public enum LDFilesBrowserMode
+{
+    Load,
+    Save
+}

@@ -1,0 +1,6 @@
+public enum LinePhysicsEffectType
+{
+    Line,
+    BombLine,
+    LineAndLine
+}

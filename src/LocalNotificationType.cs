@@ -1,0 +1,9 @@
+/// <summary>
+/// Kinds of local notification; saved by name.
+/// </summary>
+public enum LocalNotificationType
+{
+    None,
+    AllLivesRestored,
+    ComeBack
+}

@@ -1,0 +1,6 @@
+public enum QuestDifficulty
+{
+    Novice,
+    Master,
+    Champion
+}

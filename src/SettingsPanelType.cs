@@ -1,0 +1,7 @@
+public enum SettingsPanelType
+{
+    Exit,
+    FullScreen,
+    GooglePlay,
+    GooglePlayAchievements
+}

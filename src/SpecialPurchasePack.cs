@@ -1,0 +1,6 @@
+public enum SpecialPurchasePack
+{
+    StarterPack,
+    SpecialOffer,
+    FakeOldStarterPack
+}

@@ -1,0 +1,8 @@
+public enum SyncWithBackendResult
+{
+    Success,
+    SyncSuccess,
+    SyncFailed,
+    CantLogin,
+    FailedToReceiveUserProgress
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Kinds of level validation result; no kind is named in code.
+/// </summary>
+public enum ValidationType
+{
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Up and Down, or None; the vertical sibling of HorizontalDirection.
+/// </summary>
+public enum VerticalDirection
+{
+    Up,
+    Down,
+    None
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// How a WWW request ended.
+/// </summary>
+public enum WWWRespondState
+{
+    Completed,
+    Failed,
+    TimeOuted
+}

@@ -1,0 +1,58 @@
+// Stand-in for the Pushwoosh Unity SDK's Pushwoosh: each call is logged; with no push service here, registration fails.
+using System;
+using UnityEngine;
+
+public class Pushwoosh : MonoBehaviour
+{
+    private static Pushwoosh _instance;
+
+    public static string ApplicationCode;
+    public static string GcmProjectNumber;
+
+    public event Action<string> OnRegisteredForPushNotifications = delegate { };
+    public event Action<string> OnFailedToRegisteredForPushNotifications = delegate { };
+    public event Action<string> OnPushNotificationsReceived = delegate { };
+
+    private readonly string _hwid = Guid.NewGuid().ToString("N");
+
+    public static Pushwoosh Instance
+    {
+        get
+        {
+            if (_instance == null)
+            {
+                _instance = new GameObject("Pushwoosh").AddComponent<Pushwoosh>();
+                DontDestroyOnLoad(_instance.gameObject);
+            }
+            return _instance;
+        }
+    }
+
+    public string HWID
+    {
+        get
+        {
+            return _hwid;
+        }
+    }
+
+    // Registration never succeeds here, so there is never a push token.
+    public string PushToken
+    {
+        get
+        {
+            return string.Empty;
+        }
+    }
+
+    public void RegisterForPushNotifications()
+    {
+        Debug.Log("Pushwoosh.RegisterForPushNotifications app=" + ApplicationCode);
+        OnFailedToRegisteredForPushNotifications("no push service available");
+    }
+
+    public void UnregisterForPushNotifications()
+    {
+        Debug.Log("Pushwoosh.UnregisterForPushNotifications");
+    }
+}

@@ -1,0 +1,30 @@
+// Stand-in for UnityEngine's AnimationClip (no animation assets here): a named clip with a length and no curves.
+using System;
+
+namespace UnityEngine
+{
+    public sealed class AnimationClip : Motion
+    {
+        private float _length;
+
+        /// <summary>
+        /// Seconds; 0 for a blank clip. Settable here because no clip asset is read to give it.
+        /// </summary>
+        public float length
+        {
+            get { return _length; }
+            set { _length = value; }
+        }
+
+        /// <summary>
+        /// Puts go in the pose the clip has at time. A clip here carries no curves, so no property of go changes.
+        /// </summary>
+        public void SampleAnimation(GameObject go, float time)
+        {
+            if (go == null)
+            {
+                throw new ArgumentNullException("go");
+            }
+        }
+    }
+}

@@ -1,0 +1,178 @@
+// Stand-in for the Unity player loop (no engine here): the host steps frames of a fixed length; scenes come from the host's scene table.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    // What one scene of the build holds: its root objects, each given by the component types it carries.
+    public sealed class SceneContent
+    {
+        public SceneContent(string name, params Type[][] roots)
+        {
+            Name = name;
+            Roots = roots;
+        }
+
+        public string Name { get; }
+
+        public Type[][] Roots { get; }
+    }
+
+    public static class Engine
+    {
+        public const float FrameTime = 1f / 30f;
+
+        private static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
+        internal static readonly List<AsyncOperation> sceneLoads = new List<AsyncOperation>();
+        internal static bool MakingAsset;
+
+        public static IList<SceneContent> SceneTable { get; private set; } = new List<SceneContent>();
+
+        public static bool QuitRequested { get; internal set; }
+
+        // The names of the loaded scenes, the active one first.
+        public static IEnumerable<string> LoadedScenes
+        {
+            get { return Scenes.Loaded.OrderBy(s => s != Scenes.Active).Select(s => s.Name).ToList(); }
+        }
+
+        // Loads build scene 0 of the table, as a player does at start.
+        public static void Start(IList<SceneContent> sceneTable)
+        {
+            SceneTable = sceneTable;
+            QuitRequested = false;
+            Scenes.Load(0, UnityEngine.SceneManagement.LoadSceneMode.Single);
+        }
+
+        public static void Step()
+        {
+            Time.Advance(FrameTime);
+            foreach (AsyncOperation op in sceneLoads.ToList())
+            {
+                op.Tick();
+            }
+            sceneLoads.RemoveAll(op => op.isDone);
+            Lifecycle.RunStarts();
+            Lifecycle.SendToAll("FixedUpdate");
+            Lifecycle.SendToAll("Update");
+            Coroutines.Resume(false);
+            Lifecycle.SendToAll("LateUpdate");
+            RunDestroys();
+            Coroutines.Resume(true);
+            RunDestroys();
+            Input.EndFrame();
+        }
+
+        public static void Run(float seconds)
+        {
+            int frames = Mathf.Max(1, Mathf.RoundToInt(seconds / FrameTime));
+            for (int i = 0; i < frames && !QuitRequested; i++)
+            {
+                Step();
+            }
+        }
+
+        // Runs frames until the condition holds or the time is up; tells whether it held.
+        public static bool RunUntil(Func<bool> condition, float maxSeconds)
+        {
+            float end = Time.realtimeSinceStartup + maxSeconds;
+            while (!condition())
+            {
+                if (Time.realtimeSinceStartup >= end || QuitRequested)
+                {
+                    return false;
+                }
+                Step();
+            }
+            return true;
+        }
+
+        // Tells every live script that the application gained or lost focus, or was paused.
+        public static void SendApplicationFocus(bool focus)
+        {
+            Lifecycle.SendToAll("OnApplicationFocus", focus);
+        }
+
+        public static void SendApplicationPause(bool pause)
+        {
+            Lifecycle.SendToAll("OnApplicationPause", pause);
+        }
+
+        // Ends every scene and script, so that a test can start the game again.
+        public static void Shutdown()
+        {
+            foreach (GameObject root in Scenes.AllRoots().ToList())
+            {
+                DestroyNow(root);
+            }
+            Scenes.Clear();
+            Coroutines.Clear();
+            Lifecycle.startQueue.Clear();
+            Lifecycle.live.Clear();
+            destroyQueue.Clear();
+            sceneLoads.Clear();
+            QuitRequested = false;
+        }
+
+        internal static void ScheduleDestroy(Object obj, float delay)
+        {
+            destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
+        }
+
+        private static void RunDestroys()
+        {
+            foreach (KeyValuePair<Object, float> entry in destroyQueue.ToList())
+            {
+                if (entry.Value <= Time.time + 0.0001f)
+                {
+                    destroyQueue.Remove(entry);
+                    if (!entry.Key.destroyed)
+                    {
+                        DestroyNow(entry.Key);
+                    }
+                }
+            }
+        }
+
+        internal static void DestroyNow(Object obj)
+        {
+            if (obj is GameObject go)
+            {
+                foreach (Transform child in go.transform.children.ToList())
+                {
+                    DestroyNow(child.gameObject);
+                }
+                foreach (Component c in go.components.ToList())
+                {
+                    Lifecycle.Destroyed(c);
+                    c.destroyed = true;
+                }
+                go.destroyed = true;
+                Transform parent = go.transform.parent;
+                if (parent != null)
+                {
+                    parent.children.Remove(go.transform);
+                }
+                else
+                {
+                    Scenes.RemoveRoot(go);
+                }
+            }
+            else if (obj is Transform t)
+            {
+                Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
+            }
+            else if (obj is Component c)
+            {
+                Lifecycle.Destroyed(c);
+                c.destroyed = true;
+                c.gameObject.components.Remove(c);
+            }
+            else
+            {
+                obj.destroyed = true;
+            }
+        }
+    }
+}

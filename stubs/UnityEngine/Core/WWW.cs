@@ -1,0 +1,78 @@
+// Stand-in for UnityEngine.WWW (no network here): local files are read; any other host fails at once, as offline would.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+
+namespace UnityEngine
+{
+    public class WWW : CustomYieldInstruction, IDisposable
+    {
+        private byte[] data = new byte[0];
+
+        public WWW(string url) : this(url, null, null)
+        {
+        }
+
+        public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+        {
+            this.url = url;
+            try
+            {
+                if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
+                {
+                    data = File.ReadAllBytes(new Uri(url).LocalPath);
+                }
+                else
+                {
+                    error = "Cannot resolve destination host";
+                }
+            }
+            catch (Exception e)
+            {
+                error = e.Message;
+            }
+            isDone = true;
+        }
+
+        public string url { get; }
+
+        public bool isDone { get; private set; }
+
+        public string error { get; private set; }
+
+        public byte[] bytes
+        {
+            get { return data; }
+        }
+
+        public string text
+        {
+            get { return Encoding.UTF8.GetString(data); }
+        }
+
+        public Texture2D texture
+        {
+            get
+            {
+                var texture = new Texture2D(2, 2);
+                texture.LoadImage(data);
+                return texture;
+            }
+        }
+
+        public AssetBundle assetBundle
+        {
+            get { return error == null ? AssetBundle.LoadFromMemory(data) : null; }
+        }
+
+        public override bool keepWaiting
+        {
+            get { return !isDone; }
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+}

@@ -1,0 +1,33 @@
+// Stand-in for UnityEngine.UI's Button (no engine here): a click on an active, interactable button invokes onClick.
+using System;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class Button : Selectable, IPointerClickHandler
+    {
+        [Serializable]
+        public class ButtonClickedEvent : UnityEvent
+        {
+        }
+
+        [SerializeField]
+        private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+
+        public ButtonClickedEvent onClick
+        {
+            get { return m_OnClick; }
+            set { m_OnClick = value; }
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (!isActiveAndEnabled || !interactable)
+            {
+                return;
+            }
+            m_OnClick.Invoke();
+        }
+    }
+}

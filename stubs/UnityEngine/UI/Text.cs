@@ -1,0 +1,18 @@
+// Stand-in for UnityEngine.UI's Text (no renderer here): holds the string it shows.
+namespace UnityEngine.UI
+{
+    public class Text : MaskableGraphic
+    {
+        private string m_Text = string.Empty;
+
+        public virtual string text
+        {
+            get { return m_Text; }
+            set
+            {
+                m_Text = value ?? string.Empty;
+                SetVerticesDirty();
+            }
+        }
+    }
+}
