@@ -276,12 +276,14 @@ public enum AudioClipName
     parrot_circus_click = 173,
     timer_bomb_tick = 174,
     timer_bomb_explode = 175,
+    UI_box_open = 176,
+    UI_box_close = 177,
     #endregion
     /// <summary>
-    /// MAX is one above the highest clip, timer_bomb_explode at 175; a new clip numbered 176 would
+    /// MAX is one above the highest clip, UI_box_close at 177; a new clip numbered 178 would
     /// share MAX's value.
     /// </summary>
-    MAX = 176,
+    MAX = 178,
     /// <summary>
     /// The value is int.MaxValue, far outside 0–MAX, so it never equals a real clip; Enum.GetValues
     /// still lists both it and MAX.

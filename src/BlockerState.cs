@@ -7,5 +7,9 @@ public enum BlockerState
 	InProgress = 0, 
     UnblockedOverTime = 1, 
 	UnblockedByFriend = 2,
-    UnblockedByGold = 3
+    UnblockedByGold = 3,
+    NoBlocker = None,
+    Closed = InProgress,
+    Opened = InProgress,
+    Level1Passed = InProgress
 }

@@ -193,7 +193,7 @@ public class CameraMover : SingleScript<CameraMover>
 				onMoveDone();
 			}
 			MoveToPosInstantly(pos);
-			qg.MoveYourBody (true, true, callBack:callBack);
+			qg.MoveYourBody (true, true, bubbleHiddenCallback:callBack);
 		}
 		else {
 			MoveToPos (
@@ -202,7 +202,7 @@ public class CameraMover : SingleScript<CameraMover>
 					if (onMoveDone != null) {
 						onMoveDone();
 					}
-					qg.MoveYourBody (true, true, callBack:callBack);
+					qg.MoveYourBody (true, true, bubbleHiddenCallback:callBack);
 				},
 				CustomTweensHelper.Easing.Normal,
 				MOVE_TO_WORLD_SPEED

@@ -335,8 +335,8 @@ public class Cell : MonoBehaviour
             SingleScript<Board>.Instance.Effect(EffectType.WhiteChocolateDestroied, Position);
             SoundController.PlaySound(AudioClipName.chocolate_broken);
             var whiteChocoType = cell is WhiteChocolate1StackableCell
-                ? EatChocolateGoal.ChocolateType.White_1
-                : EatChocolateGoal.ChocolateType.White_2;
+                ? EatChocolateGoal.ChocolateType.White1
+                : EatChocolateGoal.ChocolateType.White2;
             goal.ChangeGoalsCount(whiteChocoType);
         }
         else
@@ -978,10 +978,10 @@ public class Cell : MonoBehaviour
 
     public enum BorderPosEnum
 	{
-		L,
-		R,
-		B,
-		T
+		Left,
+		Right,
+		Down,
+		Up
 	}
 
 	public void SetBorderOutsideCorner(string borderPos)
@@ -1028,7 +1028,7 @@ public class Cell : MonoBehaviour
 
 	public void SetSuggestionBorder(BorderPosEnum borderPos, Transform hintLine)
 	{
-		// The index is the enum's numeric value, so the order L, R, B, T must match the layout of
+		// The index is the enum's numeric value, so the order Left, Right, Down, Up must match the layout of
 		// suggestionBorderInfo.
 		CellSpritesInfo.SuggestionBorderInfo info = CellSpritesInfo.suggestionBorderInfo[(int)borderPos];
 		hintLine.parent = transform;

@@ -4,6 +4,7 @@
 public enum CheckGoalAchievedResult
 {
     TotallyAchieved,
+    Achieved = TotallyAchieved,
     LocallyAchieved,
     NotAchieved
 }

@@ -5,5 +5,6 @@ public enum DataMergeType
 {
     TakeLocal,    
     TakeRemote,    
-    Merge
+    Merge,
+    MaxPriority
 }

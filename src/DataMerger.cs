@@ -32,6 +32,7 @@ public class DataMerger
             case DataMergeType.TakeRemote :
                 return remote;
             case DataMergeType.Merge :
+            case DataMergeType.MaxPriority :
                 return mergeFunc(local, remote);
             default:
                 Debug.LogError("Unexpected merge type : " + MergeType);

@@ -1,3 +1,10 @@
+/// <summary>
+/// A purchase as the backend checks it (PostVerificatePurchase).
+/// </summary>
+public interface IPurchaseVerificationModel
+{
+}
+
 public class FakeVerificationModel : IPurchaseVerificationModel
 {
 	public FakeVerificationModel()

@@ -2,23 +2,19 @@ using System;
 using System.Xml.Serialization;
 
 /// <summary>
-/// Numeric values matter because they are serialized; NotPlayedYet is 0, the default for new stats.
+/// Stored by name in the save; Closed is 0, the default for new stats.
 /// </summary>
 public enum LevelState
 {
-    NotPlayedYet = 0,
-    Unlocked,
-    Win,
-    Lose
+    Closed = 0,
+    Opened,
+    Done
 }
 
 public enum LevelsProgressType
 {
-	Undefined = 0,
-	Unlocked,
-	ToPlay,
-	Played,
-	Closed
+	Adventure = 0,
+	Holiday
 }
 
 /// <summary>

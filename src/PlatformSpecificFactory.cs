@@ -23,4 +23,5 @@ public static class PlatformSpecificFactory
     {
         return Screen.height;
     }
+
 }

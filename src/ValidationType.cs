@@ -1,6 +1,13 @@
 /// <summary>
-/// Kinds of level validation result; no kind is named in code.
+/// Which check of GameInfoStateValidator a level failed; None when it passed them all.
 /// </summary>
 public enum ValidationType
 {
+    None,
+    MapSize,
+    Cells,
+    Items,
+    Pathways,
+    Options,
+    Goal
 }

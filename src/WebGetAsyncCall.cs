@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using LitJson;
 using UnityEngine;
-using UnityEngine.Networking;
 
 public class WebGetAsyncCall : MonoBehaviour, IGetAsyncCall
 {

@@ -184,7 +184,7 @@ public class YarnHillWindow : BonusEventsWindow
                 var desc = Localization.Value(info.visualInfo.descriptionKey, false);
                 // The description format expects the bonus world's level count as {0} and the
                 // duration in hours as {1}.
-                desc = string.Format(desc, SOSingleton<AdventureSceneConfig>.I.GetAdventureByType(AdventureType.YarnHill).GetLevelsAmount(), info.duration_hours);
+                desc = string.Format(desc, AdventureSceneConfig.Instance.GetAdventureByType(AdventureType.YarnHill).GetLevelsAmount(), info.duration_hours);
 
                 if (Localization.IsAra)
                     desc = ArabicSupportNew.ArabicFixer.Fix(desc);

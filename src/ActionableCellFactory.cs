@@ -1,0 +1,56 @@
+using Assets.Scripts.Gameplay.Cells;
+
+/// <summary>
+/// Builds a cell's layer stack from its letters in the level text, bottom first: C / CC ice,
+/// R..RRRR rock, B black and W / WW white chocolate, S spreader, I the item, H..HHHH honey over the
+/// item, X a cage over it.
+/// </summary>
+public static class ActionableCellFactory
+{
+    public static IActionableCell CreateActionableCell(string cellType)
+    {
+        var cell = new ActionableCell();
+        cell.Add(new BottomStackableCell());
+        var level = 0;
+        var hasItem = false;
+        for (var i = 0; i < cellType.Length; i++)
+        {
+            // Repeated letters are the levels of one layer: the n-th letter of a run is level n.
+            level = i > 0 && cellType[i] == cellType[i - 1] ? level + 1 : 1;
+            switch (cellType[i])
+            {
+                case 'C': cell.Add(level == 1 ? (IStackableCell)new Ice1StackableCell() : new Ice2StackableCell()); break;
+                case 'R': cell.Add(CreateRock(level)); break;
+                case 'B': cell.Add(new BlackChocolateStackableCell()); break;
+                case 'W': cell.Add(level == 1 ? (IStackableCell)new WhiteChocolate1StackableCell() : new WhiteChocolate2StackableCell()); break;
+                case 'S': cell.Add(new SpreaderStackableCell()); break;
+                case 'X': cell.Add(new CageStackableCell()); break;
+                case 'I':
+                    hasItem = true;
+                    cell.Add(new ItemStackableCell());
+                    break;
+                case 'H':
+                    // Honey is written without "I", yet it always covers an item.
+                    if (!hasItem)
+                    {
+                        hasItem = true;
+                        cell.Add(new ItemStackableCell());
+                    }
+                    cell.Add(new HoneyStackableCell(level));
+                    break;
+            }
+        }
+        return cell;
+    }
+
+    private static IStackableCell CreateRock(int level)
+    {
+        switch (level)
+        {
+            case 1: return new Rock1StackableCell();
+            case 2: return new Rock2StackableCell();
+            case 3: return new Rock3StackableCell();
+            default: return new Rock4StackableCell();
+        }
+    }
+}
