@@ -39,6 +39,8 @@ public abstract class BaseWindow : Script
 
 	public PopupType ShowedAs { get; set; }
 
+	protected static WindowController instance => SSingleton<WindowController>.Instance;
+
 	public Vector2 VertResolution => vertResolution;
 
 	public Vector2 HorizResolution => horizResolution;

@@ -1445,7 +1445,7 @@ public partial class Board : SingleScript<Board>
 				cell.OutgoingItem = null;
 		}
 
-		cell = _itemsInCells[item];
+		cell = _itemsInCells.FirstOrDefault(p => p.Value == item).Key;
 		if (cell != null) {
 			cell.CurrentItem = null;
 			_itemsInCells[cell] = null;
@@ -2410,7 +2410,7 @@ public partial class Board : SingleScript<Board>
 	/// </param>
 	/// <param name='useSecondActivate'>Used by rubber <see cref="Behavior.RubberBehavior"/> when an item is moving over other; for a proper item animation</param>
 	/// <param name="matchModificators">Used by the LetterLikeBehavior only</param>
-	public bool ActivateItem(Item item, bool simpleMatch, bool forceActivation = false, bool useSecondActivate = false, IEnumerable<IMatchModificator> matchModificators = null)
+	public bool ActivateItem(Item item, bool simpleMatch = false, bool forceActivation = false, bool useSecondActivate = false, IEnumerable<IMatchModificator> matchModificators = null)
 	{
 		var itemExists = false;
 		var cell = GetCellByItem(item);
@@ -2655,7 +2655,7 @@ public partial class Board : SingleScript<Board>
 	/// <param name="finished"> Action occurs when the last objects action have occured</param>
 	/// <param name="isRandom"> Sets order in wich actions are fired off </param>
 	/// <param name="delayBetween"> Sets time beetween actions </param>
-	public void DelayedListAction<T>(IList<T> objects, Action<T, Action> delayedAction, Action finished, bool isRandom=false, float delayBetween = RESPAWN_ITEM_DELAY_SECONDS)
+	public void DelayedListAction<T>(IList<T> objects, Action<T, Action> delayedAction, Action finished = null, bool isRandom=false, float delayBetween = RESPAWN_ITEM_DELAY_SECONDS)
 	{
 		var temp = new List<T>();
 		temp.AddRange(objects);

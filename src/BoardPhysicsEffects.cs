@@ -162,7 +162,7 @@ public class BoardPhysicsEffects : SingleScript<BoardPhysicsEffects>
 		SingleScript<Board>.I.DeleteItem(item);
 	}
 
-    public void UniversalBomb(Item bomb, Item item)
+    public void UniversalBomb(Item bomb, Item item = null)
     {
         SoundController.PlaySound(AudioClipName.universal_bomb_use);
 
@@ -216,7 +216,7 @@ public class BoardPhysicsEffects : SingleScript<BoardPhysicsEffects>
         }
     }
 
-    public void ColorBomb(Item bomb, Item item)
+    public void ColorBomb(Item bomb, Item item = null)
     {
         SoundController.PlaySound(AudioClipName.color_bomb_use);
 

@@ -38,7 +38,7 @@ public class BuyBoostersWindow : BoosterWindow
 			// delay has passed.
 			DeferredRun.Run(GoldPanel.CloseTimeForWindows + BUTTON_ACTION_DELAY, delegate
 			{
-				SingleScript<SceneGuiGame>.Instance.ShowBoostersButtons(show: true);
+				SingleScript<SceneGuiGame>.Instance.ShowBoostersButtons(true);
 			});
 		}
 	}
@@ -90,7 +90,7 @@ public class BuyBoostersWindow : BoosterWindow
 		{
 			DeferredRun.Run(BUTTON_ACTION_DELAY, delegate
 			{
-				SingleScript<SceneGuiGame>.Instance.ShowBoostersButtons(show: true);
+				SingleScript<SceneGuiGame>.Instance.ShowBoostersButtons(true);
 			});
 		}
 	}

@@ -25,7 +25,7 @@ public class ExitSettingPanel : ISettingPanel
                 });
                 break;
             case Scenes.Game:
-                SSingleton<WindowController>.Instance.OpenWindow(PopupType.GameExitWindow, callBackChange: 0.1f);
+                SSingleton<WindowController>.Instance.OpenWindow(PopupType.GameExitWindow, delay: 0.1f);
                 break;
             default:
                 SceneLoader.LoadScene(Scenes.AdventureScene, new ISceneLoadAffecter[] { SSingleton<WindowController>.Instance, SSingleton<FacebookController>.Instance }, true);

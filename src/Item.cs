@@ -570,7 +570,7 @@ public class Item : Script
         TeleportTo(position);
     }
 
-    public void StartMoving(ExtendedDirection? direction, Cell targetCell, Cell initialCell)
+    public void StartMoving(ExtendedDirection? direction, Cell targetCell, Cell initialCell = null)
     {
         MoveTo(direction, targetCell, initialCell);
         // Every fall starts at START_SPEED, and itemsPassed resets. ChangeDirection keeps both, so

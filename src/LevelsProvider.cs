@@ -4,7 +4,7 @@ using Assets.Scripts.Gameplay.Models;
 /// Source of levels fetched at start (Levels.txt). The base has none: GetLevelModel gives null, so
 /// DefaultLevelModelProvider reads the bundled Resources, and it holds no scene load back.
 /// </summary>
-public class LevelsProvider
+public class LevelsProvider : ISceneLoadAffecter
 {
     public virtual bool IsReady
     {

@@ -44,7 +44,7 @@ public class LineEffectHandler : AEffectHandler
     private Dictionary<Position, Position> prevExlodedPositionByExplodePosition = new Dictionary<Position, Position>();
     private HashSet<Position> matchModificatorsStopPositions = new HashSet<Position>();
 
-    public void Init(Position position, ItemType type, IEnumerable<IMatchModificator> matchModificators, bool? isVertical)
+    public void Init(Position position, ItemType type, IEnumerable<IMatchModificator> matchModificators, bool? isVertical = null)
     {
         Init(position, type, matchModificators);
         this.isVertical = isVertical;

@@ -234,6 +234,56 @@ public class MatchThreeGame
     }
 
     /// <summary>
+    /// Recolours every plain item that stands in a line of three of one colour with a colour none
+    /// of its neighbours has (positions are local to the field), so the starting layout holds no
+    /// match. A recoloured item can start no new line, so the passes end.
+    /// </summary>
+    public void LeaveZeroMatches()
+    {
+        var board = SingleScript<Board>.Instance;
+        var changed = true;
+        while (changed)
+        {
+            changed = false;
+            foreach (var position in field.GetLocalCellsPositions().Select(field.PositionToLocal).ToList())
+            {
+                var item = board.GetItemByPosition(board.PositionToGlobal(position));
+                if (item == null || item.SpecialType != SpecialItemType.None || !IsInLineOfThree(position))
+                    continue;
+
+                var type = GetItemTypeWillBreakMatch(position);
+                if (type == ItemType.None)
+                    continue;
+
+                item.SetType(SpecialItemType.None, type);
+                changed = true;
+            }
+        }
+    }
+
+    private bool IsInLineOfThree(Position position)
+    {
+        var type = TypeAt(position);
+        if (type == ItemType.None)
+            return false;
+        Func<int, int, int> run = (dc, dr) =>
+        {
+            var count = 0;
+            for (var p = new Position(position.Col + dc, position.Row + dr); TypeAt(p) == type; p = new Position(p.Col + dc, p.Row + dr))
+                count++;
+            return count;
+        };
+        return run(-1, 0) + run(1, 0) >= 2 || run(0, -1) + run(0, 1) >= 2;
+    }
+
+    private ItemType TypeAt(Position position)
+    {
+        if (field.GetCell(position) == null)
+            return ItemType.None;
+        return SingleScript<Board>.Instance.GetItemType(SingleScript<Board>.Instance.PositionToGlobal(position));
+    }
+
+    /// <summary>
     /// Picks a random type that matches neither the item nor any of its neighbors on the field, or
     /// returns None if every possible type is already present.
     /// </summary>

@@ -240,7 +240,7 @@ public class OutOfMovesWindow : BaseWindow
         EventSystemController.SetInputEnabled(false);
         // UI blockers are raised before the delayed close so nothing on the board can be tapped
         // while game over starts.
-        SceneGuiGame.Instance.SetUIBlockersActive(true, true);
+        SceneGuiGame.Instance.SetUIBlockersActive(true, true, true);
         DeferredRun.Run(GoldPanel.CloseTimeForWindows,
             () =>
             {

@@ -264,7 +264,7 @@ public class SceneGuiGame : SceneGui<SceneGuiGame>
 		gameNotificationsPanel.ShowMessage(message);
 	}
 
-	public void ShowGameMessage(int matchesInRow, bool shouldShowSomethingAnyway)
+	public void ShowGameMessage(int matchesInRow, bool shouldShowSomethingAnyway = false)
 	{
 		gameNotificationsPanel.ShowMessage(matchesInRow, shouldShowSomethingAnyway);
 	}

@@ -51,7 +51,7 @@ public class SceneGuiWelcom : SceneGui<SceneGuiWelcom>
         }
         // The loader is faded out only when arriving from another scene; on a cold start the
         // progress screen covers the view instead.
-        if (SceneLoader.PrevScene != SceneLoader.Scene.None)
+        if (SceneLoader.PrevScene != Scenes.None)
         {
             SingleScript<SceneLoader>.I.HideThroughAlpha();
         }
@@ -89,7 +89,7 @@ public class SceneGuiWelcom : SceneGui<SceneGuiWelcom>
         buttonsRoot.SetActive(true);
         // A cold start (no previous scene) logs load time once, tagged with the push source when
         // present and otherwise the local notification source, and starts quests once per launch.
-        if (SceneLoader.PrevScene == SceneLoader.Scene.None)
+        if (SceneLoader.PrevScene == Scenes.None)
         {
             if (!String.IsNullOrEmpty(Entrypoint.PushNotificationLoadedBy))
             {
@@ -108,7 +108,7 @@ public class SceneGuiWelcom : SceneGui<SceneGuiWelcom>
     {
         // Window preload, session count and sales info run only on a cold start, not when
         // returning to this scene.
-        if (SceneLoader.PrevScene == SceneLoader.Scene.None)
+        if (SceneLoader.PrevScene == Scenes.None)
         {
             DeferredRun.Run(() => SingleScript<WindowsContainer>.Exists, () =>
             {

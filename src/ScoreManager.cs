@@ -39,7 +39,7 @@ public int AddScore(ScoreLabel label)
         itemsTypesSum += label.CellTypes.Sum(cell => GetScoreByCellType(cell));
 
         // Base value is the per-item type points plus the per-cell obstacle points.
-        if (label.matchType == ScoreLabel.MatchType.CommonMatch)
+        if (label.matchType == ScoreLabel.MatchType.SimpleMatch)
         {
             if (label.ItemPositions != null)
                 score = (int) (itemsTypesSum*GetMatchSeqCoef(label.ItemPositions.Count)*comboRate)/5*5;

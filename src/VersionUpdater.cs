@@ -199,7 +199,7 @@ public class VersionUpdater : SingleScript<VersionUpdater>
 
     private void OpenWelcomeSceneAndShowUpdateWindow(CheckVersionResult result)
     {
-        SceneLoader.LoadScene(Scenes.WelcomeScene, notShowLoadPopup: false);
+        SceneLoader.LoadScene(Scenes.WelcomeScene, silent: false);
         // Waits for the welcome scene to become active, then waits 1 s more before opening the
         // window.
         RunDeferred(() => UnityVersionDependent.LoadedLevelName.Equals(Scenes.WelcomeScene.ToString()), () =>

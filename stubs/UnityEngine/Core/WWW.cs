@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.WWW (no network here): local files are read; any other host fails at once, as offline would.
+// Stand-in for UnityEngine.WWW (no network here): local files are read; the game's backend host is answered by the
+// game-server stand-in (stubs/GameServer); any other host fails at once, as offline would.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,6 +23,13 @@ namespace UnityEngine
                 if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
                 {
                     data = File.ReadAllBytes(new Uri(url).LocalPath);
+                }
+                else if (GameServer.Server.Serves(new Uri(url)))
+                {
+                    string answerError;
+                    string answer = GameServer.Server.Answer(new Uri(url), postData, out answerError);
+                    data = Encoding.UTF8.GetBytes(answer ?? string.Empty);
+                    error = answerError;
                 }
                 else
                 {

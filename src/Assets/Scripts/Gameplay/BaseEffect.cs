@@ -36,8 +36,9 @@ namespace Assets.Scripts.Gameplay
         /// <summary>
         /// Particles are cleared before activation so old particles do not show for a frame.
         /// Animators and trails restart after activation, because a disabled Animator cannot Play.
+        /// Without a delay the effect lives one second.
         /// </summary>
-        public virtual void Init(float deinitDelay)
+        public virtual void Init(float deinitDelay = 1f)
         {
             isFree = false;
 

@@ -22,7 +22,7 @@ namespace Assets.Scripts.Gameplay
 
 		public ItemType centerType = ItemType.None;
 
-		public ScoreLabel(Position center, IList<Position> positions, IList<CellType> cellTypes, MatchType type)
+		public ScoreLabel(Position center, IList<Position> positions = null, IList<CellType> cellTypes = null, MatchType type = MatchType.SimpleMatch)
 		{
 			// The count in the unique string is the number of positions given, duplicates
 			// included, though duplicate positions are dropped below.
@@ -52,10 +52,10 @@ namespace Assets.Scripts.Gameplay
 				cellTypes.ToList().ForEach(AddCellType);
 		}
 
-		public ScoreLabel(Position center, ItemType itemType, IList<SpecialItemType> types, IList<CellType> cellTypes, MatchType type)
+		public ScoreLabel(Position center, ItemType itemType, IList<SpecialItemType> types = null, IList<CellType> cellTypes = null, MatchType matchType = MatchType.SimpleMatch)
 		{
 			// Here the count is the number of special types, since no positions are supplied.
-			InitLabel(center.Col, center.Row, types != null ? types.Count : 0, type);
+			InitLabel(center.Col, center.Row, types != null ? types.Count : 0, matchType);
 
 			ItemPositions = new List<Position>();
 			ItemTypes = new List<SpecialItemType>();
