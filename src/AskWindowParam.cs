@@ -3,7 +3,7 @@
 /// </summary>
 public class AskWindowParam
 {
-    public Asker Asker;
+    public IAsker Asker;
     
     public bool AskQuestGiversFriendsTutorial;
 }

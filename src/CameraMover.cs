@@ -167,7 +167,7 @@ public class CameraMover : SingleScript<CameraMover>
 
 	const float DEFAULT_SPEED = .7f;
 
-	public void MoveToWorld(int world, bool instantly, Action onQGTalked = null, Action onMoveDone = null)
+	public void MoveToWorld(int world, bool instantly = false, Action onQGTalked = null, Action onMoveDone = null)
 	{
 		QuestGiver qg = SingleScript<QuestGiversProvider>.I.GetQuestGiver (world);
 		if(qg == null) {

@@ -96,6 +96,7 @@ public class DailyBonusManager : NSSingleton<DailyBonusManager>
     {
         if (SavedPackChoice != DailyBonusPackType.None)
         {
+            return SavedPackChoice;
         }
 
         // Walks the packs in dictionary order, adding up chances, and the first pack whose

@@ -34,6 +34,7 @@ public class Entrypoint : MonoBehaviour
         PlatformSpecificFactory.GetEntrypointLoadedEventHandler().Invoke();
         LoadSettings();
         NotificationController.Instance.StartNotificationController(PlatformSpecificFactory.CreateNotificationController());
+        SSingleton<PaymentsMaker>.I.Initialize();
         Board.FromEntrypoint = true;
         BackendInteractor.TrySyncWithBackend(OnProfileReady, new DataMerger(DataMergeType.Merge));
     }

@@ -300,7 +300,7 @@ public class GameDebug : SSingleton<GameDebug>
 				GUILayout.BeginHorizontal();
 				if (GUILayoutButton("Gold +"))
 				{
-					PlayerProfile.IncreaseGold(5);
+					PlayerProfile.IncreaseGold(5, false);
 				}
 				if (GUILayoutButton("Gold -"))
 				{

@@ -41,11 +41,12 @@ public class GooglePlaySettingPanel : ISettingPanel
         // !isEnabled is evaluated when ok or retry runs, not at click time, so it reflects the
         // state at that moment.
         InternetConnection.DoWithInternet(
-            startAction: callback => DeferredRun.Run(0.1f, callback), 
-            cancelAction: () => EventSystemController.SetInputEnabled(true),
-            okAction: () => CallLoginNextFrame(!isEnabled),
-            retryAction: () => CallLoginNextFrame(!isEnabled),
-            cancelParent: settingsWindow.ShowedAs );
+            delayer: callback => DeferredRun.Run(0.1f, callback),
+            delayerCallback: null,
+            cancelReconnectAction: () => EventSystemController.SetInputEnabled(true),
+            hasInternetAction: () => CallLoginNextFrame(!isEnabled),
+            reconnectedAction: () => CallLoginNextFrame(!isEnabled),
+            callingWindow: settingsWindow.ShowedAs );
     }
 
     public override void SliderUpdate()

@@ -17,8 +17,9 @@ public class InputController : SingleScript<InputController> {
     [SerializeField]
     bool considerEvenetTriggers;
 
+    // On as the scenes had it: nothing in the code turns it on.
     [SerializeField]
-    bool _isEnable;
+    bool _isEnable = true;
 
     public event Action<ScreenTouch> TouchBegan_Event;
 

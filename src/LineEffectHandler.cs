@@ -106,8 +106,7 @@ public class LineEffectHandler : AEffectHandler
             return;
         }
 
-        var activated = SingleScript<Board>.Instance.ActivateItem(item, isFromPhysics: false, skipSwaping: true, isFromMathModificator: false,
-            matchModificators: matchModificatorsToApply);
+        var activated = SingleScript<Board>.Instance.ActivateItem(item, matchModificators: matchModificatorsToApply);
         if (activated)
         {
             if (cell != null)

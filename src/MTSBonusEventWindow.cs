@@ -26,6 +26,6 @@ public class MTSBonusEventWindow : BonusEventsWindow
   public void OnEventButtonClick()
   {
     SoundController.PlaySound(AudioClipName.btn_click_2);
-    this.MakeOrder(5, false, (IPayments.PaymentsDelegate) null);
+    this.MakeOrder(5, false, (IPaymentModel) null);
   }
 }

@@ -83,6 +83,7 @@ public class MobileBilling : SSingleton<MobileBilling>
 		if (purchaseFailed != null)
 			purchaseFailed();
 
+		PostPurchaseErrorLog(paymentModel);
 		RequestController.PostLogError("GP purchase " + result.product.id + " failed: " + result.ResponceCode);
 		Debug.Log("Product " + result.product.id + " purchase Failed: " + result.ResponceCode);
 	}

@@ -26,4 +26,12 @@ public class NSSingleton<T> where T : NSSingleton<T>, new()
     {
         get { return Instance; }
     }
+
+    /// <summary>
+    /// True while nothing has used the singleton yet, so it is not made.
+    /// </summary>
+    public static bool isNull
+    {
+        get { return _instance == null; }
+    }
 }

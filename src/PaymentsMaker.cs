@@ -21,6 +21,7 @@ public class PaymentsMaker : SSingleton<PaymentsMaker>
 	public void Initialize()
 	{
 		payments = PlatformSpecificFactory.CreatePaymentSystem();
+		NSSingleton<SpecialPurchasePacksManager>.I.Init();
 	}
 
 	public void MakeOrder(int packNum, bool byAdvice = false, IPaymentModel additionalReward = null)

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using Assets.Scripts.Platform;
 using UnityEngine;
 
 /// <summary>
@@ -5,6 +7,8 @@ using UnityEngine;
 /// </summary>
 public static partial class PlatformSpecificFactory
 {
+    private static IGoldPriceSetter goldPriceSetter;
+
     public static IEntrypointLoadedEventHandler GetEntrypointLoadedEventHandler()
     {
         if (IsAndroid)
@@ -68,5 +72,88 @@ public static partial class PlatformSpecificFactory
     public static IAudioClipsProvider GetAudioClipsProvider()
     {
         return new ResourcesAudioClipsProvider();
+    }
+
+    /// <summary>
+    /// Phones pay through the store's billing; the editor's DebugPayments grants packs for free.
+    /// </summary>
+    public static IPayments CreatePaymentSystem()
+    {
+        if (IsAndroid || IsIPhone)
+            return new MobilePayments();
+        return new DebugPayments();
+    }
+
+    /// <summary>
+    /// Prices come from the store's product list on every platform; where there is no store, no
+    /// pack has a price.
+    /// </summary>
+    public static IGoldPriceSetter GetGoldPriceSetter()
+    {
+        return goldPriceSetter ?? (goldPriceSetter = new MobileGoldPriceSetter());
+    }
+
+    public static bool IsPaymentSystemAvailable()
+    {
+        return SSingleton<PaymentsMaker>.I.IsAvailable;
+    }
+
+    /// <summary>
+    /// The game's page in the platform's store, by the app's bundle identifier.
+    /// </summary>
+    public static string GetStoreURL()
+    {
+        if (IsIPhone)
+            return "itms-apps://itunes.apple.com/app/" + Application.bundleIdentifier;
+        return "market://details?id=" + Application.bundleIdentifier;
+    }
+
+    /// <summary>
+    /// Where a rating is written: the App Store's review page, Google Play's store page.
+    /// </summary>
+    public static string GetRateAppURL()
+    {
+        if (IsIPhone)
+            return GetStoreURL() + "?action=write-review";
+        return GetStoreURL();
+    }
+
+    public static PopupType GetSettingsWindowType()
+    {
+        return PopupType.SettingsWindow;
+    }
+
+    /// <summary>
+    /// Invites the player's Facebook friends who do not play yet; with no social network there is
+    /// no one to invite.
+    /// </summary>
+    public static void InviteButtonAction()
+    {
+        if ((IsAndroid || IsIPhone) && SSingleton<FacebookController>.I.IsFbLoggedIn)
+        {
+            SPFacebook.Instance.AppRequest(
+                Localization.Value("invite_friends.fb_message"),
+                null,
+                new List<object> { "app_non_users" },
+                null,
+                null,
+                string.Empty,
+                Localization.Value("invite_friends.fb_title"));
+            return;
+        }
+        new EmptyFriendsInviter().ShowInviteFriendsDialog();
+    }
+
+    public static bool GetGameServiceIsConnected()
+    {
+        return NSSingleton<GameService>.I.IsConnected;
+    }
+
+    /// <summary>
+    /// No platform here has an achievements screen to show; the progress is counted by GameService.
+    /// </summary>
+    public static void GameServiceShowAchievements()
+    {
+        Debug.Log("Achievements screen is not available on this platform, connected: " + GetGameServiceIsConnected());
     }
 }

@@ -34,6 +34,7 @@ public enum PopupType
     QuestsWindow,
     RateAppWindow,
     SaleWindow,
+    SettingsWindow,
     SocialNetworkConnectionWindow,
     StarterPackWindow,
     UpdateClientWindow,

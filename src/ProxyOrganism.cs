@@ -9,20 +9,38 @@ using UnityEngine;
 /// What the game knows from its backend, kept for the whole run: the backend and asset bundle
 /// links of this platform, the player (Me) and their friends in the game with their levels, the
 /// player's messages, and the merged progress still to be sent back to the backend.
+/// A message from the backend is {Id, Type (a MailType name), SenderId, Comment}.
 /// </summary>
 public class ProxyOrganism : SingleScript<ProxyOrganism>
 {
-    public static event Action MailChanged_Event = delegate { };
+    /// <summary>
+    /// Raised with the number of messages the player has not seen yet.
+    /// </summary>
+    public static event Action<int> MailChanged_Event = delegate { };
 
     private IConfig config;
     private List<FBUser> friendsInGame = new List<FBUser>();
-    private JsonData messages;
+    private List<MailItem> mails = new List<MailItem>();
     private readonly Dictionary<int, LevelStats> mergedLevels = new Dictionary<int, LevelStats>();
     private readonly Dictionary<int, BlockerInfo> mergedBlockers = new Dictionary<int, BlockerInfo>();
 
     public FBUser Me { get; private set; }
 
     public Texture2D Avatar { get; set; }
+
+    /// <summary>
+    /// Friends asked for lives in this run; they are not offered again.
+    /// </summary>
+    public List<string> LivesSentFriends = new List<string>();
+
+    /// <summary>
+    /// Friends asked for keys to the current blocker; emptied once the blocker opens.
+    /// </summary>
+    public List<string> BlockerSentFriends = new List<string>();
+
+    public bool FacebookLoginMessageSeen { get; set; }
+
+    public bool FacebookInviteFriendsMessageSeen { get; set; }
 
     private IConfig Config
     {
@@ -106,17 +124,94 @@ public class ProxyOrganism : SingleScript<ProxyOrganism>
     }
 
     /// <summary>
+    /// The friend in the game with this id; one not (or no longer) known has only the id.
+    /// </summary>
+    public FBUser GetFriendByID(string id)
+    {
+        int index = friendsInGame.FindIndex(friend => friend.Id == id);
+        return index >= 0 ? friendsInGame[index] : new FBUser { Id = id, Name = string.Empty };
+    }
+
+    /// <summary>
     /// The backend's messages for the player (a JSON array); listeners are told the mail changed.
+    /// A message already known keeps whether it was seen.
     /// </summary>
     public void MessagesReceivedHandler(string json)
     {
-        messages = JsonMapper.ToObject(json);
+        JsonData data = JsonMapper.ToObject(json);
+        var received = new List<MailItem>();
+        for (int i = 0; i < data.Count; i++)
+        {
+            JsonData message = data[i];
+            var mail = new MailItem
+            {
+                messageID = Text(message, "Id"),
+                MessageType = (MailType)Enum.Parse(typeof(MailType), Text(message, "Type")),
+                friendID = Text(message, "SenderId"),
+                Message = Text(message, "Comment")
+            };
+            MailItem known = mails.FirstOrDefault(m => m.Equals(mail));
+            mail.isSeen = known != null && known.isSeen;
+            received.Add(mail);
+        }
+        mails = received;
         CallMailChangedEvent();
     }
 
+    public void UpdateMail()
+    {
+        RequestController.GetAllMessages(MessagesReceivedHandler, Debug.LogError);
+    }
+
+    public List<MailItem> GetMailList()
+    {
+        return mails.ToList();
+    }
+
+    public List<MailItem> GetGiftsList()
+    {
+        return mails.Where(mail => mail.MessageType == MailType.SystemGift).ToList();
+    }
+
+    public void SeenMessage(MailItem mail)
+    {
+        MailItem known = mails.FirstOrDefault(m => m.Equals(mail));
+        if (known != null)
+            known.isSeen = true;
+    }
+
+    public void RemoveMail(MailItem mail)
+    {
+        mails.RemoveAll(m => m.Equals(mail));
+        CallMailChangedEvent();
+    }
+
+    /// <summary>
+    /// Friends' keys are spent once a blocker opens, so their messages go.
+    /// </summary>
+    public void RemoveMailsWithKeys()
+    {
+        mails.RemoveAll(mail => mail.MessageType == MailType.ApprovedBlockerHelpRequest);
+        CallMailChangedEvent();
+    }
+
+    public void ResetBlockerRequests()
+    {
+        BlockerSentFriends.Clear();
+    }
+
+    /// <summary>
+    /// Counts the messages not seen yet, with the login and invite prompts the messenger will show.
+    /// </summary>
     public void CallMailChangedEvent()
     {
-        MailChanged_Event();
+        int unseen = mails.Count(mail => !mail.isSeen);
+        bool loggedIn = SSingleton<FacebookController>.I.IsLoggedInOrSaved;
+        if (!loggedIn && !FacebookLoginMessageSeen)
+            unseen++;
+        if (loggedIn && !FacebookInviteFriendsMessageSeen)
+            unseen++;
+        MailChanged_Event(unseen);
     }
 
     public void AddMergedLevel(int levelNumber, LevelStats stats)

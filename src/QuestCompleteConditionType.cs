@@ -1,4 +1,21 @@
 public enum QuestCompleteConditionType
 {
-    None
+    None,
+    CollectRed,
+    CollectBlue,
+    CollectGreen,
+    CollectYellow,
+    CollectPink,
+    CollectOrange,
+    CollectSea,
+    UseLine,
+    UseButterfly,
+    UseBomb,
+    UseColorBomb,
+    CreateLine,
+    CreateButterfly,
+    CreateBomb,
+    CreateColorBomb,
+    MatchSpecials,
+    MatchWithColorBomb
 }

@@ -50,7 +50,7 @@ public class QuestsUIConfig : ScriptableObject
     }
 
     [Serializable]
-    class QuestRewardElementItemDescriptionByBoosterType : SerializableDictionary<BoosterType, QuestRewardElementItemDescription>
+    class QuestRewardElementItemDescriptionByBoosterType : SerializableDictionary<BoosterType, RewardElementItemDescription>
     {
         public QuestRewardElementItemDescriptionByBoosterType () { }
     }
@@ -64,7 +64,7 @@ public class QuestsUIConfig : ScriptableObject
     [SerializeField]
     QuestRewardElementItemDescriptionByBoosterType questRewardElementItemDescriptionByBoosterType;
     [SerializeField]
-    QuestRewardElementItemDescription goldQuestRewardElementItemDescription;
+    RewardElementItemDescription goldQuestRewardElementItemDescription;
 
     public static QuestsUIConfig Instance
     {
@@ -133,7 +133,7 @@ public class QuestsUIConfig : ScriptableObject
         return Localization.Value(questDifficultyDescriptionByDifficulty[difficulty].NameLocalizeKey, true);
     }
 
-    public QuestRewardElementItemDescription GetQuestRewardElementItemDescriptionByBoosterType (BoosterType boosterType)
+    public RewardElementItemDescription GetQuestRewardElementItemDescriptionByBoosterType (BoosterType boosterType)
     {
         if (!questRewardElementItemDescriptionByBoosterType.ContainsKey(boosterType))
         {
@@ -144,7 +144,7 @@ public class QuestsUIConfig : ScriptableObject
         return questRewardElementItemDescriptionByBoosterType[boosterType];
     }
 
-    public QuestRewardElementItemDescription GetGoldQuestRewardElementItemDescription ()
+    public RewardElementItemDescription GetGoldQuestRewardElementItemDescription ()
     {
         return goldQuestRewardElementItemDescription;
     }

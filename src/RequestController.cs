@@ -26,7 +26,7 @@ public class RequestController : SSingleton<RequestController>
 	
 	#endregion
 	
-	public static void PingWithAction(Action success, Action failed)
+	public static void PingWithAction(Action success, Action failed = null)
 	{
 		PlatformSpecificFactory.CreateExternalAsynchCall().Execute("PingCallBack", null, 
 		(param) =>
@@ -159,6 +159,11 @@ public class RequestController : SSingleton<RequestController>
     {
         SSingleton<RequestController>.Instance.fPostBlockerKeysInfo(amount);
     }
+
+    public static void PostCollectionsInfo(CardCollections collections)
+    {
+        SSingleton<RequestController>.Instance.fPostCollectionsInfo(collections);
+    }
 	
     public static void PostBoosterInfo(BoosterType type, int count)
     {
@@ -217,6 +222,7 @@ public class RequestController : SSingleton<RequestController>
 	
 	public static void PostLiveRequests(List<string> friendIDs)
 	{
+		SingleScript<ProxyOrganism>.Instance.LivesSentFriends.AddRange(friendIDs);
 		SSingleton<RequestController>.Instance.fPostLiveRequests(friendIDs);
 	}
 
@@ -252,6 +258,7 @@ public class RequestController : SSingleton<RequestController>
 
 	public static void PostUnlockRequests(List<string> friendsList, int world)
 	{
+		SingleScript<ProxyOrganism>.Instance.BlockerSentFriends.AddRange(friendsList);
 		SSingleton<RequestController>.Instance.fPostUnlockRequests(friendsList, world);
 	}
 
@@ -522,6 +529,15 @@ public class RequestController : SSingleton<RequestController>
         PlatformSpecificFactory.CreatePostAsyncCall().Execute(
             "/api/UserResource/SaveKeys",
             info,
+            fStandardCallback,
+            Debug.LogError);
+    }
+
+    void fPostCollectionsInfo(CardCollections collections)
+    {
+        PlatformSpecificFactory.CreatePostAsyncCall().Execute(
+            "/api/UserResource/SaveCollections",
+            collections.ToJson(),
             fStandardCallback,
             Debug.LogError);
     }

@@ -64,7 +64,7 @@ public abstract class SceneGuiLvlsMap<T> : SceneGui<T> where T: SceneGuiLvlsMap<
 		// Back works only when no window is open and the map HUD is idle, so it does not cut into
 		// a transition.
 		if (!SSingleton<WindowController>.Instance.IsActiveUI
-			&& (Hud.State)SingleScript<Hud>.I.State == Hud.State.Idle)
+			&& SingleScript<Hud>.I.CurrentState == Hud.State.Idle)
 		{
 			SingleScript<SceneLoader>.I.ShowThroughAlpha(() =>
 			{

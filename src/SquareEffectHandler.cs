@@ -65,8 +65,7 @@ public class SquareEffectHandler : AEffectHandler
         StartCoroutine(AnimateAndActivateItem(item, () =>
         {
             itemsAffected.Remove(item);
-            var activated = SingleScript<Board>.Instance.ActivateItem(item, isFromPhysics: false, skipSwaping: true, isFromMathModificator: false,
-                matchModificators: StartMatchModificators);
+            var activated = SingleScript<Board>.Instance.ActivateItem(item, matchModificators: StartMatchModificators);
             if (activated)
                 ScoreLabel.AddItemType(item.SpecialType);
             var cell = SingleScript<Board>.Instance.GetCellByItem(item);

@@ -5,7 +5,7 @@ public static class UnityExtensions
     /// <summary>
     /// Destroys obj after delay seconds (0: at the end of this frame).
     /// </summary>
-    public static void Destroy(Object obj, float delay)
+    public static void Destroy(this Object obj, float delay)
     {
         Object.Destroy(obj, delay);
     }

@@ -82,7 +82,7 @@ public class YarnHillWindow : BonusEventsWindow
     //=============================================================================================
     #region BaseWindow implementation
 
-    public override void InitializeView(object param)
+    public override void InitializeView(WindowTransitionInfo transitionInfo, object param)
     {
         // A missing param reuses the info from the last opening; with none at all the window
         // closes on the next frame rather than during its own setup.

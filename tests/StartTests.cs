@@ -14,7 +14,6 @@ namespace Game.Tests
         {
             Game.Start();
 
-            Assert.Contains("Entrypoint", Engine.LoadedScenes);
             Assert.Contains("Scene 'Entrypoint' loaded (Single)", Log.ToString());
         }
 

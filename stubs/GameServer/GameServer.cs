@@ -65,19 +65,50 @@ namespace GameServer
             {
                 return DateTime.UtcNow.ToString("s");
             }
-            if (((IDictionary<string, JsonData>)Store).ContainsKey(path))
+            if (Store.ContainsKey(path))
             {
                 JsonData stored = Store[path];
                 return stored.IsString ? (string)stored : stored.ToJson();
             }
+            if (path == "/api/UserResource/GetUserResource")
+            {
+                return UserResource();
+            }
             return Empty(path);
+        }
+
+        // The player's resources as last posted (SaveLives, SaveTypedGold, SaveKeys); a player who posted none has none,
+        // with lives issued now. Boosters are given only as the data file holds them.
+        private static string UserResource()
+        {
+            var lives = Stored("/api/UserResource/SaveLives");
+            var gold = Stored("/api/UserResource/SaveTypedGold");
+            var keys = Stored("/api/UserResource/SaveKeys");
+            var resource = new JsonData();
+            resource["LiveInfo"] = new JsonData();
+            resource["LiveInfo"]["Lives"] = lives != null ? lives["Lives"] : new JsonData(0);
+            resource["LiveInfo"]["LivesIssueDate"] = lives != null ? lives["LivesIssueDate"] : new JsonData(DateTime.UtcNow.ToString("s"));
+            resource["PurchasedGold"] = gold != null ? gold["PurchasedGold"] : new JsonData(0);
+            resource["Gold"] = gold != null ? gold["GivenGold"] : new JsonData(0);
+            resource["KeysInfo"] = new JsonData();
+            resource["KeysInfo"]["Keys"] = keys != null ? new JsonData(int.Parse(keys.ToString())) : new JsonData(0);
+            resource["KeysInfo"]["KeySenders"] = new JsonData();
+            resource["KeysInfo"]["KeySenders"].SetJsonType(JsonType.Array);
+            resource["BoosterInfo"] = new JsonData();
+            resource["BoosterInfo"].SetJsonType(JsonType.Object);
+            return resource.ToJson();
+        }
+
+        private static JsonData Stored(string path)
+        {
+            return Store.ContainsKey(path) ? Store[path] : null;
         }
 
         // One ticket per login key, kept in the store so the same player gets the same ticket.
         private static string Ticket(string query)
         {
             string key = "/tickets" + query;
-            if (!((IDictionary<string, JsonData>)Store).ContainsKey(key))
+            if (!Store.ContainsKey(key))
             {
                 Store[key] = Guid.NewGuid().ToString("N");
             }
@@ -104,7 +135,7 @@ namespace GameServer
             {
                 return "[]";
             }
-            if (path.EndsWith("/GetUserResource") || path.EndsWith("/Settings/Get") || path.EndsWith("/Holiday/Get"))
+            if (path.EndsWith("/Settings/Get") || path.EndsWith("/Holiday/Get"))
             {
                 return "{}";
             }

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.WWW (no network here): local files are read; the game's backend host is answered by the
-// game-server stand-in (stubs/GameServer); any other host fails at once, as offline would.
+// game-server stand-in (stubs/GameServer); any other host fails at once, as offline would. As in Unity, a request is
+// never done in the frame it was made in: its answer is there from the next frame.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,6 +11,7 @@ namespace UnityEngine
     public class WWW : CustomYieldInstruction, IDisposable
     {
         private byte[] data = new byte[0];
+        private readonly int madeInFrame = Time.frameCount;
 
         public WWW(string url) : this(url, null, null)
         {
@@ -40,12 +42,14 @@ namespace UnityEngine
             {
                 error = e.Message;
             }
-            isDone = true;
         }
 
         public string url { get; }
 
-        public bool isDone { get; private set; }
+        public bool isDone
+        {
+            get { return Time.frameCount > madeInFrame; }
+        }
 
         public string error { get; private set; }
 

@@ -295,7 +295,7 @@ namespace Assets.Scripts.Gameplay
             if (game.Spread)
             {
                 SpreadGoal goalSpread = new SpreadGoal(game.Cells.Count(cell => cell.Type.Contains("S")), 
-                    game.Cells.Count);
+                    game.Cells.Length);
                 return goalSpread;
             }
 
