@@ -163,6 +163,7 @@ namespace Host
         public void Show()
         {
             Out.WriteLine("scenes: " + string.Join(", ", Engine.LoadedScenes));
+            if (WindowController.Exists) Out.WriteLine("window: " + WindowController.CurrentWindowType);
             foreach (Component text in UnityEngine.Object.FindObjectsOfType<Component>())
             {
                 PropertyInfo property = text.GetType().GetProperty("text");

@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
+using Assets.Scripts.Gameplay;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 namespace Host
 {
@@ -14,21 +17,53 @@ namespace Host
                 return new List<SceneContent>
                 {
                     new SceneContent("Start", Root(typeof(EntrypointLoaderInvoker))),
-                    // The start's persistent objects; Entrypoint, ProgressScreen, VersionUpdater, ProxyOrganism,
-                    // AuthProvider, ResourcesManager, InputController join as they come into the build.
-                    new SceneContent("Entrypoint", Root(typeof(DataManager))),
-                    // The loading screen, kept loaded while the other scenes load beside it (SceneLoader).
-                    new SceneContent("SceneLoader"),
-                    // SceneGuiWelcom.
-                    new SceneContent("WelcomeScene"),
-                    // The levels map: SceneGuiAdv, MapManager, CameraMover, QuestGiversProvider, LevelItemsProvider,
-                    // BlockerItemsProvider, MapPathSetter, MapPortalsSetter, ComingSoonSetter, MapWorldsSetter.
-                    new SceneContent("AdventureScene", Root(typeof(AdvSceneEffects))),
-                    // SceneGuiHoliday, HolidayMapManager, CameraMover.
-                    new SceneContent("HolidayScene"),
-                    // Board (+ Timer), SceneGuiGame, GameController, EffectsCreator, BoardPhysicsEffects, Tutorial,
-                    // PathwaysHelperInitiator, EffectsPool.
-                    new SceneContent("Game"),
+                    // The starter and the objects kept for the whole run (the loading splash and the version check
+                    // carry DontDestroyOnLoad; the singletons keep themselves).
+                    new SceneContent("Entrypoint",
+                        Root(typeof(Entrypoint)),
+                        Root(typeof(ProgressScreen), typeof(DontDestroyOnLoad)),
+                        Root(typeof(VersionUpdater), typeof(DontDestroyOnLoad)),
+                        Root(typeof(DataManager)),
+                        Root(typeof(AuthProvider)),
+                        Root(typeof(ResourcesManager)),
+                        Root(typeof(ProxyOrganism))),
+                    // The loading screen, kept loaded while the other scenes load beside it (its text's parent carries
+                    // the Localize; its fader fades a canvas group), the windows canvas, the input.
+                    new SceneContent("SceneLoader",
+                        Root(typeof(SceneLoader), typeof(Localize), typeof(LoadingScreenSets)),
+                        Root(typeof(AlphaController), typeof(CanvasAlphaChangeable), typeof(CanvasGroup)),
+                        Root(typeof(WindowsContainer)),
+                        Root(typeof(EventSystemController), typeof(EventSystem)),
+                        Root(typeof(InputController))),
+                    new SceneContent("WelcomeScene", Root(typeof(SceneGuiWelcom))),
+                    // The levels map.
+                    new SceneContent("AdventureScene",
+                        Root(typeof(SceneGuiAdv)),
+                        Root(typeof(Hud)),
+                        Root(typeof(MapManager)),
+                        Root(typeof(CameraMover), typeof(Camera)),
+                        Root(typeof(AdvSceneEffects)),
+                        Root(typeof(QuestGiversProvider)),
+                        Root(typeof(LevelItemsProvider)),
+                        Root(typeof(BlockerItemsProvider)),
+                        Root(typeof(MapPathSetter)),
+                        Root(typeof(MapPortalsSetter)),
+                        Root(typeof(ComingSoonSetter)),
+                        Root(typeof(MapWorldsSetter))),
+                    new SceneContent("HolidayScene",
+                        Root(typeof(SceneGuiHoliday)),
+                        Root(typeof(Hud)),
+                        Root(typeof(HolidayMapManager)),
+                        Root(typeof(CameraMover), typeof(Camera))),
+                    new SceneContent("Game",
+                        Root(typeof(Board), typeof(Timer)),
+                        Root(typeof(SceneGuiGame), typeof(ScreenOrientationPanel)),
+                        Root(typeof(GameController)),
+                        Root(typeof(EffectsCreator)),
+                        Root(typeof(BoardPhysicsEffects)),
+                        Root(typeof(Tutorial)),
+                        Root(typeof(PathwaysHelperInitiator)),
+                        Root(typeof(EffectsPool))),
                 };
             }
         }
@@ -36,6 +71,19 @@ namespace Host
         private static Type[] Root(params Type[] components)
         {
             return components;
+        }
+    }
+
+    // The loading screen's artwork sets as the scene sets them (SceneLoader.itemsSets; ShowThroughAlpha shows one of
+    // them on every load): one set, its (blank) art object under the loading screen.
+    public class LoadingScreenSets : MonoBehaviour
+    {
+        private void Awake()
+        {
+            var art = new GameObject("ItemsSet");
+            art.transform.SetParent(transform);
+            typeof(SceneLoader).GetField("itemsSets", BindingFlags.Instance | BindingFlags.NonPublic)
+                .SetValue(GetComponent<SceneLoader>(), new List<SceneLoader.ItemsSet> { new SceneLoader.ItemsSet { name = "default", go = art } });
         }
     }
 }

@@ -27,6 +27,12 @@ public class MobileBilling : SSingleton<MobileBilling>
 		EventsSubscription();
 	}
 
+	protected override void OnDestroy()
+	{
+		base.OnDestroy();
+		UM_InAppPurchaseManager.OnPurchaseFlowFinishedAction -= OnPurchaseFlowFinishedAction;
+	}
+
 	public void StartBillingManager()
 	{
 		Initialize();

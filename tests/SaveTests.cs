@@ -1,25 +1,129 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using Xunit;
 
 namespace Game.Tests
 {
+    // Issue 6: progress, lives, gold and boosters persist. The play happens in this process; the
+    // second start is a fresh run of the host with the same save folder, and the save is read
+    // back by the game's own reader of that folder (a new PersistentDataSaver).
     public class SaveTests : GameTest
     {
-        [Fact]
-        public void SavedValuesComeBackFromTheFileOnTheNextStart()
+
+        // A started game with an empty save (the process-wide SaveManager may hold an earlier
+        // test's data), as a new player.
+        private void StartNewPlayer()
         {
-            var saver = new PersistentDataSaver();
-            saver.SaveInt("EnergyKey", 3);
-            saver.SaveFloat("Volume", 0.5f);
-            saver.SaveBool("IsStartDialogShown", true);
+            GameServer.Server.Reset();
+            Game.Start();
+            SaveManager.DeleteAll();
+            PlayerProfile.Init();
+        }
 
-            var next = new PersistentDataSaver();
+        // A second start: the host as its own process, same save folder, the given commands.
+        private string StartAgain(params string[] commands)
+        {
+            var info = new ProcessStartInfo("dotnet", "\"" + typeof(Host.Game).Assembly.Location + "\"")
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                UseShellExecute = false
+            };
+            info.Environment["GAME_PERSISTENT_DATA_PATH"] = DataPath;
+            using (var host = Process.Start(info))
+            {
+                foreach (var command in commands)
+                {
+                    host.StandardInput.WriteLine(command);
+                }
+                host.StandardInput.WriteLine("quit");
+                string output = host.StandardOutput.ReadToEnd();
+                Assert.True(host.WaitForExit(120000));
+                return output;
+            }
+        }
 
-            Assert.Equal(3, next.GetInt("EnergyKey"));
-            Assert.Equal(0.5f, next.GetFloat("Volume"));
-            Assert.True(next.GetBool("IsStartDialogShown"));
-            Assert.Contains("\"EnergyKey\":3", File.ReadAllText(Path.Combine(DataPath, "PersistentData")));
+        private static LevelStats SavedLevel(PersistentDataSaver save, int level)
+        {
+            return DataEditor.Deserialize<LevelStats>(save.GetString("LevelStatsKey" + level));
+        }
+
+        [Fact]
+        public void AWonLevelOpensTheNextAndStaysDoneWithScoreAndStarsAfterASecondStart()
+        {
+            StartNewPlayer();
+            Assert.Equal(LevelState.Opened, PlayerProfile.GetLevelState(0));
+            Assert.Equal(LevelState.Closed, PlayerProfile.GetLevelState(1));
+
+            PlayerProfile.SetCurrentLevel(0);
+            PlayerProfile.DecreaseEnergy();
+            PlayerProfile.CompleteLevel(1200, 2);
+            Assert.Equal(LevelState.Opened, PlayerProfile.GetLevelState(1));
+            StartAgain("wait 5");
+
+            var save = new PersistentDataSaver();
+            var won = SavedLevel(save, 0);
+            Assert.Equal(LevelState.Done, won.State);
+            Assert.Equal(1200, won.Score);
+            Assert.Equal(2, won.Stars);
+            Assert.False(save.HasKey("LevelStatsKey2"));
+            Assert.Equal(4, save.GetInt("EnergyKey"));
+        }
+
+        [Fact]
+        public void ReplayingALevelKeepsTheBestScoreAndStars()
+        {
+            StartNewPlayer();
+            PlayerProfile.CompleteLevel(0, 1000, 3);
+            PlayerProfile.CompleteLevel(0, 2000, 1);
+
+            var won = SavedLevel(new PersistentDataSaver(), 0);
+            Assert.Equal(2000, won.Score);
+            Assert.Equal(3, won.Stars);
+        }
+
+        [Fact]
+        public void EveryLevelBeforeTheHighestDoneCountsAsDone()
+        {
+            StartNewPlayer();
+            SaveManager.SaveLevelProgress(3, new LevelStats { State = LevelState.Done, Score = 10, Stars = 1 });
+            PlayerProfile.Init();
+
+            Assert.Equal(LevelState.Done, PlayerProfile.GetLevelState(2));
+            Assert.Equal(4, PlayerProfile.GetOpenedLevelNum());
+            Assert.Equal(LevelState.Closed, PlayerProfile.GetLevelState(5));
+        }
+
+        [Fact]
+        public void GoldAndBoostersSpentAreKeptAfterASecondStart()
+        {
+            StartNewPlayer();
+            PlayerProfile.IncreaseGold(30, false);
+            PlayerProfile.IncreaseGold(100, true);
+            int purchasedSpent, givenSpent;
+            PlayerProfile.DecreaseGold(50, out purchasedSpent, out givenSpent);
+            PlayerProfile.ChangeBoostersAmount(BoosterType.LollipopBoost, -1);
+            StartAgain("wait 5");
+
+            var save = new PersistentDataSaver();
+            Assert.Equal(80, save.GetInt("PurchasedGoldKey") + save.GetInt("GoldKey"));
+            Assert.Equal(2, save.GetInt("BoosterAmountKey" + BoosterType.LollipopBoost));
+        }
+
+        [Fact]
+        public void LivesComeBackOnePerRegenerationTimeAcrossARestart()
+        {
+            StartNewPlayer();
+            PlayerProfile.DecreaseEnergy(3);
+            // 65 minutes gone at 30 minutes a life: two lives back, 5 minutes carried over.
+            SaveManager.SaveEnergyLastTime(DateTime.UtcNow.AddMinutes(-65));
+            string output = StartAgain("wait 5");
+
+            var save = new PersistentDataSaver();
+            Assert.Equal(4, save.GetInt("EnergyKey"));
+            Assert.InRange((DateTime.UtcNow - DateTime.Parse(save.GetString("LastTimeKey"))).TotalMinutes, 4.5, 7);
+            Assert.Contains("Update lives by time", output);
         }
 
         [Fact]

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Assets.Scripts.Platform;
 using LitJson;
@@ -54,6 +56,188 @@ namespace Game.Tests
 
             Assert.Contains(Enumerable.Range(0, english.Count), i => (string)english[i]["Key"] == "main_screen.button_connect");
             Assert.True(PlatformSpecificFactory.GetLocalizationsProvider().IsReady);
+        }
+
+        // Job 1: the start goes through Entrypoint and the loading screen to the welcome screen on its own.
+        [Fact]
+        public void StartReachesTheWelcomeScreen()
+        {
+            Game.Start();
+
+            Assert.Contains("WelcomeScene", Engine.LoadedScenes);
+            Assert.Contains("SceneLoader", Engine.LoadedScenes);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<SceneGuiWelcom>());
+            Assert.Contains("Profile ready: ", Log.ToString());
+        }
+
+        // Job 1: the first Play opens the guest window, whose Play starts the game: a new player's first level, else the map.
+        [Fact]
+        public void PlayGoesThroughTheGuestWindowOnceAndStartsWhereTheProgressSays()
+        {
+            Game.Start();
+            // SaveManager keeps its data for the whole process, so an earlier test may have shown the guest window or won a level.
+            bool guestWindowShown = SaveManager.GetGuestWindowWasOpened();
+            bool newPlayer = PlayerProfile.IsNewPlayer();
+
+            Game.Command("call SceneGuiWelcom.OnPlayClick");
+            if (!guestWindowShown)
+            {
+                Assert.Equal(PopupType.GuestWindow, WindowController.CurrentWindowType);
+                Game.Command("call GuestWindow.OnPlayClick");
+            }
+            Game.Command("wait 5");
+
+            Assert.Contains(newPlayer ? "Game" : "AdventureScene", Engine.LoadedScenes);
+            Assert.True(SaveManager.GetGuestWindowWasOpened());
+        }
+
+        // Job 1: a player with progress (the backend knows a won level) goes to the map.
+        [Fact]
+        public void PlayerWithProgressGoesToTheMap()
+        {
+            string data = Path.Combine(DataPath, "server.json");
+            Directory.CreateDirectory(DataPath);
+            File.WriteAllText(data, "{\"/api/UserProgress/GetBestResults\":[{\"Level\":1,\"Score\":900,\"Stars\":2}]}");
+            Environment.SetEnvironmentVariable("GAME_SERVER_DATA", data);
+            GameServer.Server.Reset();
+            try
+            {
+                Game.Start();
+                Game.Command("call SceneGuiWelcom.OnPlayClick");
+                Game.Command("call GuestWindow.OnPlayClick");
+                Game.Command("wait 5");
+
+                Assert.False(PlayerProfile.IsNewPlayer());
+                Assert.Contains("AdventureScene", Engine.LoadedScenes);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("GAME_SERVER_DATA", null);
+                GameServer.Server.Reset();
+            }
+        }
+
+        // Job 2: the server stand-in names no newer client, so the check lets play go on.
+        [Fact]
+        public void VersionCheckAgainstTheServerLetsPlayGoOn()
+        {
+            Game.Start();
+
+            Assert.Contains("Required version : ", Log.ToString());
+            Assert.DoesNotContain("Show update client window", Log.ToString());
+            Assert.NotEqual(PopupType.UpdateClientWindow, WindowController.CurrentWindowType);
+        }
+
+        // Job 2: a required version above this client's (0.1.75) opens the update window with no way past it.
+        [Fact]
+        public void RequiredNewerVersionOpensTheUpdateWindow()
+        {
+            string data = Path.Combine(DataPath, "server.json");
+            Directory.CreateDirectory(DataPath);
+            File.WriteAllText(data, "{\"/api/ClientVersion/GetRequiredAndroid\":\"0.1.80\"}");
+            Environment.SetEnvironmentVariable("GAME_SERVER_DATA", data);
+            GameServer.Server.Reset();
+            try
+            {
+                Game.Start();
+                Game.Command("wait 2");
+
+                Assert.Contains("Show update client window : has required updates - True", Log.ToString());
+                Assert.Equal(PopupType.UpdateClientWindow, WindowController.CurrentWindowType);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("GAME_SERVER_DATA", null);
+                GameServer.Server.Reset();
+            }
+        }
+
+        // Rule: a version part that is not a number counts as 0, and a longer client version with equal parts is actual.
+        [Fact]
+        public void VersionComparisonGoesPartByPart()
+        {
+            Assert.True(CurrentVersion.IsActual("0.1.75"));
+            Assert.True(CurrentVersion.IsActual("0.1"));
+            Assert.False(CurrentVersion.IsActual("0.1.76"));
+            Assert.False(CurrentVersion.IsActual("0.2.x"));
+            Assert.True(CurrentVersion.IsActual("0.0.99"));
+        }
+
+        // Error path: with the backend out of reach the login fails and the game goes on offline.
+        [Fact]
+        public void UnreachableBackendStartsOffline()
+        {
+            string host = GameServer.Server.Host;
+            GameServer.Server.Host = "nowhere.invalid";
+            try
+            {
+                Game.Start();
+
+                Assert.Contains("Login failed so go offline", Log.ToString());
+                Assert.Contains("WelcomeScene", Engine.LoadedScenes);
+            }
+            finally
+            {
+                GameServer.Server.Host = host;
+            }
+        }
+
+        // Backend sync: the player's messages from the backend reach the messenger list and the unseen count.
+        [Fact]
+        public void BackendMessagesReachTheMailList()
+        {
+            string data = Path.Combine(DataPath, "server.json");
+            Directory.CreateDirectory(DataPath);
+            File.WriteAllText(data, "{\"/api/SystemMessage/GetAllMessages\":[{\"Id\":\"m1\",\"Type\":\"ApprovedLiveRequest\",\"SenderId\":\"f1\",\"Comment\":\"\"},{\"Id\":\"m2\",\"Type\":\"ApprovedBlockerHelpRequest\",\"SenderId\":\"f2\",\"Comment\":\"\"}]}");
+            Environment.SetEnvironmentVariable("GAME_SERVER_DATA", data);
+            GameServer.Server.Reset();
+            int unseen = -1;
+            Action<int> counter = n => unseen = n;
+            ProxyOrganism.MailChanged_Event += counter;
+            try
+            {
+                Game.Start();
+                var proxy = SingleScript<ProxyOrganism>.I;
+                Assert.Equal(2, proxy.GetMailList().Count);
+
+                proxy.SeenMessage(proxy.GetMailList()[0]);
+                NSSingleton<BlockerController>.I.ResetKeys();
+
+                Assert.Single(proxy.GetMailList());
+                Assert.Equal(MailType.ApprovedLiveRequest, proxy.GetMailList()[0].MessageType);
+                Assert.Equal(1, unseen); // the login prompt the guest has not seen yet
+            }
+            finally
+            {
+                ProxyOrganism.MailChanged_Event -= counter;
+                Environment.SetEnvironmentVariable("GAME_SERVER_DATA", null);
+                GameServer.Server.Reset();
+            }
+        }
+
+        // Friends already asked for lives are not offered again.
+        [Fact]
+        public void AskedFriendsAreRememberedAndBlockerAsksClearWithTheKeys()
+        {
+            Game.Start();
+
+            RequestController.PostLiveRequests(new List<string> { "f1" });
+            RequestController.PostUnlockRequests(new List<string> { "f2" }, 1);
+            NSSingleton<BlockerController>.I.ResetKeys();
+
+            Assert.Contains("f1", SingleScript<ProxyOrganism>.I.LivesSentFriends);
+            Assert.Empty(SingleScript<ProxyOrganism>.I.BlockerSentFriends);
+        }
+
+        // Platform pick: the Android build pays through store billing and never through DebugPayments.
+        [Fact]
+        public void AndroidBuildPaysThroughTheStoreNotTheDebugPayments()
+        {
+            Game.Start();
+
+            Assert.IsType<MobilePayments>(PlatformSpecificFactory.CreatePaymentSystem());
+            Assert.IsType<GameStarter>(PlatformSpecificFactory.GetGameStarter());
+            Assert.StartsWith("market://details?id=", PlatformSpecificFactory.GetStoreURL());
         }
     }
 }

@@ -463,13 +463,12 @@ namespace Lanmevio.Taldador.Container
 
         public IEnumerable<Position[]> GetAllMoveFigures()
         {
-            // Figures are anchored only at fixed pieces, and only where the piece moved in has the
-            // anchor's colour.
-            foreach (var p in positionList.Where(x => GetWobblyItem(x).CanBeChangedByShuffler == false))
+            // Every placement of every figure that fits the board; fixed pieces inside a figure
+            // keep their colour (BuildTable skips colours that clash with them).
+            foreach (var p in positionList)
             {
-                var itemType = GetWobblyItem(p).ItemType;
                 var rstrategy = strategy.FiguresCanBePut();
-                foreach (var fp in rstrategy.Where(fp => MatchPattern(fp, p) && GetWobblyItem(p + fp.FromPosition).ItemType.Equals(itemType)))
+                foreach (var fp in rstrategy.Where(fp => MatchPattern(fp, p)))
                 {
                     yield return fp.AllPositions.Select(x => x + p).ToArray();
                 }
