@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -10,18 +12,11 @@ namespace Game.Tests
         private readonly List<object> hidden = new List<object>();
         private readonly List<PopupType> lastClosed = new List<PopupType>();
 
-        // The game started, with the windows canvas and the event system a scene holds.
+        // The windows canvas and the event system the loader scene holds (the controller makes itself).
         private WindowController StartWindows()
         {
-            Game.Start();
-            if (!SingleScript<WindowsContainer>.Exists)
-            {
-                new GameObject("WindowsCanvas").AddComponent<WindowsContainer>();
-            }
-            if (!SingleScript<EventSystemController>.Exists)
-            {
-                new GameObject("EventSystem").AddComponent<EventSystemController>();
-            }
+            new GameObject("WindowsCanvas").AddComponent<WindowsContainer>();
+            new GameObject("EventSystem").AddComponent<EventSystemController>();
             WindowController.Opened_Event += opened.Add;
             WindowController.Hide_Event += hidden.Add;
             WindowController.LastWindowInSequenceClose_Event += lastClosed.Add;
@@ -33,7 +28,6 @@ namespace Game.Tests
             WindowController.Opened_Event -= opened.Add;
             WindowController.Hide_Event -= hidden.Add;
             WindowController.LastWindowInSequenceClose_Event -= lastClosed.Add;
-            System.IO.Directory.CreateDirectory("/tmp/windows-land/logs"); System.IO.File.WriteAllText("/tmp/windows-land/logs/" + System.Guid.NewGuid().ToString("N"), Log.ToString());//DBG
             base.Dispose();
         }
 
@@ -67,7 +61,7 @@ namespace Game.Tests
         {
             WindowController windows = StartWindows();
             windows.OpenWindow(PopupType.ApplicationExitWindow);
-            windows.OpenWindowInSequence(PopupType.UpdateClientWindow, PopupType.ApplicationExitWindow);
+            windows.OpenWindowInSequence(PopupType.UpdateClientWindow, PopupType.ApplicationExitWindow, false);
             Engine.Run(1f);
             Assert.Equal(PopupType.UpdateClientWindow, WindowController.CurrentWindowType);
             Assert.Equal(PopupType.ApplicationExitWindow, WindowController.PreviousWindowType);
@@ -78,7 +72,7 @@ namespace Game.Tests
             Assert.Equal(PopupType.ApplicationExitWindow, WindowController.CurrentWindowType);
             Assert.Empty(lastClosed);
 
-            windows.OpenWindowInSequence(PopupType.UpdateClientWindow, PopupType.ApplicationExitWindow);
+            windows.OpenWindowInSequence(PopupType.UpdateClientWindow, PopupType.ApplicationExitWindow, false);
             windows.CloseWindow();
             Engine.Run(2f);
             Assert.Null(windows.FocusWindow);
@@ -92,7 +86,7 @@ namespace Game.Tests
             WindowController windows = StartWindows();
             windows.OpenWindow(PopupType.GuestWindow);
             windows.OpenWindowInSequence(PopupType.ApplicationExitWindow, PopupType.GuestWindow);
-            windows.OpenWindowInSequence(PopupType.UpdateClientWindow, PopupType.ApplicationExitWindow);
+            windows.OpenWindowInSequence(PopupType.UpdateClientWindow, PopupType.ApplicationExitWindow, false);
             bool called = false;
 
             windows.CloseWindowInSequence(2, () => called = true);
@@ -133,48 +127,48 @@ namespace Game.Tests
             Assert.False(windows.SequenceContains(PopupType.GuestWindow));
         }
 
-        [Fact]
-        public void EscapeOnTheWelcomeScreenAsksToLeaveAndPlayKeepsPlaying()
+        // The welcome screen of a fresh start of the host (its own process: the game's statics are
+        // those of one run), the player's commands, and what the host printed.
+        private string PlayFromWelcomeScreen(params string[] commands)
         {
-            Game.Start();
-            Assert.True(Engine.RunUntil(() => SingleScript<SceneGuiWelcom>.Exists && !WindowController.I.IsActiveUI, 30f));
-
-            Game.Command("key escape");
-
-            Assert.Equal(PopupType.ApplicationExitWindow, WindowController.CurrentWindowType);
-            Assert.IsType<ApplicationExitWindow>(WindowController.I.FocusWindow);
-
-            Game.Command("call ApplicationExitWindow.OnPlayClick");
-
-            Assert.Equal(PopupType.None, WindowController.CurrentWindowType);
-            Assert.False(WindowController.I.IsActiveUI);
-            Assert.False(Engine.QuitRequested);
-            Assert.Contains("WelcomeScene", Engine.LoadedScenes);
+            var info = new ProcessStartInfo("dotnet", "\"" + typeof(Host.Game).Assembly.Location + "\"")
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                UseShellExecute = false
+            };
+            info.Environment["GAME_PERSISTENT_DATA_PATH"] = DataPath;
+            using (var host = Process.Start(info))
+            {
+                host.StandardInput.WriteLine(string.Join("\n", commands));
+                host.StandardInput.Close();
+                string output = host.StandardOutput.ReadToEnd();
+                Assert.True(host.WaitForExit(120000));
+                return output;
+            }
         }
 
         [Fact]
-        public void EscapeWhileTheExitWindowIsOpenClosesItInsteadOfStackingAnother()
+        public void EscapeOnTheWelcomeScreenAsksToLeaveAndPlayOrASecondEscapeKeepsPlaying()
         {
-            Game.Start();
-            Assert.True(Engine.RunUntil(() => SingleScript<SceneGuiWelcom>.Exists && !WindowController.I.IsActiveUI, 30f));
-            Game.Command("key escape");
-            BaseWindow window = WindowController.I.FocusWindow;
+            string output = PlayFromWelcomeScreen("show", "key escape", "show", "call ApplicationExitWindow.OnPlayClick", "show",
+                "key escape", "show", "key escape", "show");
 
-            Game.Command("key escape");
-
-            Assert.False(window.gameObject.activeSelf);
-            Assert.Equal(PopupType.None, WindowController.CurrentWindowType);
+            string[] shows = output.Split("> show").Skip(1).ToArray();
+            Assert.Contains("scenes: SceneLoader, WelcomeScene\nwindow: None\n", shows[0]);
+            Assert.Contains("window: ApplicationExitWindow\n", shows[1]);
+            Assert.Contains("scenes: SceneLoader, WelcomeScene\nwindow: None\n", shows[2]);
+            Assert.Contains("window: ApplicationExitWindow\n", shows[3]);
+            Assert.Contains("window: None\n", shows[4]);
         }
 
         [Fact]
         public void QuitOnTheExitWindowQuitsTheGame()
         {
-            Game.Start();
-            Assert.True(Engine.RunUntil(() => SingleScript<SceneGuiWelcom>.Exists && !WindowController.I.IsActiveUI, 30f));
-            Game.Command("key escape");
+            string output = PlayFromWelcomeScreen("key escape", "call ApplicationExitWindow.OnQuitClick", "show");
 
-            Assert.False(Game.Command("call ApplicationExitWindow.OnQuitClick"));
-            Assert.True(Engine.QuitRequested);
+            Assert.Contains("> call ApplicationExitWindow.OnQuitClick\nApplication.Quit\n", output);
+            Assert.DoesNotContain("> show", output);
         }
     }
 }

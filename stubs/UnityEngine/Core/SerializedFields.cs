@@ -104,7 +104,12 @@ namespace UnityEngine
             }
             if (type.IsClass && (typeof(IList).IsAssignableFrom(type) || typeof(IDictionary).IsAssignableFrom(type)))
             {
-                return value ?? (type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null ? null : Activator.CreateInstance(type));
+                value = value ?? (type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null ? null : Activator.CreateInstance(type));
+                if (value is IDictionary dictionary && dictionary.Count == 0 && context.Placeholders)
+                {
+                    FillByEnumKeys(dictionary, fieldName, owner, context, depth);
+                }
+                return value;
             }
             if (type.IsClass && type.IsSerializable && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null && type.Assembly != typeof(object).Assembly)
             {
@@ -119,6 +124,31 @@ namespace UnityEngine
                 return value;
             }
             return value;
+        }
+
+        // A scene's dictionary keyed by an enum (a sprite or prefab per kind) holds an entry for each kind.
+        private static void FillByEnumKeys(IDictionary dictionary, string fieldName, GameObject owner, Context context, int depth)
+        {
+            Type[] args = null;
+            for (Type t = dictionary.GetType(); t != null && args == null; t = t.BaseType)
+            {
+                if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(Dictionary<,>))
+                {
+                    args = t.GetGenericArguments();
+                }
+            }
+            if (args == null || !args[0].IsEnum || depth >= MaxDepth)
+            {
+                return;
+            }
+            foreach (object key in Enum.GetValues(args[0]))
+            {
+                object entry = DefaultFor(args[1], fieldName + "_" + key, null, owner, context, depth + 1);
+                if (entry != null && !dictionary.Contains(key))
+                {
+                    dictionary[key] = entry;
+                }
+            }
         }
 
         private static object Placeholder(Type type, string fieldName, GameObject owner, Context context, int depth)
