@@ -1,6 +1,9 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text;
+using LitJson;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -10,7 +13,6 @@ namespace Game.Tests
     // back by the game's own reader of that folder (a new PersistentDataSaver).
     public class SaveTests : GameTest
     {
-
         // A started game with an empty save (the process-wide SaveManager may hold an earlier
         // test's data), as a new player.
         private void StartNewPlayer()
@@ -124,6 +126,27 @@ namespace Game.Tests
             Assert.Equal(4, save.GetInt("EnergyKey"));
             Assert.InRange((DateTime.UtcNow - DateTime.Parse(save.GetString("LastTimeKey"))).TotalMinutes, 4.5, 7);
             Assert.Contains("Update lives by time", output);
+        }
+
+        // Sync: the more lives and the earlier issue date win, and the server is told the merged lives.
+        [Fact]
+        public void ASyncKeepsTheMoreLivesAndTheEarlierIssueDateAndPostsThemBack()
+        {
+            StartNewPlayer();
+            PlayerProfile.DecreaseEnergy(2);
+            Engine.Run(1f);
+            string link = PlatformSpecificFactory.CreateConfig().GetBackendLink() + "/api/UserResource/";
+            string issued = DateTime.UtcNow.AddMinutes(-10).ToString("s");
+            new WWW(link + "SaveLives", Encoding.UTF8.GetBytes("{\"Lives\":1,\"LivesIssueDate\":\"" + issued + "\"}"), null);
+
+            BackendInteractor.TrySyncWithBackend(result => { }, new DataMerger(DataMergeType.Merge));
+            Engine.Run(5f);
+
+            JsonData lives = JsonMapper.ToObject(new WWW(link + "GetUserResource").text)["LiveInfo"];
+            Assert.Equal(3, PlayerProfile.Energy);
+            Assert.Equal(issued, new PersistentDataSaver().GetString("LastTimeKey"));
+            Assert.Equal(3, (int)lives["Lives"]);
+            Assert.Equal(issued, (string)lives["LivesIssueDate"]);
         }
 
         [Fact]
