@@ -1104,7 +1104,7 @@ public static class SaveManager
         }
 
         if (syncRequired)
-            RequestController.PostEnergyInfo(remoteEnergy, DateTime.Parse(remoteDateRAW));
+            RequestController.PostEnergyInfo(mergedEnergy, DateTime.Parse(mergedDateRAW));
     }
 
     private static string compareLivesIssueDate(string localLivesIssueDate, string remoteLivesIssueDate)

@@ -8,11 +8,19 @@ namespace UnityEngine
     // What one scene of the build holds: its root objects, each given by the component types it carries.
     public sealed class SceneContent
     {
-        public SceneContent(string name, params Type[][] roots)
+        public SceneContent(string name, params Type[][] roots) : this(name, null, roots)
+        {
+        }
+
+        // settings: what the scene sets on its objects beyond Unity's defaults, applied before they wake.
+        public SceneContent(string name, Action<GameObject[]> settings, params Type[][] roots)
         {
             Name = name;
+            Settings = settings;
             Roots = roots;
         }
+
+        public Action<GameObject[]> Settings { get; }
 
         public string Name { get; }
 

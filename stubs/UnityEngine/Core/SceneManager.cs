@@ -295,6 +295,10 @@ namespace UnityEngine
                     roots.Add(go);
                 }
                 SerializedFields.FillScene(roots);
+                if (content.Settings != null)
+                {
+                    content.Settings(roots.ToArray());
+                }
             }
             finally
             {

@@ -1,3 +1,5 @@
+// The game's text interface. The game carried its own copy of TextMesh Pro (src/TMPro), whose text component
+// implements it; it stands here beside the TMPro stand-in so that TMP_Text can implement it.
 using TMPro;
 
 /// <summary>
