@@ -12,13 +12,9 @@ public class HolidayController : SSingleton<HolidayController>
 
 	void Awake()
 	{
-		// If nothing is saved, Awake returns before requesting the server, so currentHoliday stays
-		// null.
 		var json = SaveManager.GetCurrentHoliday();
-		if (string.IsNullOrEmpty(json)) 
-			return;
-
-		currentHoliday = JsonMapper.ToObject<HolidayModel>(json);
+		if (!string.IsNullOrEmpty(json)) 
+			currentHoliday = JsonMapper.ToObject<HolidayModel>(json);
 		// The cached holiday is usable right away; the server copy replaces it when it arrives.
 		RequestController.LoadHoliday(UpdateCurrentHoliday);
 	}

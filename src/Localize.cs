@@ -50,9 +50,12 @@ public class Localize : MonoBehaviour
         return this;
     }
 
+    /// <summary>
+    /// The key is what the text holds now: callers write the key into the text first.
+    /// </summary>
     public void ResetLocalizationText()
     {
-        DoLocalize();
+        ResetLocalizationText(text.text);
     }
 
     public void ResetLocalizationText(string newKey)

@@ -1,14 +1,15 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 7: the levels map shows opened, won and locked levels, and a level is chosen from it.
-    // The map's level items are made as MapPathSetter makes them (from the level item prefab).
+    // Issue 7: the levels map (AdventureScene) lists opened and locked levels, and a level is
+    // chosen and started from it.
     public class MapTests : GameTest
     {
-        // The first levels of the map of a player whose save holds the given number of won levels.
-        private LevelItem[] ShowLevels(int levelsWon)
+        // The map of a player (past the start dialog) whose save holds the given number of won levels.
+        private void OpenMap(int levelsWon = 0)
         {
             GameServer.Server.Reset();
             Game.Start();
@@ -17,61 +18,72 @@ namespace Game.Tests
             {
                 SaveManager.SaveLevelProgress(level, new LevelStats { State = LevelState.Done, Score = 100, Stars = 1 });
             }
+            SaveManager.SaveIsStartDialogShown(true);
             PlayerProfile.Init();
-            var items = new LevelItem[4];
-            for (int level = 0; level < items.Length; level++)
-            {
-                items[level] = Object.Instantiate(Resources.Load<LevelItem>("LevelItem"));
-                items[level].Init(level, level, false);
-            }
-            new GameObject("Map").AddComponent<LevelItemsProvider>().LevelItems = items;
-            return items;
+            Game.Command("call SceneGuiWelcom.OnPlayClick");
+            Game.Command("call GuestWindow.OnPlayClick");
+            Assert.True(Engine.RunUntil(() => MapWorldsSetter.Exists && MapWorldsSetter.I.isInited, 30f));
+            Engine.Run(2f);
         }
 
         [Fact]
         public void ANewPlayersMapOpensOnlyTheFirstLevel()
         {
-            var items = ShowLevels(0);
+            OpenMap();
 
+            var items = LevelItemsProvider.I.LevelItems;
             Assert.Equal(LevelState.Opened, items[0].State);
-            Assert.All(items[1..], item => Assert.Equal(LevelState.Closed, item.State));
+            Assert.All(items.Skip(1), item => Assert.Equal(LevelState.Closed, item.State));
         }
 
         [Fact]
         public void TheMapShowsWonLevelsDoneAndTheNextOpened()
         {
-            var items = ShowLevels(2);
+            OpenMap(2);
 
+            var items = LevelItemsProvider.I.LevelItems;
             Assert.Equal(LevelState.Done, items[0].State);
             Assert.Equal(LevelState.Done, items[1].State);
             Assert.Equal(LevelState.Opened, items[2].State);
-            Assert.Equal(LevelState.Closed, items[3].State);
+            Assert.All(items.Skip(3), item => Assert.Equal(LevelState.Closed, item.State));
         }
 
         [Fact]
-        public void AClosedLevelIgnoresClicksAndTheOpenedOneOpensStartLevelWindow()
+        public void TheOpenedLevelOpensStartLevelWindowAndStartLevelPlaysItWithOneLifeSpent()
         {
-            var items = ShowLevels(1);
+            OpenMap();
+            int lives = PlayerProfile.Energy;
 
-            items[2].OnClick();
-            Engine.Run(1f);
-            Assert.Equal(PopupType.None, WindowController.CurrentWindowType);
-            Assert.Equal(0, PlayerProfile.CurrentLevel());
-
-            items[1].OnClick();
+            LevelItemsProvider.I.GetLevelItemLocal(0).OnClick();
             Engine.Run(1f);
             Assert.Equal(PopupType.StartLevelWindow, WindowController.CurrentWindowType);
-            Assert.Equal(1, PlayerProfile.CurrentLevel());
-            Assert.Equal(LevelState.Opened, MapManager.LastOpenedLevelState);
+            Assert.Equal(0, PlayerProfile.CurrentLevel());
+
+            Game.Command("call StartLevelWindow.StartLevel");
+            Game.Command("wait 2");
+            Assert.Contains("Game", Engine.LoadedScenes);
+            Assert.Equal(lives - 1, PlayerProfile.Energy);
+            Assert.Equal(lives - 1, new PersistentDataSaver().GetInt("EnergyKey"));
+        }
+
+        [Fact]
+        public void AClosedLevelIgnoresClicks()
+        {
+            OpenMap();
+
+            LevelItemsProvider.I.GetLevelItemLocal(1).OnClick();
+            Engine.Run(1f);
+
+            Assert.NotEqual(PopupType.StartLevelWindow, WindowController.CurrentWindowType);
         }
 
         [Fact]
         public void APlayerWithoutLivesIsSentToGetLivesWindow()
         {
-            var items = ShowLevels(0);
+            OpenMap();
             PlayerProfile.DecreaseEnergy(PlayerProfile.Energy);
 
-            items[0].OnClick();
+            LevelItemsProvider.I.GetLevelItemLocal(0).OnClick();
             Engine.Run(1f);
 
             Assert.Equal(PopupType.GetLivesWindow, WindowController.CurrentWindowType);

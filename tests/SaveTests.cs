@@ -149,6 +149,26 @@ namespace Game.Tests
             Assert.Equal(issued, (string)lives["LivesIssueDate"]);
         }
 
+        // Sync: a level won only on the server is taken; a better local result is kept and sent to the server.
+        [Fact]
+        public void ASyncTakesLevelsWonElsewhereAndKeepsTheBetterLocalResult()
+        {
+            StartNewPlayer();
+            PlayerProfile.CompleteLevel(0, 2000, 3);
+            string link = PlatformSpecificFactory.CreateConfig().GetBackendLink() + "/api/UserProgress/";
+            // The server stand-in answers a path with what was last posted to it.
+            new WWW(link + "GetBestResults", Encoding.UTF8.GetBytes("[{\"Level\":0,\"Score\":900,\"Stars\":2},{\"Level\":1,\"Score\":500,\"Stars\":1}]"), null);
+
+            BackendInteractor.TrySyncWithBackend(result => { }, new DataMerger(DataMergeType.Merge));
+            Engine.Run(5f);
+
+            Assert.Equal(2000, PlayerProfile.GetLevelScore(0));
+            Assert.Equal(LevelState.Done, PlayerProfile.GetLevelState(1));
+            Assert.Equal(500, SavedLevel(new PersistentDataSaver(), 1).Score);
+            Assert.Equal(LevelState.Opened, PlayerProfile.GetLevelState(2));
+            Assert.Contains("\"Score\":2000", new WWW(link + "SaveProgressMerge").text);
+        }
+
         [Fact]
         public void FirstStartCopiesTheDefaultSaveAndDeleteIsKept()
         {

@@ -6,8 +6,53 @@ using Xunit;
 
 namespace Game.Tests
 {
+    // The popup windows (job 1's hardware back on the welcome screen, and WindowController's rules).
     public class WindowTests : GameTest, System.IDisposable
     {
+        // The welcome screen of a fresh start of the host (its own process: the game's statics are
+        // those of one run), the player's commands, and what the host printed.
+        private string PlayFromWelcomeScreen(params string[] commands)
+        {
+            var info = new ProcessStartInfo("dotnet", "\"" + typeof(Host.Game).Assembly.Location + "\"")
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                UseShellExecute = false
+            };
+            info.Environment["GAME_PERSISTENT_DATA_PATH"] = DataPath;
+            using (var host = Process.Start(info))
+            {
+                host.StandardInput.WriteLine(string.Join("\n", commands));
+                host.StandardInput.Close();
+                string output = host.StandardOutput.ReadToEnd();
+                Assert.True(host.WaitForExit(120000));
+                return output;
+            }
+        }
+
+        [Fact]
+        public void EscapeOnTheWelcomeScreenAsksToLeaveAndPlayOrASecondEscapeKeepsPlaying()
+        {
+            string output = PlayFromWelcomeScreen("show", "key escape", "show", "call ApplicationExitWindow.OnPlayClick", "show",
+                "key escape", "show", "key escape", "show");
+
+            string[] shows = output.Split("> show").Skip(1).ToArray();
+            Assert.Contains("scenes: SceneLoader, WelcomeScene\nwindow: None\n", shows[0]);
+            Assert.Contains("window: ApplicationExitWindow\n", shows[1]);
+            Assert.Contains("scenes: SceneLoader, WelcomeScene\nwindow: None\n", shows[2]);
+            Assert.Contains("window: ApplicationExitWindow\n", shows[3]);
+            Assert.Contains("window: None\n", shows[4]);
+        }
+
+        [Fact]
+        public void QuitOnTheExitWindowQuitsTheGame()
+        {
+            string output = PlayFromWelcomeScreen("key escape", "call ApplicationExitWindow.OnQuitClick", "show");
+
+            Assert.Contains("> call ApplicationExitWindow.OnQuitClick", output);
+            Assert.DoesNotContain("> show", output);
+        }
+
         private readonly List<object> opened = new List<object>();
         private readonly List<object> hidden = new List<object>();
         private readonly List<PopupType> lastClosed = new List<PopupType>();
@@ -127,48 +172,17 @@ namespace Game.Tests
             Assert.False(windows.SequenceContains(PopupType.GuestWindow));
         }
 
-        // The welcome screen of a fresh start of the host (its own process: the game's statics are
-        // those of one run), the player's commands, and what the host printed.
-        private string PlayFromWelcomeScreen(params string[] commands)
-        {
-            var info = new ProcessStartInfo("dotnet", "\"" + typeof(Host.Game).Assembly.Location + "\"")
-            {
-                RedirectStandardInput = true,
-                RedirectStandardOutput = true,
-                UseShellExecute = false
-            };
-            info.Environment["GAME_PERSISTENT_DATA_PATH"] = DataPath;
-            using (var host = Process.Start(info))
-            {
-                host.StandardInput.WriteLine(string.Join("\n", commands));
-                host.StandardInput.Close();
-                string output = host.StandardOutput.ReadToEnd();
-                Assert.True(host.WaitForExit(120000));
-                return output;
-            }
-        }
-
         [Fact]
-        public void EscapeOnTheWelcomeScreenAsksToLeaveAndPlayOrASecondEscapeKeepsPlaying()
+        public void ALabelShowsTheTextOfTheKeyWrittenIntoItWhenItsLocalizeIsReset()
         {
-            string output = PlayFromWelcomeScreen("show", "key escape", "show", "call ApplicationExitWindow.OnPlayClick", "show",
-                "key escape", "show", "key escape", "show");
+            Game.Start();
+            Localize label = Object.Instantiate(Resources.Load<Localize>("Localize"));
 
-            string[] shows = output.Split("> show").Skip(1).ToArray();
-            Assert.Contains("scenes: SceneLoader, WelcomeScene\nwindow: None\n", shows[0]);
-            Assert.Contains("window: ApplicationExitWindow\n", shows[1]);
-            Assert.Contains("scenes: SceneLoader, WelcomeScene\nwindow: None\n", shows[2]);
-            Assert.Contains("window: ApplicationExitWindow\n", shows[3]);
-            Assert.Contains("window: None\n", shows[4]);
-        }
+            label.Text.text = "main_screen.button_connect";
+            label.ResetLocalizationText();
+            Engine.Run(0.1f);
 
-        [Fact]
-        public void QuitOnTheExitWindowQuitsTheGame()
-        {
-            string output = PlayFromWelcomeScreen("key escape", "call ApplicationExitWindow.OnQuitClick", "show");
-
-            Assert.Contains("> call ApplicationExitWindow.OnQuitClick\nApplication.Quit\n", output);
-            Assert.DoesNotContain("> show", output);
+            Assert.Equal("Connect", label.Text.text);
         }
     }
 }

@@ -135,7 +135,7 @@ namespace GameServer
             {
                 return "[]";
             }
-            if (path.EndsWith("/Settings/Get") || path.EndsWith("/Holiday/Get"))
+            if (path.EndsWith("/Settings/Get"))
             {
                 return "{}";
             }

@@ -86,12 +86,13 @@ namespace UnityEngine
             }
             if (type == typeof(Object))
             {
-                Type behaviour = BehaviourNamed(name);
-                return behaviour == null ? null : Prefab(name, behaviour);
+                // Nothing under a data folder; elsewhere a prefab.
+                string folder = Path.GetDirectoryName(path);
+                return !string.IsNullOrEmpty(folder) && Directory.Exists(Path.Combine(Root, folder)) ? null : Prefab(path, BehaviourNamed(name));
             }
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
-                GameObject prefab = Prefab(name, type == typeof(GameObject) ? BehaviourNamed(name) : type);
+                GameObject prefab = Prefab(path, type == typeof(GameObject) ? BehaviourNamed(name) : type);
                 return type == typeof(GameObject) ? (Object)prefab : prefab.GetComponent(type);
             }
             return BlankAsset(type, name);
@@ -109,14 +110,21 @@ namespace UnityEngine
             return asset;
         }
 
-        // A prefab stands here as a blank object named after it, carrying the game's script of that name.
-        private static GameObject Prefab(string name, Type component)
+        // A prefab stands here as a blank object named after it, carrying the game's script of that name; what the
+        // prefab sets on that script comes from <path>.prefab.json where the game needs it (parts named there are
+        // child objects of the prefab).
+        private static GameObject Prefab(string path, Type component)
         {
-            var prefab = new GameObject(name, true);
+            var prefab = new GameObject(LastPart(path), true);
             Transform.ReplaceWithRect(prefab);
             if (component != null && !component.IsAbstract)
             {
-                prefab.AddComponent(component);
+                Component script = prefab.AddComponent(component);
+                string json = Path.Combine(Root, path + ".prefab.json");
+                if (File.Exists(json))
+                {
+                    SetFields(script, JsonMapper.ToObject(File.ReadAllText(json)), prefab);
+                }
             }
             SerializedFields.FillPrefab(prefab);
             return prefab;
@@ -145,19 +153,19 @@ namespace UnityEngine
             return so;
         }
 
-        private static void SetFields(object target, JsonData data)
+        private static void SetFields(object target, JsonData data, GameObject prefab = null)
         {
             foreach (FieldInfo f in SerializedFields.Of(target.GetType()))
             {
                 if (data.IsObject && data.ContainsKey(f.Name))
                 {
-                    f.SetValue(target, FromJson(data[f.Name], f.FieldType));
+                    f.SetValue(target, FromJson(data[f.Name], f.FieldType, prefab));
                 }
             }
         }
 
         // A value of a data asset: references to other assets are given as their resource paths.
-        private static object FromJson(JsonData value, Type type)
+        private static object FromJson(JsonData value, Type type, GameObject prefab = null)
         {
             if (value == null)
             {
@@ -182,7 +190,8 @@ namespace UnityEngine
             }
             if (typeof(Object).IsAssignableFrom(type))
             {
-                return Load((string)value, type);
+                bool part = prefab != null && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type));
+                return part ? SerializedFields.Part(type, (string)value, prefab) : Load((string)value, type);
             }
             if (type.IsArray)
             {
@@ -190,7 +199,7 @@ namespace UnityEngine
                 Array array = Array.CreateInstance(element, value.Count);
                 for (int i = 0; i < value.Count; i++)
                 {
-                    array.SetValue(FromJson(value[i], element), i);
+                    array.SetValue(FromJson(value[i], element, prefab), i);
                 }
                 return array;
             }
@@ -201,7 +210,7 @@ namespace UnityEngine
                 foreach (string key in value.Keys)
                 {
                     object k = args[0].IsEnum ? Enum.Parse(args[0], key) : Convert.ChangeType(key, args[0]);
-                    dictionary[k] = FromJson(value[key], args[1]);
+                    dictionary[k] = FromJson(value[key], args[1], prefab);
                 }
                 return result;
             }
@@ -210,11 +219,11 @@ namespace UnityEngine
                 Type element = type.GetGenericArguments()[0];
                 for (int i = 0; i < value.Count; i++)
                 {
-                    list.Add(FromJson(value[i], element));
+                    list.Add(FromJson(value[i], element, prefab));
                 }
                 return result;
             }
-            SetFields(result, value);
+            SetFields(result, value, prefab);
             return result;
         }
 

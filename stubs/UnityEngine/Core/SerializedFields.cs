@@ -191,6 +191,12 @@ namespace UnityEngine
             return Resources.BlankAsset(type, fieldName);
         }
 
+        // A named part of a prefab: a child object carrying the component, filled like the rest.
+        internal static Object Part(Type type, string name, GameObject owner)
+        {
+            return (Object)Placeholder(type, name, owner, new Context(), 0);
+        }
+
         private static Transform Child(string name, GameObject owner)
         {
             var go = new GameObject(name, owner != null && owner.isAsset);

@@ -297,6 +297,11 @@ namespace UnityEngine
                     json.Append(',');
                 }
                 NewLine(json, pretty, depth + 1);
+                // As Unity does, a null object in a list is replaced by the new one it writes (SaveManager.SaveQuests relies on it).
+                if (items[i] == null && element.IsClass && element != typeof(string))
+                {
+                    items[i] = Activator.CreateInstance(element, true);
+                }
                 WriteValue(json, element, items[i], pretty, depth + 1);
             }
             NewLine(json, pretty, depth);

@@ -1,0 +1,85 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+namespace Host
+{
+    // What the "AdventureScene" (the levels map) sets on its objects beyond Unity's defaults (the scene and its prefabs
+    // are not part of the source): the art and children of the prefabs the map makes its level items, world jumpers,
+    // coming-soon sign, portals and star glow from.
+    public static class AdventureScene
+    {
+        // MapPathSetter lays levels out on six path points: each rope art and jumper rope is picked by that index.
+        private const int PathPoints = 6;
+
+        public static void Settings(GameObject[] roots)
+        {
+            var path = Find<MapPathSetter>(roots);
+            LevelItem(Field(path, "levelPrefab") as LevelItem);
+            foreach (var rope in new[] { "AvailRopesRoot", "UnavailRopesRoot" })
+            {
+                Children((Transform)Field(Field(path, "jumperPrefab"), rope), PathPoints);
+            }
+
+            var sign = (GameObject)Field(Find<ComingSoonSetter>(roots), "_comingSoonPrefab");
+            sign.SetActive(false);
+            Set(sign.AddComponent<ComingSoonWidget>(), "_animator", sign.AddComponent<Animator>());
+            sign.SetActive(true);
+            ((GameObject)Field(Find<MapPortalsSetter>(roots), "_portalPrefab")).AddComponent<PortalWidget>();
+            ((GameObject)Field(Find<AdvSceneEffects>(roots), "levelItemStarGlowPrefab")).AddComponent<Animator>();
+        }
+
+        // A level item: a rope for each path point, done or not, and three stars.
+        private static void LevelItem(LevelItem level)
+        {
+            var ropes = Enumerable.Range(0, PathPoints).Select(i => new Sprite()).ToArray();
+            Set(level, "yRopes_sprites", ropes);
+            Set(level, "nRopes_sprites", ropes);
+            Set(level, "yRopes_positions", new Vector3[PathPoints]);
+            Set(level, "nRopes_positions", new Vector3[PathPoints]);
+            Transform[] stars = Children(level.transform, 3);
+            Set(level, "stars", stars.Select(s => s.gameObject.AddComponent<SpriteRenderer>()).ToArray());
+            Set(level, "starsAnimators", stars.Select(s => s.gameObject.AddComponent<Animator>()).ToArray());
+        }
+
+        // Children named "0", "1", ...
+        private static Transform[] Children(Transform parent, int count)
+        {
+            return Enumerable.Range(0, count).Select(i =>
+            {
+                var child = new GameObject(i.ToString()).transform;
+                child.SetParent(parent);
+                return child;
+            }).ToArray();
+        }
+
+        private static T Find<T>(GameObject[] roots) where T : Component
+        {
+            return roots.Select(r => r.GetComponent<T>()).First(c => c != null);
+        }
+
+        private static FieldInfo FieldInfo(object target, string name)
+        {
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                if (f != null)
+                {
+                    return f;
+                }
+            }
+            throw new MissingFieldException(target.GetType().Name, name);
+        }
+
+        private static object Field(object target, string name)
+        {
+            return FieldInfo(target, name).GetValue(target);
+        }
+
+        private static void Set(object target, string name, object value)
+        {
+            FieldInfo(target, name).SetValue(target, value);
+        }
+    }
+}

@@ -1,0 +1,236 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Assets.Scripts.Gameplay;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host
+{
+    // What the "Game" scene sets on its objects beyond Unity's defaults (the scene and its prefabs are not part of the
+    // source): the prefabs the board makes its pieces from, the art they pick by name, the HUD's parts.
+    public static class GameScene
+    {
+        // The in-level boosters (Board.ActivateCurrentBoost): the HUD has a button, a count and a plus for each.
+        private static readonly BoosterType[] boosters = { BoosterType.LollipopBoost, BoosterType.LollipopXBoost };
+
+        // The component each effect's prefab carries where its callers ask for more than a BaseEffect.
+        private static readonly Dictionary<EffectType, Type> effectComponents = new Dictionary<EffectType, Type>
+        {
+            { EffectType.SingleChipExplosion, typeof(ChipsExplosionEffectController) },
+            { EffectType.ScoreLabel, typeof(ScoreLabelEffect) },
+            { EffectType.GoalDone, typeof(GoalDoneEffectController) },
+            { EffectType.Butterfly, typeof(ButterflyEffectController) },
+            { EffectType.Lollipop, typeof(LollipopEffectController) },
+            { EffectType.ItemSelection, typeof(PositionAnchoredEffect) },
+            { EffectType.HighlightBomb, typeof(ItemTypeDependedColorEffectController) },
+            { EffectType.TimerBombExplode, typeof(EffectController) },
+            { EffectType.StarAchieved, typeof(EffectController) },
+            { EffectType.UnivBombBoostEffect, typeof(EffectController) },
+            { EffectType.ButterflyBoostEffect, typeof(ItemTypeDependedSpriteEffectController) },
+            { EffectType.ColorBombBoostEffect, typeof(ItemTypeDependedSpriteEffectController) },
+            { EffectType.TimerBombMatched, typeof(TimerBombMatchedEffectController) },
+            { EffectType.UniversalDependantEffect, typeof(UniversalBombDependant) },
+            { EffectType.ColorBombCapsEffect, typeof(ColorBombCapsEffect) },
+        };
+
+        // The prefabs already given their data (Resources keeps each prefab for the whole run).
+        private static readonly HashSet<UnityEngine.Object> prepared = new HashSet<UnityEngine.Object>();
+
+        public static void Settings(GameObject[] roots)
+        {
+            var board = Find<Board>(roots);
+            // The board camera shows the camera window of 9x9 cells (Board.FieldWidth/FieldHeight) of Item.SIZE.
+            board.BoardCamera.orthographicSize = 10f;
+            board.GameItem = Resources.Load<Item>("GameItem");
+            board.GameCell = Resources.Load<Cell>("GameCell");
+            board.GameGoal = Resources.Load<Goal>("GameGoal");
+            ItemSprites(board.GameItem);
+            CellSprites(board.GameCell);
+
+            Effects((EffectsObject)Field(Find<EffectsPool>(roots), "effectsPool"));
+
+            var gui = Find<SceneGuiGame>(roots);
+            Panel(gui.LandscapePanel);
+            Panel(gui.PortraitPanel);
+            gui.levelNums = new[] { Part<Localize>("LevelNumber", gui.transform) };
+            Set(gui, "_boosterButtons", boosters.Select(type => BoosterButton(type, gui.transform)).ToArray());
+        }
+
+        // Item.GetSpriteName: a colour, a colour and its special kind, a coloured colour bomb, or the kind alone.
+        private static void ItemSprites(Item item)
+        {
+            var visual = (ItemVisual)Field(item, "_itemVisual");
+            visual._sprites.Clear();
+            var names = new List<string> { "Flash", "Bubble", "Rubber" };
+            foreach (ItemType type in Enum.GetValues(typeof(ItemType)))
+            {
+                names.Add(type.ToString());
+                names.Add(type + "Colored");
+                foreach (var special in new[] { "VerticalLine", "HorizontalLine", "Butterfly", "Bomb", "Bottle", "TimerBomb" })
+                {
+                    names.Add(type + special);
+                }
+            }
+            foreach (string name in names)
+            {
+                visual._sprites[name] = Resources.Load<Sprite>(name);
+            }
+        }
+
+        // Cell's sprite arrays are indexed by CellSpritesInfo's spriteInd.
+        private static void CellSprites(Cell cell)
+        {
+            Set(cell, "backSprites", Sprites(CellSpritesInfo.backsInfo));
+            Set(cell, "faceSprites", Sprites(CellSpritesInfo.facesInfo));
+            Set(cell, "bordersSprites", new[] { "OutsideCorner", "InsideCorner", "Straight" }.Select(n => Resources.Load<Sprite>(n)).ToArray());
+        }
+
+        private static Sprite[] Sprites(Dictionary<string, CellSpritesInfo.SpriteInfo> info)
+        {
+            return info.OrderBy(i => i.Value.spriteInd).Select(i => Resources.Load<Sprite>(i.Key)).ToArray();
+        }
+
+        private static void Panel(OrientationPanel panel)
+        {
+            panel.Goals.AddComponent<TextMeshProUGUI>();
+            panel._lines = new[] { Child("Line1", panel.transform), Child("Line2", panel.transform) };
+            panel._stars = Enumerable.Range(1, 3).Select(i => Child("Star" + i, Child("StarRoot" + i, panel.transform).transform).AddComponent<Image>()).ToArray();
+            var goalIcons = panel.GoalsEffectObject.gameObject.AddComponent<SuitableItemActivator>();
+            goalIcons.spriteItems = new EffectSpriteItem();
+            goalIcons.goalSpriteItems = new EffectGoalItem();
+            foreach (GoalInfo.GoalType type in Enum.GetValues(typeof(GoalInfo.GoalType)))
+            {
+                goalIcons.goalSpriteItems[new GoalItem { GoalType = type, ItemType = ItemType.None }] = Child(type.ToString(), panel.GoalsEffectObject);
+            }
+            foreach (BoosterType type in Enum.GetValues(typeof(BoosterType)))
+            {
+                if (!boosters.Contains(type))
+                {
+                    panel.BoosterAmounts.Remove(type);
+                    panel.BoosterPositions.Remove(type);
+                    panel.BoosterPluses.Remove(type);
+                }
+            }
+        }
+
+        // Each effect is a prefab carrying its controller; the item colours index the score label's colours.
+        private static void Effects(EffectsObject pool)
+        {
+            foreach (EffectType type in Enum.GetValues(typeof(EffectType)))
+            {
+                Type component;
+                if (!effectComponents.TryGetValue(type, out component))
+                {
+                    component = typeof(BaseEffect);
+                }
+                var effect = (BaseEffect)Resources.Load("Effects/" + type, component);
+                pool[type] = new EffectPoolObject { name = type.ToString(), EffectTransform = effect.transform };
+                if (!prepared.Add(effect))
+                {
+                    continue;
+                }
+                NoPool(effect);
+                if (effect is ScoreLabelEffect label)
+                {
+                    int colours = Enum.GetValues(typeof(ItemType)).Length - 1;
+                    Set(label, "colors", new VertexGradient[colours]);
+                    Set(label, "outlineColors", new Color32[colours]);
+                }
+                if (type == EffectType.BombExplosion)
+                {
+                    PrefabPart<EffectController>("Effects/BombExplosion/Explosion", effect.transform);
+                }
+                if (type == EffectType.BombFor5Explosion || type == EffectType.BombFor9Explosion)
+                {
+                    // The root plays the blast on its animator; child 0 shows the bomb's colour and reports the end.
+                    effect.animators = new[] { new BaseEffect.AnimatorInfo { animator = effect.gameObject.AddComponent<Animator>(), stateName = "" } };
+                    GameObject bomb = PrefabPart<EffectController>("Effects/" + type + "/Bomb", effect.transform).gameObject;
+                    var sprites = bomb.AddComponent<SuitableItemActivator>();
+                    sprites.spriteItems = new EffectSpriteItem();
+                    sprites.goalSpriteItems = new EffectGoalItem();
+                    foreach (ItemType colour in Enum.GetValues(typeof(ItemType)))
+                    {
+                        sprites.spriteItems[new SpriteItem { ItemType = colour, SpecialItemType = SpecialItemType.Bomb }] = PrefabChild(colour + "Bomb", bomb.transform);
+                    }
+                    bomb.AddComponent<Animator>();
+                }
+            }
+        }
+
+        // The pool sets itself on the copies it makes (EffectsPool.GetInstance); an effect's prefab holds none.
+        private static void NoPool(BaseEffect effect)
+        {
+            UnityEngine.Object.DestroyImmediate(effect.effectsPool.gameObject);
+            effect.effectsPool = null;
+        }
+
+        // An effect inside an effect's prefab, made as a prefab is (its own parts filled).
+        private static T PrefabPart<T>(string path, Transform prefab) where T : BaseEffect
+        {
+            T part = Resources.Load<T>(path);
+            NoPool(part);
+            part.transform.SetParent(prefab, false);
+            return part;
+        }
+
+        private static GameObject PrefabChild(string name, Transform prefab)
+        {
+            var child = new GameObject(name);
+            child.transform.SetParent(prefab, false);
+            return child;
+        }
+
+        private static BoosterButton BoosterButton(BoosterType type, Transform parent)
+        {
+            var light = Part<BoosterLightEffectController>(type + "Button", parent);
+            light.Type = type;
+            return new BoosterButton { LightEffectController = light, AnimatorCustomInfo = new AnimatorCustomInfo { animator = light.gameObject.AddComponent<Animator>() } };
+        }
+
+        private static GameObject Child(string name, Transform parent)
+        {
+            var child = new GameObject(name);
+            child.transform.SetParent(parent, false);
+            return child;
+        }
+
+        // A part of the scene made as its prefab is (the stand-in's placeholder, its own parts filled).
+        private static T Part<T>(string name, Transform parent) where T : Component
+        {
+            T part = UnityEngine.Object.Instantiate(Resources.Load<T>(name), parent);
+            part.name = name;
+            return part;
+        }
+
+        private static T Find<T>(GameObject[] roots) where T : Component
+        {
+            return roots.Select(r => r.GetComponent<T>()).First(c => c != null);
+        }
+
+        private static FieldInfo FieldInfo(object target, string name)
+        {
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                if (f != null)
+                {
+                    return f;
+                }
+            }
+            throw new MissingFieldException(target.GetType().Name, name);
+        }
+
+        private static object Field(object target, string name)
+        {
+            return FieldInfo(target, name).GetValue(target);
+        }
+
+        private static void Set(object target, string name, object value)
+        {
+            FieldInfo(target, name).SetValue(target, value);
+        }
+    }
+}
