@@ -9,7 +9,7 @@ namespace UnityEngine
 {
     internal static class SerializedFields
     {
-        private const int MaxDepth = 3;
+        private const int MaxDepth = 5;
         private static readonly Dictionary<Type, FieldInfo[]> fieldsByType = new Dictionary<Type, FieldInfo[]>();
 
         // The fields Unity serializes: public or [SerializeField], not static, readonly or [NonSerialized].
