@@ -195,6 +195,8 @@ public class WindowController : SSingleton<WindowController>, ISceneLoadAffecter
         {
             PreloadWindow(windowType);
         }
+        LeaderBoardWidget.PreloadContent(() => uiBundleClientsCount++, () => uiBundleClientsCount--);
+        MiniMapWindow.PreloadContent();
     }
 
     public void PreloadWindow(PopupType windowType)

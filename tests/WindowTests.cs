@@ -157,6 +157,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void OnceEveryWindowMayPreloadTheSharedLeaderboardAndMiniMapAreMadeToo()
+        {
+            WindowController windows = StartWindows();
+            windows.canPreloadWindows = true;
+
+            windows.PreloadAllWindows();
+            Engine.Run(0.5f);
+
+            Assert.Equal(0, windows.uiBundleClientsCount);
+            Assert.Equal(2, windows.CanvasTransform.GetComponentsInChildren<LeaderBoardWidget>(true).Length);
+            Assert.NotNull(windows.CanvasTransform.GetComponentInChildren<MiniMap>(true));
+        }
+
+        [Fact]
         public void SceneLoadClosesTheOpenWindowBeforeItIsReady()
         {
             WindowController windows = StartWindows();
@@ -183,6 +197,55 @@ namespace Game.Tests
             Engine.Run(0.1f);
 
             Assert.Equal("Connect", label.Text.text);
+        }
+
+        [Fact]
+        public void TheQuestsWindowShowsEachActiveQuestInAnItemAndHidesTheItemOfAClaimedOne()
+        {
+            Game.Start();
+            SaveManager.DeleteAll();
+            QuestsManager quests = SSingleton<QuestsManager>.I;
+            quests.LoadQuests();
+            WindowController.I.OpenWindow(PopupType.QuestsWindow);
+            Engine.Run(1f);
+            var window = (QuestsWindow)WindowController.I.FocusWindow;
+
+            QuestItem[] items = window.GetComponentsInChildren<QuestItem>();
+            Assert.Equal(QuestsManager.MAX_QUESTS, items.Length);
+            List<string> names = quests.GetActiveQuests().Select(q => QuestsUIConfig.Instance.GetQuestName(q.QuestType)).ToList();
+            Assert.Equal(names, items.Select(i => i.GetComponentsInChildren<TMPro.TextMeshProUGUI>()
+                .Select(t => t.text).First(names.Contains)));
+
+            Quest last = quests.GetActiveQuests()[2];
+            last.CompleteConditions.ForEach(a => a.CurrentValue = a.TargetValue);
+            items[2].Claim();
+            Engine.Run(1f);
+
+            Assert.Equal(new[] { true, true, false }, items.Select(i => i.gameObject.activeSelf));
+        }
+
+        [Fact]
+        public void RatingFourStarsOrMoreOpensTheStorePageAndFewerWritesToSupport()
+        {
+            Game.Start();
+            foreach (int stars in new[] { 3, 4 })
+            {
+                WindowController.I.OpenWindow(PopupType.RateAppWindow);
+                Engine.Run(1f);
+                var window = (RateAppWindow)WindowController.I.FocusWindow;
+
+                window.OnStarClick(stars);
+                Engine.Run(0.5f);
+                Assert.Equal(Enumerable.Range(0, 5).Select(i => i < stars), window.Stars.Select(s => s.activeSelf));
+                window.OnRateClick();
+                Engine.Run(1f);
+                Assert.Equal(PopupType.None, WindowController.CurrentWindowType);
+            }
+
+            string[] opened = Log.ToString().Split('\n').Where(l => l.StartsWith("Application.OpenURL: ")).ToArray();
+            Assert.Equal(2, opened.Length);
+            Assert.StartsWith("Application.OpenURL: mailto:", opened[0]);
+            Assert.StartsWith("Application.OpenURL: market://", opened[1]);
         }
     }
 }

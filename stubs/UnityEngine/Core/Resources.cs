@@ -75,6 +75,10 @@ namespace UnityEngine
         {
             string file = FileOf(path);
             string name = LastPart(path);
+            if (file != null && Path.GetExtension(file) == ".shadervariants" && type.IsAssignableFrom(typeof(ShaderVariantCollection)))
+            {
+                return BlankAsset(typeof(ShaderVariantCollection), name);
+            }
             if (type == typeof(TextAsset) || (type == typeof(Object) && file != null))
             {
                 return file == null ? null : new TextAsset(File.ReadAllBytes(file)) { name = name };
