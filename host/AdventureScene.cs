@@ -16,6 +16,10 @@ namespace Host
         public static void Settings(GameObject[] roots)
         {
             var path = Find<MapPathSetter>(roots);
+            foreach (var prefab in new[] { "levelPrefab", "jumperPrefab", "blockerPrefab" })
+            {
+                Prefab(path, prefab);
+            }
             LevelItem(Field(path, "levelPrefab") as LevelItem);
             foreach (var rope in new[] { "AvailRopesRoot", "UnavailRopesRoot" })
             {
@@ -41,6 +45,14 @@ namespace Host
             Transform[] stars = Children(level.transform, 3);
             Set(level, "stars", stars.Select(s => s.gameObject.AddComponent<SpriteRenderer>()).ToArray());
             Set(level, "starsAnimators", stars.Select(s => s.gameObject.AddComponent<Animator>()).ToArray());
+        }
+
+        // A prefab field holds the prefab, not an object of the scene.
+        private static void Prefab(object target, string name)
+        {
+            var part = (Component)Field(target, name);
+            Set(target, name, Resources.Load(part.name, part.GetType()));
+            UnityEngine.Object.DestroyImmediate(part.gameObject);
         }
 
         // Children named "0", "1", ...

@@ -164,6 +164,10 @@ namespace Host
         {
             Out.WriteLine("scenes: " + string.Join(", ", Engine.LoadedScenes));
             if (WindowController.Exists) Out.WriteLine("window: " + WindowController.CurrentWindowType);
+            foreach (LevelItem item in UnityEngine.Object.FindObjectsOfType<LevelItem>().OrderBy(i => i.LevelNum))
+            {
+                Out.WriteLine("level " + (item.LevelNum + 1) + ": " + item.State + (item.State == LevelState.Done ? ", " + PlayerProfile.GetLevelStars(item.LevelNum) + " stars" : ""));
+            }
             foreach (Component text in UnityEngine.Object.FindObjectsOfType<Component>())
             {
                 PropertyInfo property = text.GetType().GetProperty("text");

@@ -195,7 +195,7 @@ namespace UnityEngine
             if (typeof(Object).IsAssignableFrom(type))
             {
                 bool part = prefab != null && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type));
-                return part ? SerializedFields.Part(type, (string)value, prefab) : Load((string)value, type);
+                return part ? PrefabPart(value, type, prefab) : Load((string)value, type);
             }
             if (type.IsArray)
             {
@@ -229,6 +229,38 @@ namespace UnityEngine
             }
             SetFields(result, value, prefab);
             return result;
+        }
+
+        // A part of a prefab: its name, or {"name": ..., "components": [script names], "children": [parts]}.
+        private static Object PrefabPart(JsonData value, Type type, GameObject prefab)
+        {
+            if (value.IsString)
+            {
+                return SerializedFields.Part(type, (string)value, prefab);
+            }
+            Object part = SerializedFields.Part(type, (string)value["name"], prefab);
+            GameObject go = part as GameObject ?? ((Component)part).gameObject;
+            if (value.ContainsKey("components"))
+            {
+                foreach (JsonData component in value["components"])
+                {
+                    Type added = BehaviourNamed((string)component) ?? typeof(Object).Assembly.GetTypes()
+                        .FirstOrDefault(t => t.Name == (string)component && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract);
+                    if (added != null && go.GetComponent(added) == null)
+                    {
+                        go.AddComponent(added);
+                        SerializedFields.FillPrefab(go);
+                    }
+                }
+            }
+            if (value.ContainsKey("children"))
+            {
+                foreach (JsonData child in value["children"])
+                {
+                    PrefabPart(child, typeof(GameObject), go);
+                }
+            }
+            return part;
         }
 
         private static Type[] DictionaryArgs(Type type)
