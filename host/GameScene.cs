@@ -47,10 +47,13 @@ namespace Host
             board.GameItem = Resources.Load<Item>("GameItem");
             board.GameCell = Resources.Load<Cell>("GameCell");
             board.GameGoal = Resources.Load<Goal>("GameGoal");
+            // The board's own root for what it parents to the board (Board.pBoardRoot finds it by name).
+            Transform boardRoot = Child("Board", board.transform).transform;
             ItemSprites(board.GameItem);
             CellSprites(board.GameCell);
 
             Effects((EffectsObject)Field(Find<EffectsPool>(roots), "effectsPool"));
+            PhysicsEffects(Find<BoardPhysicsEffects>(roots), boardRoot);
 
             var gui = Find<SceneGuiGame>(roots);
             Panel(gui.LandscapePanel);
@@ -153,11 +156,29 @@ namespace Host
                     sprites.goalSpriteItems = new EffectGoalItem();
                     foreach (ItemType colour in Enum.GetValues(typeof(ItemType)))
                     {
-                        sprites.spriteItems[new SpriteItem { ItemType = colour, SpecialItemType = SpecialItemType.Bomb }] = PrefabChild(colour + "Bomb", bomb.transform);
+                        sprites.spriteItems[new SpriteItem { ItemType = colour, SpecialItemType = SpecialItemType.Bomb }] = Child(colour + "Bomb", bomb.transform);
                     }
                     bomb.AddComponent<Animator>();
                 }
             }
+        }
+
+        // The sweeps that set off what a line or a bomb reaches are prefabs carrying their handler.
+        private static void PhysicsEffects(BoardPhysicsEffects effects, Transform boardRoot)
+        {
+            Set(effects, "boardRoot", boardRoot);
+            Set(effects, "lineBombPhysicEffect", Line("LineBomb", LinePhysicsEffectType.Line));
+            Set(effects, "lineAndBombPhysicEffect", Line("LineAndBomb", LinePhysicsEffectType.BombLine));
+            Set(effects, "lineAndLineBombPhysicEffect", Line("LineAndLineBomb", LinePhysicsEffectType.LineAndLine));
+            Set(effects, "squareBombPhysicEffect", Resources.Load<SquareEffectHandler>("Physics/SquareBomb").transform);
+            Set(effects, "bombAndBombPhysicEffect", Resources.Load<SquareEffectHandler>("Physics/BombAndBomb").transform);
+        }
+
+        private static Transform Line(string name, LinePhysicsEffectType type)
+        {
+            var line = Resources.Load<LineEffectHandler>("Physics/" + name);
+            Set(line, "lineType", type);
+            return line.transform;
         }
 
         // The pool sets itself on the copies it makes (EffectsPool.GetInstance); an effect's prefab holds none.
@@ -176,13 +197,6 @@ namespace Host
             return part;
         }
 
-        private static GameObject PrefabChild(string name, Transform prefab)
-        {
-            var child = new GameObject(name);
-            child.transform.SetParent(prefab, false);
-            return child;
-        }
-
         private static BoosterButton BoosterButton(BoosterType type, Transform parent)
         {
             var light = Part<BoosterLightEffectController>(type + "Button", parent);
@@ -190,6 +204,7 @@ namespace Host
             return new BoosterButton { LightEffectController = light, AnimatorCustomInfo = new AnimatorCustomInfo { animator = light.gameObject.AddComponent<Animator>() } };
         }
 
+        // A child object (inside a prefab it is part of the prefab).
         private static GameObject Child(string name, Transform parent)
         {
             var child = new GameObject(name);

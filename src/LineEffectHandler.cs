@@ -46,7 +46,7 @@ public class LineEffectHandler : AEffectHandler
 
     public void Init(Position position, ItemType type, IEnumerable<IMatchModificator> matchModificators, bool? isVertical = null)
     {
-        Init(position, type, matchModificators);
+        base.Init(position, type, matchModificators);
         this.isVertical = isVertical;
     }
 

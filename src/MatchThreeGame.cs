@@ -234,7 +234,7 @@ public class MatchThreeGame
     }
 
     /// <summary>
-    /// Recolours every plain item that stands in a line of three of one colour with a colour none
+    /// Recolours every plain item that stands in a line of three or a 2x2 block of one colour with a colour none
     /// of its neighbours has (positions are local to the field), so the starting layout holds no
     /// match. A recoloured item can start no new line, so the passes end.
     /// </summary>
@@ -273,7 +273,11 @@ public class MatchThreeGame
                 count++;
             return count;
         };
-        return run(-1, 0) + run(1, 0) >= 2 || run(0, -1) + run(0, 1) >= 2;
+        Func<int, int, bool> square = (c, r) => TypeAt(new Position(c, r)) == type && TypeAt(new Position(c + 1, r)) == type
+            && TypeAt(new Position(c, r + 1)) == type && TypeAt(new Position(c + 1, r + 1)) == type;
+        // A 2x2 block is a match too (SquareMatchingStrategy).
+        return run(-1, 0) + run(1, 0) >= 2 || run(0, -1) + run(0, 1) >= 2
+            || square(position.Col - 1, position.Row - 1) || square(position.Col - 1, position.Row) || square(position.Col, position.Row - 1) || square(position.Col, position.Row);
     }
 
     private ItemType TypeAt(Position position)

@@ -7,22 +7,25 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 5: a level is played in the Game scene. Level 1 is a 7x7 board of plain pieces, a score
-    // goal of 1000 and 25 moves (src/Resources/Levels/*1.txt).
+    // Issue 5: level 1 is played in the Game scene: a 7x7 board of plain pieces, a score goal of 1000 and 25 moves
+    // (src/Resources/Levels/*1.txt). The player's finger reaches the board through the host's drag and touch.
     public class BoardTests : GameTest
     {
         private Board Board { get { return SingleScript<Board>.I; } }
 
-        // A new player's Play goes straight to level 1 (GameStarter); the goal banner closes by itself.
+        private int Score { get { return SingleScript<GameController>.I.ScoreValue; } }
+
+        // A new player's Play goes straight to level 1; the goal banner closes by itself.
         private void EnterLevel()
         {
+            // A new player, whatever an earlier test in this process saved or posted (a won level is kept in both).
+            GameServer.Server.Reset();
             Game.Start();
+            SaveManager.DeleteAll();
+            PlayerProfile.Init();
             Game.Command("call SceneGuiWelcom.OnPlayClick");
             Game.Command("wait 3");
-            if (UnityEngine.Object.FindObjectOfType<GuestWindow>() != null)
-            {
-                Game.Command("call GuestWindow.OnPlayClick");
-            }
+            Game.Command("call GuestWindow.OnPlayClick");
             for (int i = 0; i < 30 && !SingleScript<Board>.Exists; i++)
             {
                 Game.Command("wait 1");
@@ -31,11 +34,16 @@ namespace Game.Tests
             Game.Command("wait 4");
         }
 
+        // Where a cell is on the phone's screen, as the board camera shows it.
         private Vector2 Screen(Position position)
         {
-            Vector3 world = Board.transform.position + Board.GetBoardCoordinates(position);
-            Vector3 screen = Board.BoardCamera.WorldToScreenPoint(world);
+            Vector3 screen = Board.BoardCamera.WorldToScreenPoint(Board.transform.position + Board.GetBoardCoordinates(position));
             return new Vector2(screen.x, screen.y);
+        }
+
+        private Position At(int col, int row)
+        {
+            return Board.PositionToGlobal(new Position(col, row));
         }
 
         private void Swipe(Position from, Position to)
@@ -74,8 +82,25 @@ namespace Game.Tests
             return h >= 3 || v >= 3;
         }
 
+        // A line of three or a 2x2 block of one colour: both are matches (ThreeInRow, Square strategies).
+        private static bool HoldsMatch(ItemType?[,] g)
+        {
+            for (int col = 0; col < 7; col++)
+            {
+                for (int row = 0; row < 7; row++)
+                {
+                    bool square = col < 6 && row < 6 && g[col, row] == g[col + 1, row] && g[col, row] == g[col, row + 1] && g[col, row] == g[col + 1, row + 1];
+                    if (square || MakesLine(g, col, row))
+                    {
+                        return true;
+                    }
+                }
+            }
+            return false;
+        }
+
         // Two side-by-side pieces of different colours whose swap makes no line.
-        private Pair<Position> NoMatchPair()
+        private Position[] QuietPair()
         {
             ItemType?[,] g = Colours();
             for (int col = 0; col < 6; col++)
@@ -91,11 +116,19 @@ namespace Game.Tests
                     s[col + 1, row] = g[col, row];
                     if (!MakesLine(s, col, row) && !MakesLine(s, col + 1, row))
                     {
-                        return new Pair<Position>(Board.PositionToGlobal(new Position(col, row)), Board.PositionToGlobal(new Position(col + 1, row)));
+                        return new[] { At(col, row), At(col + 1, row) };
                     }
                 }
             }
             throw new InvalidOperationException("no quiet pair on the board");
+        }
+
+        private void PlayToLastMove()
+        {
+            Board.MovesLeft = 1;
+            SuggestionInfo move = SuggestedMove();
+            Swipe(move.MoveFromPosition, move.MoveToPosition);
+            Game.Command("wait 5");
         }
 
         [Fact]
@@ -107,7 +140,20 @@ namespace Game.Tests
             Assert.Equal(49, Board.GetCells().Count());
             Assert.All(Board.GetCells(), c => Assert.NotNull(c.CurrentItem));
             Assert.Equal(25, Board.MovesLeft);
-            Assert.Equal(0, SingleScript<GameController>.I.ScoreValue);
+            Assert.Equal(0, Score);
+        }
+
+        // A random board is recoloured until it holds no match, so nothing is matched before the first move.
+        [Fact]
+        public void EveryNewBoardOfTheLevelHoldsNoMatch()
+        {
+            EnterLevel();
+            for (int board = 0; board < 6; board++)
+            {
+                Assert.False(HoldsMatch(Colours()));
+                Board.Restart();
+                Game.Command("wait 2");
+            }
         }
 
         [Fact]
@@ -115,11 +161,13 @@ namespace Game.Tests
         {
             EnterLevel();
             SuggestionInfo move = SuggestedMove();
+            Item moved = Board.GetItemByPosition(move.MoveFromPosition);
 
             Swipe(move.MoveFromPosition, move.MoveToPosition);
 
             Assert.Equal(24, Board.MovesLeft);
-            Assert.True(SingleScript<GameController>.I.ScoreValue > 0);
+            Assert.True(Score > 0);
+            Assert.DoesNotContain(Board.GetItems(), i => i == moved);
             Assert.All(Board.GetCells(), c => Assert.NotNull(c.CurrentItem));
         }
 
@@ -127,49 +175,61 @@ namespace Game.Tests
         public void SwipeWithoutALineSwapsBackAndCostsNoMove()
         {
             EnterLevel();
-            Pair<Position> pair = NoMatchPair();
-            ItemType first = Board.GetItemType(pair.First), second = Board.GetItemType(pair.Second);
+            Position[] pair = QuietPair();
+            ItemType first = Board.GetItemType(pair[0]), second = Board.GetItemType(pair[1]);
 
-            Swipe(pair.First, pair.Second);
+            Swipe(pair[0], pair[1]);
 
             Assert.Equal(25, Board.MovesLeft);
-            Assert.Equal(first, Board.GetItemType(pair.First));
-            Assert.Equal(second, Board.GetItemType(pair.Second));
-            Assert.Equal(0, SingleScript<GameController>.I.ScoreValue);
+            Assert.Equal(first, Board.GetItemType(pair[0]));
+            Assert.Equal(second, Board.GetItemType(pair[1]));
+            Assert.Equal(0, Score);
         }
 
         [Fact]
-        public void FourInARowMakesASpecialPieceThatGoesOffWhenSwapped()
+        public void FourInARowMakesALinePieceThatClearsItsWholeLineWhenMatched()
         {
             EnterLevel();
-            // Row 0: R R B R G ..., and a red piece above the blue one: swapping it down makes four.
-            Func<int, int, Position> at = (c, r) => Board.PositionToGlobal(new Position(c, r));
-            ItemType[] row = { ItemType.Red, ItemType.Red, ItemType.Blue, ItemType.Red, ItemType.Green, ItemType.Yellow, ItemType.Green };
-            for (int c = 0; c < 7; c++) Board.ChangeItemType(at(c, 0), row[c]);
-            Board.ChangeItemType(at(2, 1), ItemType.Red);
-            Board.ChangeItemType(at(1, 1), ItemType.Yellow);
-            Board.ChangeItemType(at(3, 1), ItemType.Yellow);
+            // Row 0: R R B R G Y G, and row 1 with a red above the blue: swapping it down lines up four reds.
+            ItemType[] row0 = { ItemType.Red, ItemType.Red, ItemType.Blue, ItemType.Red, ItemType.Green, ItemType.Yellow, ItemType.Green };
+            ItemType[] row1 = { ItemType.Green, ItemType.Yellow, ItemType.Red, ItemType.Yellow, ItemType.Pink, ItemType.Green, ItemType.Pink };
+            for (int c = 0; c < 7; c++)
+            {
+                Board.ChangeItemType(At(c, 0), row0[c]);
+                Board.ChangeItemType(At(c, 1), row1[c]);
+            }
 
-            Swipe(at(2, 1), at(2, 0));
+            Swipe(At(2, 1), At(2, 0));
 
-            List<Item> specials = Board.GetItems().Where(i => i.SpecialType != SpecialItemType.None).ToList();
-            Assert.Single(specials);
-            Position special = Board.GetPositionByItem(specials[0]);
-            int score = SingleScript<GameController>.I.ScoreValue;
-            Position neighbour = Board.GetNeighbourPositions(special).First(p => Board.GetCell(p) != null);
+            // (The refill may cascade into pieces of its own.)
+            Item special = Board.GetItems().FirstOrDefault(i => i.Type == ItemType.Red
+                && (i.SpecialType == SpecialItemType.HorizontalLine || i.SpecialType == SpecialItemType.VerticalLine));
+            Assert.NotNull(special);
+            Position p = Board.PositionToLocal(Board.GetPositionByItem(special));
+            bool horizontal = special.SpecialType == SpecialItemType.HorizontalLine;
+            List<Item> line = Enumerable.Range(0, 7).Select(i => Board.GetItemByPosition(horizontal ? At(i, p.Row) : At(p.Col, i))).ToList();
+            // Its colour beside it and one more a step aside: moving that one in lines up three with the line piece.
+            int side = p.Col + 2 < 7 ? 1 : -1, up = p.Row + 1 < 7 ? 1 : -1;
+            ItemType other = special.Type == ItemType.Blue ? ItemType.Pink : ItemType.Blue;
+            Board.ChangeItemType(At(p.Col + side, p.Row), special.Type);
+            Board.ChangeItemType(At(p.Col + 2 * side, p.Row), other);
+            Board.ChangeItemType(At(p.Col + 2 * side, p.Row + up), special.Type);
 
-            Swipe(special, neighbour);
+            Swipe(At(p.Col + 2 * side, p.Row + up), At(p.Col + 2 * side, p.Row));
 
-            Assert.DoesNotContain(Board.GetItems(), i => i == specials[0]);
-            Assert.True(SingleScript<GameController>.I.ScoreValue > score);
             Assert.Equal(23, Board.MovesLeft);
+            Assert.DoesNotContain(Board.GetItems(), i => i == special);
+            // Every plain piece of its line is gone (one the same turn's matches made into a new piece may stay).
+            Assert.DoesNotContain(Board.GetItems(), i => line.Contains(i) && i.SpecialType == SpecialItemType.None);
         }
 
+        // The last move reaches the goal, so there are no moves left for the crusher to turn into pieces.
         [Fact]
-        public void ReachingTheScoreGoalShowsTheBannerCrushesAndGivesStars()
+        public void ReachingTheScoreGoalShowsTheBannerThenTheResultWithStarsAndTheLevelIsDone()
         {
             EnterLevel();
             SingleScript<GameController>.I.AddScore(1000);
+            Board.MovesLeft = 1;
             SuggestionInfo move = SuggestedMove();
 
             Game.Drag(Screen(move.MoveFromPosition), Screen(move.MoveToPosition));
@@ -177,43 +237,38 @@ namespace Game.Tests
             for (int i = 0; i < 20 && !banner; i++)
             {
                 Game.Command("wait 0.5");
-                banner = UnityEngine.Object.FindObjectOfType<FindGoalsWindow>() != null;
+                banner = WindowController.CurrentWindowType == PopupType.FindGoalsWindow;
             }
             Assert.True(banner);
-            Game.Command("wait 30");
+            Game.Command("wait 15");
 
-            var result = UnityEngine.Object.FindObjectOfType<GameResultWindow>();
-            Assert.NotNull(result);
-            Assert.Equal(3, PlayerProfile.GetLevelStars(0));
+            Assert.Equal(PopupType.GameResultWindow, WindowController.CurrentWindowType);
             Assert.True(Board.GameFinished);
+            Assert.Equal(3, PlayerProfile.GetLevelStars(0));
+            Assert.Equal(LevelState.Done, PlayerProfile.GetLevelState(0));
         }
 
         [Fact]
         public void OutOfMovesOffersMovesThenShowsTheLostResult()
         {
             EnterLevel();
-            Board.MovesLeft = 1;
-            SuggestionInfo move = SuggestedMove();
 
-            Swipe(move.MoveFromPosition, move.MoveToPosition);
-            Game.Command("wait 5");
-            Assert.NotNull(UnityEngine.Object.FindObjectOfType<OutOfMovesWindow>());
+            PlayToLastMove();
+            Assert.Equal(PopupType.OutOfMovesWindow, WindowController.CurrentWindowType);
 
             Game.Command("call OutOfMovesWindow.ActivateRetryGame");
             Game.Command("wait 10");
 
-            Assert.NotNull(UnityEngine.Object.FindObjectOfType<GameResultWindow>());
+            Assert.Equal(PopupType.GameResultWindow, WindowController.CurrentWindowType);
             Assert.Equal(0, PlayerProfile.GetLevelStars(0));
+            Assert.NotEqual(LevelState.Done, PlayerProfile.GetLevelState(0));
         }
 
         [Fact]
         public void RetryFromTheResultRestartsTheLevel()
         {
             EnterLevel();
-            Board.MovesLeft = 1;
-            SuggestionInfo move = SuggestedMove();
-            Swipe(move.MoveFromPosition, move.MoveToPosition);
-            Game.Command("wait 5");
+            PlayToLastMove();
             Game.Command("call OutOfMovesWindow.ActivateRetryGame");
             Game.Command("wait 10");
 
@@ -221,16 +276,16 @@ namespace Game.Tests
             Game.Command("wait 10");
 
             Assert.Equal(25, Board.MovesLeft);
-            Assert.Equal(0, SingleScript<GameController>.I.ScoreValue);
+            Assert.Equal(0, Score);
             Assert.All(Board.GetCells(), c => Assert.NotNull(c.CurrentItem));
         }
 
         [Fact]
-        public void LollipopBoosterDestroysTheTouchedPieceAndIsSpent()
+        public void LollipopBoosterDestroysTheTouchedPieceAndIsSpentWithoutAMove()
         {
             EnterLevel();
             PlayerProfile.ChangeBoostersAmount(BoosterType.LollipopBoost, 1 - PlayerProfile.GetBoostersAmount(BoosterType.LollipopBoost));
-            Position target = Board.PositionToGlobal(new Position(3, 3));
+            Position target = At(3, 3);
             Item piece = Board.GetItemByPosition(target);
 
             Game.Command("call SceneGuiGame.OnBoosterClick " + (int)BoosterType.LollipopBoost);
