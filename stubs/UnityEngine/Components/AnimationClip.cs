@@ -3,6 +3,13 @@ using System;
 
 namespace UnityEngine
 {
+    public sealed class AnimationEvent
+    {
+        public float time;
+
+        public string functionName;
+    }
+
     public sealed class AnimationClip : Motion
     {
         private float _length;
@@ -15,6 +22,9 @@ namespace UnityEngine
             get { return _length; }
             set { _length = value; }
         }
+
+        // The events of the clip: at each one's time the animator playing it calls the named method on its object.
+        public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
 
         /// <summary>
         /// Puts go in the pose the clip has at time. A clip here carries no curves, so no property of go changes.

@@ -10,6 +10,7 @@ namespace UnityEngine
         private readonly Dictionary<int, int> _ints = new Dictionary<int, int>();
         private readonly Dictionary<int, float> _floats = new Dictionary<int, float>();
         private int _stateHash;
+        private int _playCount;
 
         public Animator()
         {
@@ -46,12 +47,35 @@ namespace UnityEngine
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
-            _stateHash = StringToHash(stateName);
+            Play(StringToHash(stateName), layer, normalizedTime);
         }
 
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
             _stateHash = stateNameHash;
+            _playCount++;
+            if (runtimeAnimatorController == null)
+            {
+                return;
+            }
+            foreach (AnimationClip clip in runtimeAnimatorController.animationClips)
+            {
+                if (clip != null && StringToHash(clip.name) == stateNameHash)
+                {
+                    int play = _playCount;
+                    foreach (AnimationEvent e in clip.events)
+                    {
+                        // The event fires while this state still plays on a live animator.
+                        Engine.At(Time.time + e.time, () =>
+                        {
+                            if (this != null && play == _playCount && isActiveAndEnabled)
+                            {
+                                gameObject.SendMessage(e.functionName, null, SendMessageOptions.DontRequireReceiver);
+                            }
+                        });
+                    }
+                }
+            }
         }
 
         /// <summary>

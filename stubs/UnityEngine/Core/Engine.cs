@@ -32,6 +32,7 @@ namespace UnityEngine
         public const float FrameTime = 1f / 30f;
 
         private static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
+        private static readonly List<KeyValuePair<float, Action>> timed = new List<KeyValuePair<float, Action>>();
         internal static readonly List<AsyncOperation> sceneLoads = new List<AsyncOperation>();
         internal static bool MakingAsset;
 
@@ -65,6 +66,7 @@ namespace UnityEngine
             Lifecycle.SendToAll("FixedUpdate");
             Lifecycle.SendToAll("Update");
             Coroutines.Resume(false);
+            RunTimed();
             Lifecycle.SendToAll("LateUpdate");
             RunDestroys();
             Coroutines.Resume(true);
@@ -119,8 +121,31 @@ namespace UnityEngine
             Lifecycle.startQueue.Clear();
             Lifecycle.live.Clear();
             destroyQueue.Clear();
+            timed.Clear();
             sceneLoads.Clear();
             QuitRequested = false;
+        }
+
+        // Runs action on the first frame at or after time (animation events).
+        internal static void At(float time, Action action)
+        {
+            timed.Add(new KeyValuePair<float, Action>(time, action));
+        }
+
+        private static void RunTimed()
+        {
+            foreach (KeyValuePair<float, Action> entry in timed.Where(t => t.Key <= Time.time + 0.0001f).ToList())
+            {
+                timed.Remove(entry);
+                try
+                {
+                    entry.Value();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
         }
 
         internal static void ScheduleDestroy(Object obj, float delay)
