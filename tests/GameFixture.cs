@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
@@ -33,9 +34,9 @@ namespace Game.Tests
         }
     }
 
-    // The game's static state as a new process has it, put back before each test: the statics of classes that
-    // have no static initializer start at their defaults (singletons, flags, the loaded save), so a test starts the
-    // game as a player would.
+    // The game's static state as a new process has it, put back before each test, so that a test starts the game as
+    // a player would: every static field that no static initializer sets starts at its default (singletons, flags,
+    // the loaded save); the fields static initializers set are left as they are.
     internal static class StaticState
     {
         private static readonly List<FieldInfo> fields = new List<FieldInfo>();
@@ -51,11 +52,41 @@ namespace Game.Tests
                     types.Add(t);
                 }
             }
-            foreach (Type type in types.Where(t => t.TypeInitializer == null))
+            foreach (Type type in types)
             {
+                HashSet<FieldInfo> initialized = SetByInitializer(type);
                 fields.AddRange(type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                    .Where(f => !f.IsLiteral && !f.IsInitOnly));
+                    .Where(f => !f.IsLiteral && !f.IsInitOnly && !initialized.Contains(f)));
             }
+        }
+
+        // The static fields that the type's static initializer stores to (the stsfld instructions of its IL).
+        private static HashSet<FieldInfo> SetByInitializer(Type type)
+        {
+            var set = new HashSet<FieldInfo>();
+            byte[] il = type.TypeInitializer?.GetMethodBody()?.GetILAsByteArray();
+            if (il == null)
+            {
+                return set;
+            }
+            Dictionary<short, OpCode> codes = typeof(OpCodes).GetFields(BindingFlags.Public | BindingFlags.Static)
+                .Select(f => (OpCode)f.GetValue(null)).ToDictionary(c => c.Value);
+            for (int i = 0; i < il.Length;)
+            {
+                OpCode code = il[i] == 0xFE ? codes[(short)(0xFE00 | il[i + 1])] : codes[il[i]];
+                i += code.Size;
+                if (code == OpCodes.Stsfld)
+                {
+                    set.Add(type.Module.ResolveField(BitConverter.ToInt32(il, i), type.IsGenericType ? type.GetGenericArguments() : null, null));
+                }
+                i += code.OperandType == OperandType.InlineSwitch ? 4 + 4 * BitConverter.ToInt32(il, i)
+                    : code.OperandType == OperandType.InlineNone ? 0
+                    : code.OperandType == OperandType.ShortInlineBrTarget || code.OperandType == OperandType.ShortInlineI || code.OperandType == OperandType.ShortInlineVar ? 1
+                    : code.OperandType == OperandType.InlineVar ? 2
+                    : code.OperandType == OperandType.InlineI8 || code.OperandType == OperandType.InlineR ? 8
+                    : 4;
+            }
+            return set;
         }
 
         internal static void Restore()
