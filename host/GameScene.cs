@@ -34,6 +34,17 @@ namespace Host
             { EffectType.TimerBombMatched, typeof(TimerBombMatchedEffectController) },
             { EffectType.UniversalDependantEffect, typeof(UniversalBombDependant) },
             { EffectType.ColorBombCapsEffect, typeof(ColorBombCapsEffect) },
+            { EffectType.RabbitEffect, typeof(EffectController) },
+            { EffectType.HoneyBearFree, typeof(EffectController) },
+            { EffectType.LaddyBugEffect, typeof(EffectController) },
+            { EffectType.BottleMatched, typeof(ItemTypeDependedSpriteEffectController) },
+        };
+
+        // The effects whose end the game waits for (a goal's piece set free, the timer bombs' blast): each plays a
+        // clip, named after the effect, whose event at its end calls its EffectController's CallFinishedAction.
+        private static readonly EffectType[] finishedByTheirClip =
+        {
+            EffectType.RabbitEffect, EffectType.HoneyBearFree, EffectType.LaddyBugEffect, EffectType.BottleMatched, EffectType.TimerBombExplode,
         };
 
         // The prefabs already given their data (Resources keeps each prefab for the whole run).
@@ -49,7 +60,7 @@ namespace Host
             board.GameGoal = Resources.Load<Goal>("GameGoal");
             // The board's own root for what it parents to the board (Board.pBoardRoot finds it by name).
             Transform boardRoot = Child("Board", board.transform).transform;
-            ItemSprites(board.GameItem);
+            ItemSprites((ItemVisual)Field(board.GameItem, "_itemVisual"));
             CellSprites(board.GameCell);
 
             Effects((EffectsObject)Field(Find<EffectsPool>(roots), "effectsPool"));
@@ -62,10 +73,9 @@ namespace Host
             Set(gui, "_boosterButtons", boosters.Select(type => BoosterButton(type, gui.transform)).ToArray());
         }
 
-        // Item.GetSpriteName: a colour, a colour and its special kind, a coloured colour bomb, or the kind alone.
-        private static void ItemSprites(Item item)
+        // Item.GetSpriteName (and the pieces a colour bomb recolours): a colour, a colour and its special kind, a coloured colour bomb, or the kind alone.
+        private static void ItemSprites(ItemVisual visual)
         {
-            var visual = (ItemVisual)Field(item, "_itemVisual");
             visual._sprites.Clear();
             var names = new List<string> { "Flash", "Bubble", "Rubber" };
             foreach (ItemType type in Enum.GetValues(typeof(ItemType)))
@@ -142,15 +152,48 @@ namespace Host
                     Set(label, "colors", new VertexGradient[colours]);
                     Set(label, "outlineColors", new Color32[colours]);
                 }
+                if (effect is ColorBombCapsEffect caps)
+                {
+                    ItemSprites(caps.itemVisual);
+                }
+                if (effect is UniversalBombDependant dependant)
+                {
+                    // The piece's sprite by its colour's name.
+                    var sprites = (System.Collections.IList)Field(dependant, "sprites");
+                    foreach (ItemType colour in Enum.GetValues(typeof(ItemType)))
+                    {
+                        object named = Activator.CreateInstance(sprites.GetType().GetGenericArguments()[0], true);
+                        Set(named, "name", colour.ToString());
+                        Set(named, "sprite", Resources.Load<Sprite>(colour.ToString()));
+                        sprites.Add(named);
+                    }
+                }
+                if (type == EffectType.UniversalBombEffect)
+                {
+                    // Child 0 plays the caps' closing animation.
+                    Child("Caps", effect.transform).AddComponent<Animator>();
+                }
+                if (type == EffectType.Butterfly)
+                {
+                    // Its animator is told what the butterfly carries (ButterflyEffectController.Init).
+                    effect.animators = new[] { new BaseEffect.AnimatorInfo { animator = effect.gameObject.AddComponent<Animator>(), stateName = "" } };
+                }
+                if (finishedByTheirClip.Contains(type))
+                {
+                    effect.animators = new[] { new BaseEffect.AnimatorInfo { animator = Animator(effect.gameObject, 1f, 1f, "CallFinishedAction", type.ToString()), stateName = type.ToString() } };
+                }
                 if (type == EffectType.BombExplosion)
                 {
-                    PrefabPart<EffectController>("Effects/BombExplosion/Explosion", effect.transform);
+                    // Child 0 plays the blast: its clip's event sets it off within the effect's second.
+                    GameObject explosion = PrefabPart<EffectController>("Effects/BombExplosion/Explosion", effect.transform).gameObject;
+                    effect.animators = new[] { new BaseEffect.AnimatorInfo { animator = Animator(explosion, 1f, 0.5f, "CallFinishedAction", "explosion"), stateName = "explosion" } };
                 }
                 if (type == EffectType.BombFor5Explosion || type == EffectType.BombFor9Explosion)
                 {
-                    // The root plays the blast on its animator; child 0 shows the bomb's colour and reports the end.
-                    effect.animators = new[] { new BaseEffect.AnimatorInfo { animator = effect.gameObject.AddComponent<Animator>(), stateName = "" } };
+                    // Child 0 shows the bomb's colour and plays the blast (the first or the second one, a second long):
+                    // its clip's event sets off the blast halfway through.
                     GameObject bomb = PrefabPart<EffectController>("Effects/" + type + "/Bomb", effect.transform).gameObject;
+                    effect.animators = new[] { new BaseEffect.AnimatorInfo { animator = Animator(bomb, 1f, 0.5f, "CallFinishedAction", "bomb_3x3_animation2", "bomb_3x3_animation"), stateName = "" } };
                     var sprites = bomb.AddComponent<SuitableItemActivator>();
                     sprites.spriteItems = new EffectSpriteItem();
                     sprites.goalSpriteItems = new EffectGoalItem();
@@ -158,7 +201,6 @@ namespace Host
                     {
                         sprites.spriteItems[new SpriteItem { ItemType = colour, SpecialItemType = SpecialItemType.Bomb }] = Child(colour + "Bomb", bomb.transform);
                     }
-                    bomb.AddComponent<Animator>();
                 }
             }
         }
@@ -202,6 +244,17 @@ namespace Host
             var light = Part<BoosterLightEffectController>(type + "Button", parent);
             light.Type = type;
             return new BoosterButton { LightEffectController = light, AnimatorCustomInfo = new AnimatorCustomInfo { animator = light.gameObject.AddComponent<Animator>() } };
+        }
+
+        // An animator whose clips, one for each state, last length and at eventTime call functionName on its object.
+        private static Animator Animator(GameObject target, float length, float eventTime, string functionName, params string[] states)
+        {
+            var animator = target.AddComponent<Animator>();
+            animator.runtimeAnimatorController.animationClips = states.Select(state => new AnimationClip
+            {
+                name = state, length = length, events = new[] { new AnimationEvent { time = eventTime, functionName = functionName } },
+            }).ToArray();
+            return animator;
         }
 
         // A child object (inside a prefab it is part of the prefab).

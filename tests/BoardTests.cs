@@ -50,6 +50,11 @@ namespace Game.Tests
         {
             Game.Drag(Screen(from), Screen(to));
             Game.Command("wait 4");
+            // A cascade's bombs may still be going off.
+            for (int i = 0; i < 20 && !(Board.CanTouch && BoardAnalizator.BoardIsCalmDawned()); i++)
+            {
+                Game.Command("wait 1");
+            }
         }
 
         private SuggestionInfo SuggestedMove()
@@ -243,6 +248,73 @@ namespace Game.Tests
             Game.Command("wait 15");
 
             Assert.Equal(PopupType.GameResultWindow, WindowController.CurrentWindowType);
+            Assert.True(Board.GameFinished);
+            Assert.Equal(3, PlayerProfile.GetLevelStars(0));
+            Assert.Equal(LevelState.Done, PlayerProfile.GetLevelState(0));
+        }
+
+        // An L of five reds makes a bomb. Matched in a line, it blasts its 3x3 area, shows again and blasts a second time.
+        [Fact]
+        public void BombFromAnLMatchGoesOffTwiceAndClearsItsSquare()
+        {
+            EnterLevel();
+            ItemType[] plain = { ItemType.Blue, ItemType.Green, ItemType.Yellow, ItemType.Pink };
+            for (int c = 0; c < 7; c++)
+            {
+                for (int r = 0; r < 7; r++)
+                {
+                    Board.ChangeItemType(At(c, r), plain[(c + 2 * r) % 4]);
+                }
+            }
+            foreach (var p in new[] { At(0, 3), At(1, 3), At(2, 4), At(2, 5), At(3, 3) })
+            {
+                Board.ChangeItemType(p, ItemType.Red);
+            }
+
+            Swipe(At(3, 3), At(2, 3));
+
+            Item bomb = Board.GetItems().First(i => i.SpecialType == SpecialItemType.Bomb && i.Type == ItemType.Red);
+            Position b = Board.PositionToLocal(Board.GetPositionByItem(bomb));
+            int side = b.Col + 2 < 7 ? 1 : -1, up = b.Row + 1 < 7 ? 1 : -1;
+            Board.ChangeItemType(At(b.Col + side, b.Row), bomb.Type);
+            Board.ChangeItemType(At(b.Col + 2 * side, b.Row), bomb.Type == ItemType.Blue ? ItemType.Pink : ItemType.Blue);
+            Board.ChangeItemType(At(b.Col + 2 * side, b.Row + up), bomb.Type);
+            List<Item> square = Board.GetItems().Where(i => i != bomb && Board.GetPositionByItem(i) is Position q
+                && Math.Abs(Board.PositionToLocal(q).Col - b.Col) <= 1 && Math.Abs(Board.PositionToLocal(q).Row - b.Row) <= 1).ToList();
+            Assert.NotEmpty(square);
+
+            Game.Drag(Screen(At(b.Col + 2 * side, b.Row + up)), Screen(At(b.Col + 2 * side, b.Row)));
+            bool shownAgain = false;
+            for (int i = 0; i < 100 && bomb != null; i++)
+            {
+                Game.Command("wait 0.1");
+                shownAgain |= bomb != null && bomb.IsSecondTime && bomb.IsVisible;
+            }
+            Game.Command("wait 3");
+
+            Assert.True(shownAgain);
+            Assert.True(bomb == null);
+            Assert.DoesNotContain(Board.GetItems(), i => square.Contains(i));
+            Assert.All(Board.GetCells(), c => Assert.NotNull(c.CurrentItem));
+        }
+
+        // Three moves are left when the goal is reached: the crusher turns them into pieces and sets them off.
+        [Fact]
+        public void ReachingTheGoalWithMovesLeftCrushesThemThenShowsTheResultAndTheLevelIsDone()
+        {
+            EnterLevel();
+            SingleScript<GameController>.I.AddScore(1000);
+            Board.MovesLeft = 4;
+            SuggestionInfo move = SuggestedMove();
+
+            Game.Drag(Screen(move.MoveFromPosition), Screen(move.MoveToPosition));
+            for (int i = 0; i < 120 && WindowController.CurrentWindowType != PopupType.GameResultWindow; i++)
+            {
+                Game.Command("wait 0.5");
+            }
+
+            Assert.Equal(PopupType.GameResultWindow, WindowController.CurrentWindowType);
+            Assert.Equal(0, Board.MovesLeft);
             Assert.True(Board.GameFinished);
             Assert.Equal(3, PlayerProfile.GetLevelStars(0));
             Assert.Equal(LevelState.Done, PlayerProfile.GetLevelState(0));
