@@ -115,19 +115,24 @@ namespace UnityEngine
         }
 
         // A prefab stands here as a blank object named after it, carrying the game's script of that name; what the
-        // prefab sets on that script comes from <path>.prefab.json where the game needs it (parts named there are
-        // child objects of the prefab).
+        // prefab sets on that script comes from <path>.prefab.json where the game needs it ("script" names the script
+        // of a prefab named otherwise; parts named there are child objects of the prefab).
         private static GameObject Prefab(string path, Type component)
         {
             var prefab = new GameObject(LastPart(path), true);
             Transform.ReplaceWithRect(prefab);
+            string json = Path.Combine(Root, path + ".prefab.json");
+            JsonData data = File.Exists(json) ? JsonMapper.ToObject(File.ReadAllText(json)) : null;
+            if ((component == null || component.IsAbstract) && data != null && data.ContainsKey("script"))
+            {
+                component = BehaviourNamed((string)data["script"]);
+            }
             if (component != null && !component.IsAbstract)
             {
                 Component script = prefab.AddComponent(component);
-                string json = Path.Combine(Root, path + ".prefab.json");
-                if (File.Exists(json))
+                if (data != null)
                 {
-                    SetFields(script, JsonMapper.ToObject(File.ReadAllText(json)), prefab);
+                    SetFields(script, data, prefab);
                 }
             }
             SerializedFields.FillPrefab(prefab);
