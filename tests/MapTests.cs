@@ -37,6 +37,29 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void LevelsBelongToWorldsInConfigOrderAndPastTheEndToTheLastWorld()
+        {
+            var config = AdventureSceneConfig.Instance;
+            int firstWorldLevels = config.Scenes[0].Worlds[0].LevelsCount;
+
+            Assert.Equal(0, config.GetWorldIndexOfLevel(firstWorldLevels - 1));
+            Assert.Equal(1, config.GetWorldIndexOfLevel(firstWorldLevels));
+            Assert.Equal(config.LastScene.LastWorld.WorldIndex, config.GetWorldIndexOfLevel(config.GetLevelsAmount() + 5));
+        }
+
+        [Fact]
+        public void ABlockedWorldHasALockedBlockerOnItsFirstLevelThatANewPlayerCannotOpen()
+        {
+            OpenMap();
+
+            var blocker = BlockerItemsProvider.I.BlockerItems.First(b => b != null);
+            Assert.True(blocker.IsLocked);
+            Assert.Same(LevelItemsProvider.I.GetLevelItemGlobal(blocker.LockedLevel), blocker.BlockedLevelItem);
+            Assert.True(blocker.BlockedLevelItem.IsBlocked);
+            Assert.False(blocker.CanBeOpened);
+        }
+
+        [Fact]
         public void TheMapShowsWonLevelsDoneAndTheNextOpened()
         {
             OpenMap(2);
