@@ -166,7 +166,7 @@ namespace Host
             if (WindowController.Exists) Out.WriteLine("window: " + WindowController.CurrentWindowType);
             foreach (LevelItem item in UnityEngine.Object.FindObjectsOfType<LevelItem>().OrderBy(i => i.LevelNum))
             {
-                Out.WriteLine("level " + (item.LevelNum + 1) + ": " + item.State + (item.State == LevelState.Done ? ", " + PlayerProfile.GetLevelStars(item.LevelNum) + " stars" : ""));
+                Out.WriteLine("level " + (item.LevelNum + 1) + ": " + item.State + (item.State == LevelState.Done ? ", " + PlayerProfile.GetLevelStars(item.LevelNum) + " stars" : "") + (item.IsBlocked ? ", blocked" : ""));
             }
             foreach (Component text in UnityEngine.Object.FindObjectsOfType<Component>())
             {
