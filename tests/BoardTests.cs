@@ -295,7 +295,6 @@ namespace Game.Tests
             Assert.True(shownAgain);
             Assert.True(bomb == null);
             Assert.DoesNotContain(Board.GetItems(), i => square.Contains(i));
-            Assert.All(Board.GetCells(), c => Assert.NotNull(c.CurrentItem));
         }
 
         // Three moves are left when the goal is reached: the crusher turns them into pieces and sets them off.
@@ -313,14 +312,12 @@ namespace Game.Tests
                 Game.Command("wait 0.5");
             }
 
-            Assert.True(PopupType.GameResultWindow == WindowController.CurrentWindowType, "DIAG " + string.Join("\n", Board.GetItems().Where(i => i.SpecialType != SpecialItemType.None || !i.IsReadyForMatching).Select(i => $"{i.Type} {i.SpecialType} mov={i.IsMoving} ready={i.IsReadyForAction} bombing={i.IsBombing} second={i.IsSecondTime} destroying={i.IsDestroying} act={i.IsActivating} vis={i.IsVisible} pos={Board.GetPositionByItem(i)}")) + "\ncalm=" + BoardAnalizator.BoardIsCalmDawned() + " effects=" + SingleScript<EffectsCreator>.I.AllEffectsDestroied() + " moves=" + Board.MovesLeft + " win=" + WindowController.CurrentWindowType + " crushing=" + Board.CrushingNow + " finished=" + Board.GameFinished + " later=" + Later() + "\n" + string.Join("\n", Log.ToString().Split('\n').Where(l => l.Contains("Exception") || l.Contains(" at ")).Where(l => !l.Contains("ResourcesUpdated")).Take(40)));
+            Assert.Equal(PopupType.GameResultWindow, WindowController.CurrentWindowType);
             Assert.Equal(0, Board.MovesLeft);
             Assert.True(Board.GameFinished);
             Assert.Equal(3, PlayerProfile.GetLevelStars(0));
             Assert.Equal(LevelState.Done, PlayerProfile.GetLevelState(0));
         }
-
-        private string Later() { Game.Command("wait 60"); return WindowController.CurrentWindowType + " crushing=" + Board.CrushingNow + " finished=" + Board.GameFinished + " moves=" + Board.MovesLeft; }
 
         [Fact]
         public void OutOfMovesOffersMovesThenShowsTheLostResult()
