@@ -23,6 +23,7 @@ namespace Game.Tests
         protected GameTest()
         {
             StaticState.Restore();
+            UnityEngine.Random.InitState(1);
             Application.persistentDataPath = DataPath;
             Debug.Output = line => Log.WriteLine(line);
         }

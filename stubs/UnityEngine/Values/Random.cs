@@ -3,7 +3,13 @@ namespace UnityEngine
 {
     public sealed class Random
     {
-        private static readonly System.Random generator = new System.Random();
+        private static System.Random generator = new System.Random();
+
+        // Starts the sequence anew from seed, so that a run can be repeated.
+        public static void InitState(int seed)
+        {
+            generator = new System.Random(seed);
+        }
 
         // A number in [0, 1], both ends included.
         public static float value
