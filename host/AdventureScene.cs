@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using static Host.SceneFields;
 
 namespace Host
 {
@@ -64,34 +65,6 @@ namespace Host
                 child.SetParent(parent);
                 return child;
             }).ToArray();
-        }
-
-        private static T Find<T>(GameObject[] roots) where T : Component
-        {
-            return roots.Select(r => r.GetComponent<T>()).First(c => c != null);
-        }
-
-        private static FieldInfo FieldInfo(object target, string name)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null)
-                {
-                    return f;
-                }
-            }
-            throw new MissingFieldException(target.GetType().Name, name);
-        }
-
-        private static object Field(object target, string name)
-        {
-            return FieldInfo(target, name).GetValue(target);
-        }
-
-        private static void Set(object target, string name, object value)
-        {
-            FieldInfo(target, name).SetValue(target, value);
         }
     }
 }

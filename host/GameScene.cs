@@ -5,6 +5,7 @@ using System.Reflection;
 using Assets.Scripts.Gameplay;
 using TMPro;
 using UnityEngine;
+using static Host.SceneFields;
 using UnityEngine.UI;
 
 namespace Host
@@ -271,34 +272,6 @@ namespace Host
             T part = UnityEngine.Object.Instantiate(Resources.Load<T>(name), parent);
             part.name = name;
             return part;
-        }
-
-        private static T Find<T>(GameObject[] roots) where T : Component
-        {
-            return roots.Select(r => r.GetComponent<T>()).First(c => c != null);
-        }
-
-        private static FieldInfo FieldInfo(object target, string name)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null)
-                {
-                    return f;
-                }
-            }
-            throw new MissingFieldException(target.GetType().Name, name);
-        }
-
-        private static object Field(object target, string name)
-        {
-            return FieldInfo(target, name).GetValue(target);
-        }
-
-        private static void Set(object target, string name, object value)
-        {
-            FieldInfo(target, name).SetValue(target, value);
         }
     }
 }

@@ -86,8 +86,7 @@ namespace Host
         {
             var art = new GameObject("ItemsSet");
             art.transform.SetParent(transform);
-            typeof(SceneLoader).GetField("itemsSets", BindingFlags.Instance | BindingFlags.NonPublic)
-                .SetValue(GetComponent<SceneLoader>(), new List<SceneLoader.ItemsSet> { new SceneLoader.ItemsSet { name = "default", go = art } });
+            SceneFields.Set(GetComponent<SceneLoader>(), "itemsSets", new List<SceneLoader.ItemsSet> { new SceneLoader.ItemsSet { name = "default", go = art } });
         }
     }
 }
