@@ -29,8 +29,8 @@ namespace Host
                         Root(typeof(ProxyOrganism))),
                     // The loading screen, kept loaded while the other scenes load beside it (its text's parent carries
                     // the Localize; its fader fades a canvas group), the windows canvas, the input.
-                    new SceneContent("SceneLoader",
-                        Root(typeof(SceneLoader), typeof(Localize), typeof(LoadingScreenSets)),
+                    new SceneContent("SceneLoader", LoadingScreenSets,
+                        Root(typeof(SceneLoader), typeof(Localize)),
                         Root(typeof(AlphaController), typeof(CanvasAlphaChangeable), typeof(CanvasGroup)),
                         Root(typeof(WindowsContainer)),
                         Root(typeof(EventSystemController), typeof(EventSystem)),
@@ -72,21 +72,19 @@ namespace Host
             }
         }
 
+        // The loading screen's artwork sets as the scene sets them (SceneLoader.itemsSets; ShowThroughAlpha shows one
+        // of them on every load): one set, its (blank) art object under the loading screen.
+        private static void LoadingScreenSets(GameObject[] roots)
+        {
+            SceneLoader loader = SceneFields.Find<SceneLoader>(roots);
+            var art = new GameObject("ItemsSet");
+            art.transform.SetParent(loader.transform);
+            SceneFields.Set(loader, "itemsSets", new List<SceneLoader.ItemsSet> { new SceneLoader.ItemsSet { name = "default", go = art } });
+        }
+
         private static Type[] Root(params Type[] components)
         {
             return components;
-        }
-    }
-
-    // The loading screen's artwork sets as the scene sets them (SceneLoader.itemsSets; ShowThroughAlpha shows one of
-    // them on every load): one set, its (blank) art object under the loading screen.
-    public class LoadingScreenSets : MonoBehaviour
-    {
-        private void Awake()
-        {
-            var art = new GameObject("ItemsSet");
-            art.transform.SetParent(transform);
-            SceneFields.Set(GetComponent<SceneLoader>(), "itemsSets", new List<SceneLoader.ItemsSet> { new SceneLoader.ItemsSet { name = "default", go = art } });
         }
     }
 }
