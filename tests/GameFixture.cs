@@ -25,6 +25,7 @@ namespace Game.Tests
             StaticState.Restore();
             UnityEngine.Random.InitState(1);
             Application.persistentDataPath = DataPath;
+            StaticState.LoadSave();
             Debug.Output = line => Log.WriteLine(line);
         }
 
@@ -36,11 +37,15 @@ namespace Game.Tests
     }
 
     // The game's static state as a new process has it, put back before each test, so that a test starts the game as
-    // a player would: every static field that no static initializer sets starts at its default (singletons, flags,
-    // the loaded save); the fields static initializers set are left as they are.
+    // a player would: every static field that no static initializer sets starts at its default (singletons, flags);
+    // the collections and events that field initializers make get back the items and handlers they were made with;
+    // and SaveManager's static constructor, which loads the save, runs again against the test's own save folder.
     internal static class StaticState
     {
         private static readonly List<FieldInfo> fields = new List<FieldInfo>();
+        private static readonly List<KeyValuePair<FieldInfo, object[]>> made = new List<KeyValuePair<FieldInfo, object[]>>();
+        private static readonly Dictionary<FieldInfo, object> madeValues = new Dictionary<FieldInfo, object>();
+        private static bool saveLoaded;
 
         [ModuleInitializer]
         internal static void Find()
@@ -58,6 +63,16 @@ namespace Game.Tests
                 HashSet<FieldInfo> initialized = SetByInitializer(type);
                 fields.AddRange(type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
                     .Where(f => !f.IsLiteral && !f.IsInitOnly && !initialized.Contains(f)));
+                // Only the initializers of types without a static constructor are run here: those set fields alone.
+                if ((type.Attributes & TypeAttributes.BeforeFieldInit) != 0)
+                {
+                    foreach (FieldInfo f in initialized.Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType) || typeof(ICollection).IsAssignableFrom(f.FieldType) && !f.FieldType.IsArray))
+                    {
+                        object value = f.GetValue(null);
+                        madeValues[f] = value;
+                        made.Add(new KeyValuePair<FieldInfo, object[]>(f, value is IEnumerable items ? items.Cast<object>().ToArray() : null));
+                    }
+                }
             }
         }
 
@@ -96,6 +111,43 @@ namespace Game.Tests
             {
                 f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
             }
+            foreach (KeyValuePair<FieldInfo, object[]> entry in made)
+            {
+                object value = madeValues[entry.Key];
+                if (!entry.Key.IsInitOnly)
+                {
+                    entry.Key.SetValue(null, value);
+                }
+                if (entry.Value == null)
+                {
+                    continue;
+                }
+                value.GetType().GetMethod("Clear", Type.EmptyTypes).Invoke(value, null);
+                foreach (object item in entry.Value)
+                {
+                    if (value is IDictionary dictionary)
+                    {
+                        Type pair = item.GetType();
+                        dictionary.Add(pair.GetProperty("Key").GetValue(item), pair.GetProperty("Value").GetValue(item));
+                    }
+                    else
+                    {
+                        (value.GetType().GetMethod("Add") ?? value.GetType().GetMethod("Enqueue")).Invoke(value, new[] { item });
+                    }
+                }
+            }
+        }
+
+        // The first call is the constructor's first run; later ones run it again (called by its address, as
+        // reflection does not call a static constructor).
+        internal static unsafe void LoadSave()
+        {
+            if (saveLoaded)
+            {
+                ((delegate*<void>)typeof(SaveManager).TypeInitializer.MethodHandle.GetFunctionPointer())();
+            }
+            RuntimeHelpers.RunClassConstructor(typeof(SaveManager).TypeHandle);
+            saveLoaded = true;
         }
     }
 }
