@@ -42,10 +42,13 @@ namespace Host
         };
 
         // The effects whose end the game waits for (a goal's piece set free, the timer bombs' blast): each plays a
-        // clip, named after the effect, whose event at its end calls its EffectController's CallFinishedAction.
-        private static readonly EffectType[] finishedByTheirClip =
+        // clip, named after the effect, whose event at its end calls its EffectController's CallFinishedAction. A goal's
+        // piece is shown by the goal effect, which ends a second after it starts (GoalDoneEffectController.Init): its
+        // clip ends soon enough for the piece's flight to the goals panel to land within that second.
+        private static readonly Dictionary<EffectType, float> finishedByTheirClip = new Dictionary<EffectType, float>
         {
-            EffectType.RabbitEffect, EffectType.HoneyBearFree, EffectType.LaddyBugEffect, EffectType.BottleMatched, EffectType.TimerBombExplode,
+            { EffectType.RabbitEffect, 0.15f }, { EffectType.HoneyBearFree, 0.15f }, { EffectType.LaddyBugEffect, 0.15f },
+            { EffectType.BottleMatched, 0.15f }, { EffectType.TimerBombExplode, 1f },
         };
 
         // The prefabs already given their data (Resources keeps each prefab for the whole run).
@@ -179,9 +182,9 @@ namespace Host
                     // Its animator is told what the butterfly carries (ButterflyEffectController.Init).
                     effect.animators = new[] { new BaseEffect.AnimatorInfo { animator = effect.gameObject.AddComponent<Animator>(), stateName = "" } };
                 }
-                if (finishedByTheirClip.Contains(type))
+                if (finishedByTheirClip.TryGetValue(type, out float clipLength))
                 {
-                    effect.animators = new[] { new BaseEffect.AnimatorInfo { animator = Animator(effect.gameObject, 1f, 1f, "CallFinishedAction", type.ToString()), stateName = type.ToString() } };
+                    effect.animators = new[] { new BaseEffect.AnimatorInfo { animator = Animator(effect.gameObject, clipLength, clipLength, "CallFinishedAction", type.ToString()), stateName = type.ToString() } };
                 }
                 if (type == EffectType.BombExplosion)
                 {

@@ -36,7 +36,7 @@ namespace Host
 
         public void Start()
         {
-            Engine.Start(SceneTable.Scenes);
+            Engine.Start(SceneTable.Scenes, SceneTable.ScriptExecutionOrder);
             Engine.Run(Program.StartSeconds);
         }
 

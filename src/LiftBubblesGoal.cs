@@ -3,7 +3,8 @@ using System.Linq;
 using Assets.Scripts.Gameplay;
 
 /// <summary>
-/// Bring the bubbles down to the ropes: a bubble that comes to rest on a rope cell is taken off the
+/// Lift the bubbles up to the ropes: each bottle broken raises the water a row (Item.ActivateItem),
+/// pieces in the water float up, and a bubble that comes to rest on a rope cell is taken off the
 /// board and counts. Bottles may fall meanwhile, within the level's percentages.
 /// </summary>
 public class LiftBubblesGoal : IGoal, IGoalWithBottles

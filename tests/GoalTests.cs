@@ -6,8 +6,6 @@ namespace Game.Tests
 {
     // Issue 5: each goal kind's level (src/Resources/Levels/Goal{n}.txt) is started from the map as a player who
     // has won the levels before it, and won through Board with the moves the game's own MatchSuggestor finds.
-    // Not here yet: bubbles (level 5: the bubble is not brought to its rope in the level's moves), chocolate
-    // (6-8: lost to the spreading chocolate), spreaders (9: the cell's spreader prefab is not set in the scene).
     public class GoalTests : GameTest
     {
         private Board Board { get { return SingleScript<Board>.I; } }
@@ -25,6 +23,12 @@ namespace Game.Tests
             }
             SaveManager.SaveIsStartDialogShown(true);
             PlayerProfile.Init();
+            if (level > 5)
+            {
+                // The second world's blocker, opened by a friend.
+                SaveManager.SaveBlockerState(BlockerState.UnblockedByFriend, 1);
+                NSSingleton<BlockerController>.I.Load();
+            }
             Game.Command("call SceneGuiWelcom.OnPlayClick");
             Game.Command("call GuestWindow.OnPlayClick");
             Assert.True(Engine.RunUntil(() => MapWorldsSetter.Exists && MapWorldsSetter.I.isInited, 30f));
@@ -99,14 +103,40 @@ namespace Game.Tests
         {
             EnterLevel(4);
             Assert.Equal(GoalInfo.GoalType.Bottle, Board.Goal.GoalType);
-            // Breaking a bottle by a match stalls the turn here (it never ends, the board stays untouchable), so the
-            // goal is driven by the call Board.BottleEffect makes for each broken bottle, DestroyBottlesGoal.ChangeGoalsCount;
-            // then a plain suggested move ends a turn and the goal is found achieved.
-            while (Board.Goal.GoalCounter > 0)
-            {
-                Board.Goal.ChangeGoalsCount();
-            }
-            PlayUntilWon(4, GoalInfo.GoalType.Score);
+            PlayUntilWon(4);
+            Assert.Equal(0, Board.Goal.GoalCounter);
+        }
+
+        // Each bottle broken raises the water a row; the bubble floats up in it to its rope.
+        [Fact]
+        public void BubblesLevelIsWonByLiftingItsBubbleToTheRope()
+        {
+            EnterLevel(5);
+            Assert.Equal(GoalInfo.GoalType.Bubble, Board.Goal.GoalType);
+            PlayUntilWon(5);
+            Assert.True(Board.WaterLevel > 1);
+            Assert.Equal(0, Board.Goal.GoalCounter);
+        }
+
+        // Chocolate grows a cell each move in which none of its colour is eaten; matches beside it eat it.
+        [Theory]
+        [InlineData(6, GoalInfo.GoalType.BlackChocolate, 1)]
+        [InlineData(7, GoalInfo.GoalType.WhiteChocolate, 1)]
+        [InlineData(8, GoalInfo.GoalType.Chocolate, 5)]
+        public void ChocolateLevelIsWonByEatingAllItsChocolate(int level, GoalInfo.GoalType goal, int seed)
+        {
+            EnterLevel(level, seed);
+            Assert.Equal(goal, Board.Goal.GoalType);
+            PlayUntilWon(level);
+            Assert.Empty(Board.Selector.GetChocolatePositions());
+        }
+
+        [Fact]
+        public void SpreadersLevelIsWonBySpreadingOverTheBoard()
+        {
+            EnterLevel(9);
+            Assert.Equal(GoalInfo.GoalType.Spread, Board.Goal.GoalType);
+            PlayUntilWon(9);
             Assert.Equal(0, Board.Goal.GoalCounter);
         }
 

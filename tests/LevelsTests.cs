@@ -70,10 +70,8 @@ namespace Game.Tests
             var state = GameInfoStateProvider.Provide(n - 1);
 
             Assert.Equal(goal, state.GoalType);
-            Assert.Equal(7, state.MapWidth);
-            Assert.Equal(7, state.MapHeight);
-            Assert.Equal(49, state.Cells.Length);
-            Assert.Equal(7, state.PathwaysInfo.GeneratorInfos.Count);
+            Assert.Equal(state.MapWidth * state.MapHeight, state.Cells.Length);
+            Assert.Equal(state.MapWidth, state.PathwaysInfo.GeneratorInfos.Count(g => g.GeneratorEnabled));
             Assert.True(new GameInfoStateValidator().Validate(state).IsValid);
         }
 

@@ -38,6 +38,10 @@ namespace UnityEngine
 
         public static IList<SceneContent> SceneTable { get; private set; } = new List<SceneContent>();
 
+        // The project's script execution order (Unity keeps it in the project settings): the scripts of these
+        // types get each frame's messages before all others, in this order.
+        public static IList<Type> ScriptExecutionOrder { get; private set; } = new List<Type>();
+
         public static bool QuitRequested { get; internal set; }
 
         // The names of the loaded scenes, the active one first.
@@ -47,9 +51,10 @@ namespace UnityEngine
         }
 
         // Loads build scene 0 of the table, as a player does at start.
-        public static void Start(IList<SceneContent> sceneTable)
+        public static void Start(IList<SceneContent> sceneTable, IList<Type> scriptExecutionOrder)
         {
             SceneTable = sceneTable;
+            ScriptExecutionOrder = scriptExecutionOrder;
             QuitRequested = false;
             Scenes.Load(0, UnityEngine.SceneManagement.LoadSceneMode.Single);
         }

@@ -248,7 +248,8 @@ namespace UnityEngine
 
         internal static void SendToAll(string message)
         {
-            foreach (MonoBehaviour mb in live.ToList())
+            IList<Type> order = Engine.ScriptExecutionOrder;
+            foreach (MonoBehaviour mb in live.OrderBy(m => order.Contains(m.GetType()) ? order.IndexOf(m.GetType()) : order.Count).ToList())
             {
                 if (!mb.destroyed && mb.startCalled && mb.isActiveAndEnabled)
                 {

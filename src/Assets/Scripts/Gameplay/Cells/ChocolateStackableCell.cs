@@ -5,7 +5,7 @@ namespace Assets.Scripts.Gameplay.Cells
 {
     /// <summary>
     /// Base of the chocolate layers: chocolate fills a cell in place of an item, blocks moves and
-    /// matches, and is eaten by matches beside it and by blasts.
+    /// matches, stands in the way of the chocolate goal, and is eaten by matches beside it and by blasts.
     /// </summary>
     public abstract class ChocolateStackableCell : IStackableCell
     {
@@ -25,7 +25,7 @@ namespace Assets.Scripts.Gameplay.Cells
 
         public bool Affected(ActivateCellType action)
         {
-            return action == ActivateCellType.NearMatch || action == ActivateCellType.InBonusMatch || action == ActivateCellType.Damage;
+            return action == ActivateCellType.NearItem || action == ActivateCellType.NearMatch || action == ActivateCellType.InBonusMatch || action == ActivateCellType.Damage;
         }
 
         public bool RemoveAfterItemExplosion()
@@ -35,7 +35,7 @@ namespace Assets.Scripts.Gameplay.Cells
 
         public bool IsBlockingGoals()
         {
-            return false;
+            return true;
         }
 
         public virtual int GetPriorityInGroup()

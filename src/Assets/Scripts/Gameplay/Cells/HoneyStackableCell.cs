@@ -48,7 +48,7 @@ namespace Assets.Scripts.Gameplay.Cells
 
         public bool Affected(ActivateCellType action)
         {
-            return action == ActivateCellType.NearMatch || action == ActivateCellType.InBonusMatch || action == ActivateCellType.Damage;
+            return action == ActivateCellType.NearItem || action == ActivateCellType.NearMatch || action == ActivateCellType.InBonusMatch || action == ActivateCellType.Damage;
         }
 
         public bool RemoveAfterItemExplosion()
