@@ -121,19 +121,24 @@ namespace Host
             Engine.Run(1f);
         }
 
-        // What a UI button wired in the scene does: the method of the live component of that class.
+        // What a UI button wired in the scene does: the method of the live component of that class (LevelItem#<n>: the
+        // map's level n).
         public void Call(string target, string[] args)
         {
             int dot = target.LastIndexOf('.');
             string className = target.Substring(0, dot);
             string methodName = target.Substring(dot + 1);
+            int level = className.StartsWith("LevelItem#") ? int.Parse(className.Substring(10)) : 0;
+            className = level > 0 ? "LevelItem" : className;
             Type type = typeof(EntrypointLoaderInvoker).Assembly.GetTypes().FirstOrDefault(t => t.Name == className);
             if (type == null)
             {
                 Out.WriteLine("no class " + className);
                 return;
             }
-            UnityEngine.Object component = UnityEngine.Object.FindObjectOfType(type);
+            UnityEngine.Object component = level > 0
+                ? UnityEngine.Object.FindObjectsOfType<LevelItem>().FirstOrDefault(i => i.LevelNum + 1 == level)
+                : UnityEngine.Object.FindObjectOfType(type);
             if (component == null)
             {
                 Out.WriteLine("no live " + className);
