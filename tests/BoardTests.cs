@@ -326,6 +326,9 @@ namespace Game.Tests
 
             PlayToLastMove();
             Assert.Equal(PopupType.OutOfMovesWindow, WindowController.CurrentWindowType);
+            // The window tells why the level is lost, with the icon of the level's goal alone.
+            var icons = UnityEngine.Object.FindObjectOfType<OutOfMovesWindow>().transform.Find("GameOverReasonIcons");
+            Assert.Equal(new[] { "Score" }, icons.Cast<Transform>().Where(icon => icon.gameObject.activeSelf).Select(icon => icon.name));
 
             Game.Command("call OutOfMovesWindow.ActivateRetryGame");
             Game.Command("wait 10");
