@@ -41,7 +41,8 @@ namespace Host
             { EffectType.BottleMatched, typeof(ItemTypeDependedSpriteEffectController) },
         };
 
-        // The effects whose end the game waits for (a goal's piece set free, the timer bombs' blast): each plays a
+        // The effects whose end the game waits for (a goal's piece set free, the timer bombs' blast, a start booster
+        // put on the board): each plays a
         // clip, named after the effect, whose event at its end calls its EffectController's CallFinishedAction. A goal's
         // piece is shown by the goal effect, which ends a second after it starts (GoalDoneEffectController.Init): its
         // clip ends soon enough for the piece's flight to the goals panel to land within that second.
@@ -49,6 +50,7 @@ namespace Host
         {
             { EffectType.RabbitEffect, 0.15f }, { EffectType.HoneyBearFree, 0.15f }, { EffectType.LaddyBugEffect, 0.15f },
             { EffectType.BottleMatched, 0.15f }, { EffectType.TimerBombExplode, 1f },
+            { EffectType.UnivBombBoostEffect, 1f }, { EffectType.ColorBombBoostEffect, 1f }, { EffectType.ButterflyBoostEffect, 1f },
         };
 
         // The prefabs already given their data (Resources keeps each prefab for the whole run).

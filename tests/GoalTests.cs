@@ -148,5 +148,16 @@ namespace Game.Tests
             PlayUntilWon(3);
             Assert.Equal(0, Board.Goal.GoalCounter);
         }
+
+        // A start booster chosen before the level is put on the board as its special piece once the goals are shown,
+        // and is taken from the player's stock; then the board takes touches.
+        [Fact]
+        public void AChosenStartBoosterIsPutOnTheBoardAndTakenFromTheStock()
+        {
+            StartBoosters.SetBoosterSelected(BoosterType.UnivBombBoost, true);
+            EnterLevel(2, 2);
+            Assert.Equal(2, PlayerProfile.GetBoostersAmount(BoosterType.UnivBombBoost));
+            Assert.Single(Board.GetItems(), item => item.SpecialType == SpecialItemType.Flash);
+        }
     }
 }
