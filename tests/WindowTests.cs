@@ -101,6 +101,29 @@ namespace Game.Tests
             Assert.Equal(new[] { PopupType.ApplicationExitWindow }, lastClosed);
         }
 
+        // Each window that its callers open without an argument shows in the Game scene with nothing thrown, and
+        // closes. (The others are told what to show: a result, a blocker, a reason, a pack, a version check.)
+        [Fact]
+        public void EveryWindowOpenedWithoutAnArgumentShowsWithoutAnErrorAndCloses()
+        {
+            Game.Start();
+            Game.Command("call SceneGuiWelcom.OnPlayClick");
+            Game.Command("call GuestWindow.OnPlayClick");
+            Game.Command("wait 10");
+            var told = new[] { PopupType.None, PopupType.GameResultWindow, PopupType.BlockerWindow, PopupType.GoldPackSuggesterWindow,
+                PopupType.InviteFriendsWindow, PopupType.OutOfMovesWindow, PopupType.PurchaseHandlerWindow, PopupType.UpdateClientWindow,
+                PopupType.CollectionsWindow, PopupType.SaleWindow, PopupType.SocialNetworkConnectionWindow };
+            foreach (PopupType type in System.Enum.GetValues(typeof(PopupType)).Cast<PopupType>().Except(told))
+            {
+                WindowController.I.OpenWindow(type);
+                Engine.Run(2f);
+                Assert.Equal(type, WindowController.CurrentWindowType);
+                WindowController.I.CloseWindow();
+                Engine.Run(1f);
+            }
+            Assert.DoesNotContain("Exception", Log.ToString());
+        }
+
         [Fact]
         public void ClosingInSequenceOpensTheRootAgainAndClosingPlainlyDropsIt()
         {

@@ -197,11 +197,18 @@ namespace UnityEngine
                 double number = value.IsInt ? (int)value : value.IsLong ? (long)value : (double)value;
                 return Convert.ChangeType(number, type);
             }
+            if ((type.IsInterface || type.IsAbstract && typeof(Component).IsAssignableFrom(type)) && prefab != null)
+            {
+                // A part carrying the script that does what the interface or the abstract script asks.
+                GameObject go = (GameObject)PrefabPart(value, typeof(GameObject), prefab);
+                return go.GetComponents<Component>().FirstOrDefault(type.IsInstanceOfType);
+            }
             if (typeof(Object).IsAssignableFrom(type))
             {
                 bool part = prefab != null && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type));
                 return part ? PrefabPart(value, type, prefab) : Load((string)value, type);
             }
+
             if (type.IsArray)
             {
                 Type element = type.GetElementType();
@@ -236,7 +243,8 @@ namespace UnityEngine
             return result;
         }
 
-        // A part of a prefab: its name, or {"name": ..., "components": [script names], "children": [parts]}.
+        // A part of a prefab: its name, or {"name": ..., "components": [script names], "children": [parts]} and what
+        // the part's own script sets (its fields by name).
         private static Object PrefabPart(JsonData value, Type type, GameObject prefab)
         {
             if (value.IsString)
@@ -245,6 +253,10 @@ namespace UnityEngine
             }
             Object part = SerializedFields.Part(type, (string)value["name"], prefab);
             GameObject go = part as GameObject ?? ((Component)part).gameObject;
+            if (part is MonoBehaviour script)
+            {
+                SetFields(script, value, go);
+            }
             if (value.ContainsKey("components"))
             {
                 foreach (JsonData component in value["components"])
