@@ -77,6 +77,12 @@ namespace Host
             Panel(gui.PortraitPanel);
             gui.levelNums = new[] { Part<Localize>("LevelNumber", gui.transform) };
             Set(gui, "_boosterButtons", boosters.Select(type => BoosterButton(type, gui.transform)).ToArray());
+
+            // The tutorial's overlay fades in and out as a canvas group.
+            var fader = (AlphaController)Field(Field(Find<Tutorial>(roots), "uiTutorialDrawer"), "alphaController");
+            var overlay = fader.gameObject.AddComponent<CanvasAlphaChangeable>();
+            Set(overlay, "canvasGroup", fader.gameObject.AddComponent<CanvasGroup>());
+            fader.target = overlay;
         }
 
         // Item.GetSpriteName (and the pieces a colour bomb recolours): a colour, a colour and its special kind, a coloured colour bomb, or the kind alone.

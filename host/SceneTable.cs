@@ -10,9 +10,10 @@ namespace Host
     // What each scene of the build holds (the scenes themselves are not part of the source): its root objects, by the components they carry.
     public static class SceneTable
     {
-        // The board runs its frame before the items it moves: it ends a turn only on a frame that starts with every
-        // item at rest, so that no item moves after its end of turn has given the player the touch back.
-        public static readonly IList<Type> ScriptExecutionOrder = new List<Type> { typeof(Board) };
+        // The tutorial wakes before the board, so that it hears the board's InitiedEvent of the level it teaches. The
+        // board runs its frame before the items it moves: it ends a turn only on a frame that starts with every item
+        // at rest, so that no item moves after its end of turn has given the player the touch back.
+        public static readonly IList<Type> ScriptExecutionOrder = new List<Type> { typeof(Tutorial), typeof(Board) };
 
         public static IList<SceneContent> Scenes
         {

@@ -16,7 +16,7 @@ namespace Game.Tests
         private int Score { get { return SingleScript<GameController>.I.ScoreValue; } }
 
         // A new player's Play goes straight to level 1; the goal banner closes by itself.
-        private void EnterLevel()
+        private void EnterLevel(bool skipTutorial = true)
         {
             // A new player, whatever an earlier test in this process saved or posted (a won level is kept in both).
             GameServer.Server.Reset();
@@ -32,6 +32,12 @@ namespace Game.Tests
             }
             Assert.True(SingleScript<Board>.Exists, Log.ToString());
             Game.Command("wait 4");
+            if (skipTutorial)
+            {
+                // The level's tutorial, skipped as its skip button does.
+                Game.Command("call Tutorial.SkipTutorial");
+                Game.Command("wait 1");
+            }
         }
 
         // Where a cell is on the phone's screen, as the board camera shows it.
@@ -134,6 +140,30 @@ namespace Game.Tests
             SuggestionInfo move = SuggestedMove();
             Swipe(move.MoveFromPosition, move.MoveToPosition);
             Game.Command("wait 5");
+        }
+
+        // Level 1's tutorial: three swaps, each with its two pieces shown and every other piece locked, then a message
+        // about the goal that a tap puts away; then the whole board is the player's.
+        [Fact]
+        public void FirstLevelsTutorialLeadsThroughThreeSwapsThenFreesTheBoard()
+        {
+            EnterLevel(skipTutorial: false);
+            for (int step = 0; step < 3; step++)
+            {
+                Assert.True(Engine.RunUntil(() => !Board.TutorialBlocksTouch && Board.GetItems().Any(i => !i.CanBeTouched), 10f), "step " + step);
+                Item[] shown = Board.GetItems().Where(i => i.CanBeTouched).ToArray();
+                Assert.Equal(2, shown.Length);
+                int moves = Board.MovesLeft;
+                Game.Drag(Screen(Board.GetPositionByItem(shown[0])), Screen(Board.GetPositionByItem(shown[1])));
+                Game.Command("wait 3");
+                Assert.Equal(moves - 1, Board.MovesLeft);
+            }
+            Assert.True(Engine.RunUntil(() => Board.TutorialBlocksTouch, 10f));
+            Game.Touch(new Vector2(540, 960));
+            Game.Command("wait 3");
+
+            Assert.False(Board.TutorialBlocksTouch);
+            Assert.All(Board.GetItems(), item => Assert.True(item.CanBeTouched));
         }
 
         [Fact]

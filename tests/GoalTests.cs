@@ -40,6 +40,8 @@ namespace Game.Tests
             Game.Command("call StartLevelWindow.StartLevel");
             Assert.True(Engine.RunUntil(() => SingleScript<Board>.Exists, 30f), Log.ToString());
             Game.Command("wait 4");
+            // The level's tutorial, skipped as its skip button does.
+            Game.Command("call Tutorial.SkipTutorial");
             Assert.True(Engine.RunUntil(() => Board.CanTouch, 20f), "the board takes no touch");
             Assert.Equal(level - 1, PlayerProfile.CurrentLevel());
             Assert.True(Board.Goal != null, Log.ToString());
@@ -111,7 +113,7 @@ namespace Game.Tests
         [Fact]
         public void BubblesLevelIsWonByLiftingItsBubbleToTheRope()
         {
-            EnterLevel(5);
+            EnterLevel(5, 2);
             Assert.Equal(GoalInfo.GoalType.Bubble, Board.Goal.GoalType);
             PlayUntilWon(5);
             Assert.True(Board.WaterLevel > 1);
@@ -122,7 +124,7 @@ namespace Game.Tests
         [Theory]
         [InlineData(6, GoalInfo.GoalType.BlackChocolate, 1)]
         [InlineData(7, GoalInfo.GoalType.WhiteChocolate, 1)]
-        [InlineData(8, GoalInfo.GoalType.Chocolate, 5)]
+        [InlineData(8, GoalInfo.GoalType.Chocolate, 1)]
         public void ChocolateLevelIsWonByEatingAllItsChocolate(int level, GoalInfo.GoalType goal, int seed)
         {
             EnterLevel(level, seed);

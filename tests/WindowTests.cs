@@ -121,7 +121,7 @@ namespace Game.Tests
                 WindowController.I.CloseWindow();
                 Engine.Run(1f);
             }
-            Assert.DoesNotContain("Exception", Log.ToString());
+            Assert.True(!Log.ToString().Contains("Exception"), Log.ToString());
         }
 
         [Fact]

@@ -179,23 +179,17 @@ namespace UnityEngine
         }
 
         // Runs Awake/OnEnable for everything under roots once a scene or a clone is whole.
+        // The scripts of the tree wake in the project's script execution order, the others in the tree's order.
         internal static void ActivateTree(IEnumerable<GameObject> roots)
         {
-            foreach (GameObject root in roots.ToList())
+            IList<Type> order = Engine.ScriptExecutionOrder;
+            List<Behaviour> behaviours = roots.ToList().SelectMany(Walk).Where(g => g.activeInHierarchy)
+                .SelectMany(g => g.components.OfType<Behaviour>()).ToList();
+            foreach (Behaviour b in behaviours.OrderBy(b => order.Contains(b.GetType()) ? order.IndexOf(b.GetType()) : order.Count).ToList())
             {
-                foreach (GameObject g in Walk(root))
+                if (b.gameObject.activeInHierarchy)
                 {
-                    if (!g.activeInHierarchy)
-                    {
-                        continue;
-                    }
-                    foreach (Behaviour b in g.components.OfType<Behaviour>().ToList())
-                    {
-                        if (g.activeInHierarchy)
-                        {
-                            Activate(b);
-                        }
-                    }
+                    Activate(b);
                 }
             }
         }
