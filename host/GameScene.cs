@@ -123,6 +123,8 @@ namespace Host
             panel.Goals.AddComponent<TextMeshProUGUI>();
             panel._lines = new[] { Child("Line1", panel.transform), Child("Line2", panel.transform) };
             panel._stars = Enumerable.Range(1, 3).Select(i => Child("Star" + i, Child("StarRoot" + i, panel.transform).transform).AddComponent<Image>()).ToArray();
+            // The goals sit at the top of the screen (the tutorial points at them, goal pieces fly to them).
+            panel.GoalsEffectObject.position = new Vector3(0f, 8f, 0f);
             var goalIcons = panel.GoalsEffectObject.gameObject.AddComponent<SuitableItemActivator>();
             goalIcons.spriteItems = new EffectSpriteItem();
             goalIcons.goalSpriteItems = new EffectGoalItem();

@@ -164,6 +164,7 @@ namespace Game.Tests
 
             Assert.False(Board.TutorialBlocksTouch);
             Assert.All(Board.GetItems(), item => Assert.True(item.CanBeTouched));
+            Assert.DoesNotContain("Exception", Log.ToString());
         }
 
         [Fact]
