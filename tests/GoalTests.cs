@@ -98,6 +98,13 @@ namespace Game.Tests
             Assert.Equal(GoalInfo.GoalType.Bear, Board.Goal.GoalType);
             PlayUntilWon(2);
             Assert.Equal(0, Board.Goal.GoalCounter);
+
+            // Next: the map, with the next level's start window.
+            Game.Command("call GameResultWindow.Next");
+            Game.Command("wait 10");
+            Assert.Equal(new[] { "SceneLoader", "AdventureScene" }, Engine.LoadedScenes);
+            Assert.Equal(PopupType.StartLevelWindow, WindowController.CurrentWindowType);
+            Assert.Equal(2, PlayerProfile.CurrentLevel());
         }
 
         [Fact]
