@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -164,7 +165,7 @@ namespace Host
             }
         }
 
-        // The loaded scenes and the texts on screen.
+        // The loaded scenes, the texts on screen and the board.
         public void Show()
         {
             Out.WriteLine("scenes: " + string.Join(", ", Engine.LoadedScenes));
@@ -179,6 +180,23 @@ namespace Host
                 if (property != null && property.PropertyType == typeof(string) && text is Behaviour b && b.isActiveAndEnabled)
                 {
                     Out.WriteLine("text " + text.name + ": " + property.GetValue(text));
+                }
+            }
+            if (SingleScript<Board>.Exists)
+            {
+                // The board as the player sees it, its top row first: a piece by its colour's initial and, when special, its
+                // kind's (in brackets while the tutorial locks it), "." an empty cell; each cell at (x, y) on screen.
+                Board board = SingleScript<Board>.I;
+                List<Cell> cells = board.GetCells().ToList();
+                foreach (int row in cells.Select(c => c.Position.Row).Distinct().OrderByDescending(r => r))
+                {
+                    Out.WriteLine("board " + string.Join(" ", cells.Where(c => c.Position.Row == row).OrderBy(c => c.Position.Col).Select(c =>
+                    {
+                        Vector3 at = board.BoardCamera.WorldToScreenPoint(c.transform.position);
+                        Item piece = c.CurrentItem;
+                        string name = piece == null ? "." : piece.Type.ToString().Substring(0, 1) + (piece.SpecialType == SpecialItemType.None ? "" : piece.SpecialType.ToString().Substring(0, 2));
+                        return (piece != null && !piece.CanBeTouched ? "[" + name + "]" : name) + "@" + (int)at.x + "," + (int)at.y;
+                    })));
                 }
             }
         }
