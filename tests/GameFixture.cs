@@ -29,6 +29,27 @@ namespace Game.Tests
             Debug.Output = line => Log.WriteLine(line);
         }
 
+        // A fresh start of the host as its own process (the game's statics are those of one run) with this test's save
+        // folder: the player's commands, then the end of its input, and what the host printed.
+        protected string RunHostProcess(params string[] commands)
+        {
+            var info = new System.Diagnostics.ProcessStartInfo("dotnet", "\"" + typeof(Host.Game).Assembly.Location + "\"")
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                UseShellExecute = false
+            };
+            info.Environment["GAME_PERSISTENT_DATA_PATH"] = DataPath;
+            using (var host = System.Diagnostics.Process.Start(info))
+            {
+                host.StandardInput.WriteLine(string.Join("\n", commands));
+                host.StandardInput.Close();
+                string output = host.StandardOutput.ReadToEnd();
+                Assert.True(host.WaitForExit(120000));
+                return output;
+            }
+        }
+
         public void Dispose()
         {
             Engine.Shutdown();
@@ -43,8 +64,7 @@ namespace Game.Tests
     internal static class StaticState
     {
         private static readonly List<FieldInfo> fields = new List<FieldInfo>();
-        private static readonly List<KeyValuePair<FieldInfo, object[]>> made = new List<KeyValuePair<FieldInfo, object[]>>();
-        private static readonly Dictionary<FieldInfo, object> madeValues = new Dictionary<FieldInfo, object>();
+        private static readonly List<(FieldInfo Field, object Value, object[] Items)> made = new List<(FieldInfo, object, object[])>();
         private static bool saveLoaded;
 
         [ModuleInitializer]
@@ -69,8 +89,7 @@ namespace Game.Tests
                     foreach (FieldInfo f in initialized.Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType) || typeof(ICollection).IsAssignableFrom(f.FieldType) && !f.FieldType.IsArray))
                     {
                         object value = f.GetValue(null);
-                        madeValues[f] = value;
-                        made.Add(new KeyValuePair<FieldInfo, object[]>(f, value is IEnumerable items ? items.Cast<object>().ToArray() : null));
+                        made.Add((f, value, value is IEnumerable items ? items.Cast<object>().ToArray() : null));
                     }
                 }
             }
@@ -111,19 +130,18 @@ namespace Game.Tests
             {
                 f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
             }
-            foreach (KeyValuePair<FieldInfo, object[]> entry in made)
+            foreach ((FieldInfo field, object value, object[] items) in made)
             {
-                object value = madeValues[entry.Key];
-                if (!entry.Key.IsInitOnly)
+                if (!field.IsInitOnly)
                 {
-                    entry.Key.SetValue(null, value);
+                    field.SetValue(null, value);
                 }
-                if (entry.Value == null)
+                if (items == null)
                 {
                     continue;
                 }
                 value.GetType().GetMethod("Clear", Type.EmptyTypes).Invoke(value, null);
-                foreach (object item in entry.Value)
+                foreach (object item in items)
                 {
                     if (value is IDictionary dictionary)
                     {

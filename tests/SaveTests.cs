@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Text;
 using LitJson;
@@ -23,29 +22,6 @@ namespace Game.Tests
             PlayerProfile.Init();
         }
 
-        // A second start: the host as its own process, same save folder, the given commands.
-        private string StartAgain(params string[] commands)
-        {
-            var info = new ProcessStartInfo("dotnet", "\"" + typeof(Host.Game).Assembly.Location + "\"")
-            {
-                RedirectStandardInput = true,
-                RedirectStandardOutput = true,
-                UseShellExecute = false
-            };
-            info.Environment["GAME_PERSISTENT_DATA_PATH"] = DataPath;
-            using (var host = Process.Start(info))
-            {
-                foreach (var command in commands)
-                {
-                    host.StandardInput.WriteLine(command);
-                }
-                host.StandardInput.WriteLine("quit");
-                string output = host.StandardOutput.ReadToEnd();
-                Assert.True(host.WaitForExit(120000));
-                return output;
-            }
-        }
-
         private static LevelStats SavedLevel(PersistentDataSaver save, int level)
         {
             return DataEditor.Deserialize<LevelStats>(save.GetString("LevelStatsKey" + level));
@@ -62,7 +38,7 @@ namespace Game.Tests
             PlayerProfile.DecreaseEnergy();
             PlayerProfile.CompleteLevel(1200, 2);
             Assert.Equal(LevelState.Opened, PlayerProfile.GetLevelState(1));
-            StartAgain("wait 5");
+            RunHostProcess("wait 5");
 
             var save = new PersistentDataSaver();
             var won = SavedLevel(save, 0);
@@ -106,7 +82,7 @@ namespace Game.Tests
             int purchasedSpent, givenSpent;
             PlayerProfile.DecreaseGold(50, out purchasedSpent, out givenSpent);
             PlayerProfile.ChangeBoostersAmount(BoosterType.LollipopBoost, -1);
-            StartAgain("wait 5");
+            RunHostProcess("wait 5");
 
             var save = new PersistentDataSaver();
             Assert.Equal(80, save.GetInt("PurchasedGoldKey") + save.GetInt("GoldKey"));
@@ -120,7 +96,7 @@ namespace Game.Tests
             PlayerProfile.DecreaseEnergy(3);
             // 65 minutes gone at 30 minutes a life: two lives back, 5 minutes carried over.
             SaveManager.SaveEnergyLastTime(DateTime.UtcNow.AddMinutes(-65));
-            string output = StartAgain("wait 5");
+            string output = RunHostProcess("wait 5");
 
             var save = new PersistentDataSaver();
             Assert.Equal(4, save.GetInt("EnergyKey"));

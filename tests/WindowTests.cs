@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -9,31 +8,10 @@ namespace Game.Tests
     // The popup windows (job 1's hardware back on the welcome screen, and WindowController's rules).
     public class WindowTests : GameTest, System.IDisposable
     {
-        // The welcome screen of a fresh start of the host (its own process: the game's statics are
-        // those of one run), the player's commands, and what the host printed.
-        private string PlayFromWelcomeScreen(params string[] commands)
-        {
-            var info = new ProcessStartInfo("dotnet", "\"" + typeof(Host.Game).Assembly.Location + "\"")
-            {
-                RedirectStandardInput = true,
-                RedirectStandardOutput = true,
-                UseShellExecute = false
-            };
-            info.Environment["GAME_PERSISTENT_DATA_PATH"] = DataPath;
-            using (var host = Process.Start(info))
-            {
-                host.StandardInput.WriteLine(string.Join("\n", commands));
-                host.StandardInput.Close();
-                string output = host.StandardOutput.ReadToEnd();
-                Assert.True(host.WaitForExit(120000));
-                return output;
-            }
-        }
-
         [Fact]
         public void EscapeOnTheWelcomeScreenAsksToLeaveAndPlayOrASecondEscapeKeepsPlaying()
         {
-            string output = PlayFromWelcomeScreen("show", "key escape", "show", "call ApplicationExitWindow.OnPlayClick", "show",
+            string output = RunHostProcess("show", "key escape", "show", "call ApplicationExitWindow.OnPlayClick", "show",
                 "key escape", "show", "key escape", "show");
 
             string[] shows = output.Split("> show").Skip(1).ToArray();
@@ -47,7 +25,7 @@ namespace Game.Tests
         [Fact]
         public void QuitOnTheExitWindowQuitsTheGame()
         {
-            string output = PlayFromWelcomeScreen("key escape", "call ApplicationExitWindow.OnQuitClick", "show");
+            string output = RunHostProcess("key escape", "call ApplicationExitWindow.OnQuitClick", "show");
 
             Assert.Contains("> call ApplicationExitWindow.OnQuitClick", output);
             Assert.DoesNotContain("> show", output);
