@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 
 public partial class Board
@@ -30,6 +31,15 @@ public partial class Board
 	{
 		System.Func<Cell, bool> canGive = x => x != null && x.CanPushItem() && !x.CurrentItem.IsDestroying && x.CurrentItem.CanMove;
 		return _cells.Values.Any(c => c.CanPullItem() && (c.ShouldPullThroughHighPriority() ? canGive(c.PrevHighPriorityCell) : c.PrevLowPriorityCells.Any(canGive)))
-			|| _generators.Any(x => x.currentItem == null && x.Enabled && x.CurCell().CanPullItem());
+			|| GeneratorsReadyToGenerate().Any();
+	}
+
+	/// <summary>
+	/// A generator gets a new item only after its previous item has left and its cell can take
+	/// one.
+	/// </summary>
+	IEnumerable<Generator> GeneratorsReadyToGenerate()
+	{
+		return _generators.Where(x => x.currentItem == null && x.Enabled && x.CurCell().CanPullItem());
 	}
 }

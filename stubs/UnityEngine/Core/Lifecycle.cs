@@ -179,13 +179,20 @@ namespace UnityEngine
         }
 
         // Runs Awake/OnEnable for everything under roots once a scene or a clone is whole.
+        // Where a script stands in the project's script execution order: the listed types first, in their order, then
+        // all others (a stable sort keeps the others in their own order).
+        private static int ExecutionRank(Behaviour b)
+        {
+            int rank = Engine.ScriptExecutionOrder.IndexOf(b.GetType());
+            return rank < 0 ? Engine.ScriptExecutionOrder.Count : rank;
+        }
+
         // The scripts of the tree wake in the project's script execution order, the others in the tree's order.
         internal static void ActivateTree(IEnumerable<GameObject> roots)
         {
-            IList<Type> order = Engine.ScriptExecutionOrder;
             List<Behaviour> behaviours = roots.ToList().SelectMany(Walk).Where(g => g.activeInHierarchy)
                 .SelectMany(g => g.components.OfType<Behaviour>()).ToList();
-            foreach (Behaviour b in behaviours.OrderBy(b => order.Contains(b.GetType()) ? order.IndexOf(b.GetType()) : order.Count).ToList())
+            foreach (Behaviour b in behaviours.OrderBy(ExecutionRank).ToList())
             {
                 if (b.gameObject.activeInHierarchy)
                 {
@@ -242,8 +249,7 @@ namespace UnityEngine
 
         internal static void SendToAll(string message)
         {
-            IList<Type> order = Engine.ScriptExecutionOrder;
-            foreach (MonoBehaviour mb in live.OrderBy(m => order.Contains(m.GetType()) ? order.IndexOf(m.GetType()) : order.Count).ToList())
+            foreach (MonoBehaviour mb in live.OrderBy(ExecutionRank).ToList())
             {
                 if (!mb.destroyed && mb.startCalled && mb.isActiveAndEnabled)
                 {
