@@ -18,8 +18,7 @@ namespace Game.Tests
         // A new player's Play goes straight to level 1; the goal banner closes by itself.
         private void EnterLevel(bool skipTutorial = true)
         {
-            // A new player, whatever an earlier test in this process saved or posted (a won level is kept in both).
-            GameServer.Server.Reset();
+            // A new player, with an empty save.
             Game.Start();
             SaveManager.DeleteAll();
             PlayerProfile.Init();

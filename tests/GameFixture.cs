@@ -29,6 +29,23 @@ namespace Game.Tests
             Debug.Output = line => Log.WriteLine(line);
         }
 
+        // The game-server stand-in holding this stored data (GAME_SERVER_DATA, path to reply) while the play runs.
+        protected void WithServerData(string json, Action play)
+        {
+            string data = Path.Combine(DataPath, "server.json");
+            Directory.CreateDirectory(DataPath);
+            File.WriteAllText(data, json);
+            Environment.SetEnvironmentVariable("GAME_SERVER_DATA", data);
+            try
+            {
+                play();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("GAME_SERVER_DATA", null);
+            }
+        }
+
         // A fresh start of the host as its own process (the game's statics are those of one run) with this test's save
         // folder: the player's commands, then the end of its input, and what the host printed.
         protected string RunHostProcess(params string[] commands)

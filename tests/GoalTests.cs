@@ -14,7 +14,6 @@ namespace Game.Tests
         // The board's colours come from UnityEngine.Random, seeded here so that each level's play repeats.
         private void EnterLevel(int level, int seed = 1)
         {
-            GameServer.Server.Reset();
             Game.Start();
             SaveManager.DeleteAll();
             for (int won = 0; won < level - 1; won++)

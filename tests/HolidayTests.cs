@@ -9,24 +9,14 @@ namespace Game.Tests
         [Fact]
         public void TheServersHolidayIsLoadedAndKept()
         {
-            string data = Path.Combine(DataPath, "server.json");
-            Directory.CreateDirectory(DataPath);
-            File.WriteAllText(data, "{\"/api/Holiday/Get\":{\"Type\":\"Halloween\",\"StartDate\":\"2026-12-01T00:00:00\",\"FinishDate\":\"2026-12-31T00:00:00\",\"Reward\":{\"UnlimitLivesHours\":24,\"Gold\":10,\"LollipopBonusAmount\":1,\"LollipopXBonusAmount\":1},\"LevelNumbers\":[1,2,3]}}");
-            Environment.SetEnvironmentVariable("GAME_SERVER_DATA", data);
-            GameServer.Server.Reset();
-            try
+            WithServerData("{\"/api/Holiday/Get\":{\"Type\":\"Halloween\",\"StartDate\":\"2026-12-01T00:00:00\",\"FinishDate\":\"2026-12-31T00:00:00\",\"Reward\":{\"UnlimitLivesHours\":24,\"Gold\":10,\"LollipopBonusAmount\":1,\"LollipopXBonusAmount\":1},\"LevelNumbers\":[1,2,3]}}", () =>
             {
                 Game.Start();
 
                 Assert.Equal("Halloween", HolidayController.I.GetHolidayType());
                 Assert.Equal(3, HolidayController.I.GetHolidayLevelCount());
                 Assert.Contains("Halloween", SaveManager.GetCurrentHoliday());
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("GAME_SERVER_DATA", null);
-                GameServer.Server.Reset();
-            }
+            });
         }
     }
 }

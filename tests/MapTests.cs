@@ -11,7 +11,6 @@ namespace Game.Tests
         // The map of a player (past the start dialog) whose save holds the given number of won levels.
         private void OpenMap(int levelsWon = 0)
         {
-            GameServer.Server.Reset();
             Game.Start();
             SaveManager.DeleteAll();
             for (int level = 0; level < levelsWon; level++)

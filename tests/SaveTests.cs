@@ -12,11 +12,9 @@ namespace Game.Tests
     // back by the game's own reader of that folder (a new PersistentDataSaver).
     public class SaveTests : GameTest
     {
-        // A started game with an empty save (the process-wide SaveManager may hold an earlier
-        // test's data), as a new player.
+        // A started game with an empty save, as a new player.
         private void StartNewPlayer()
         {
-            GameServer.Server.Reset();
             Game.Start();
             SaveManager.DeleteAll();
             PlayerProfile.Init();

@@ -95,12 +95,7 @@ namespace Game.Tests
         [Fact]
         public void PlayerWithProgressGoesToTheMap()
         {
-            string data = Path.Combine(DataPath, "server.json");
-            Directory.CreateDirectory(DataPath);
-            File.WriteAllText(data, "{\"/api/UserProgress/GetBestResults\":[{\"Level\":1,\"Score\":900,\"Stars\":2}]}");
-            Environment.SetEnvironmentVariable("GAME_SERVER_DATA", data);
-            GameServer.Server.Reset();
-            try
+            WithServerData("{\"/api/UserProgress/GetBestResults\":[{\"Level\":1,\"Score\":900,\"Stars\":2}]}", () =>
             {
                 Game.Start();
                 Game.Command("call SceneGuiWelcom.OnPlayClick");
@@ -109,12 +104,7 @@ namespace Game.Tests
 
                 Assert.False(PlayerProfile.IsNewPlayer());
                 Assert.Contains("AdventureScene", Engine.LoadedScenes);
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("GAME_SERVER_DATA", null);
-                GameServer.Server.Reset();
-            }
+            });
         }
 
         // Job 2: the server stand-in names no newer client, so the check lets play go on.
@@ -132,24 +122,14 @@ namespace Game.Tests
         [Fact]
         public void RequiredNewerVersionOpensTheUpdateWindow()
         {
-            string data = Path.Combine(DataPath, "server.json");
-            Directory.CreateDirectory(DataPath);
-            File.WriteAllText(data, "{\"/api/ClientVersion/GetRequiredAndroid\":\"0.1.80\"}");
-            Environment.SetEnvironmentVariable("GAME_SERVER_DATA", data);
-            GameServer.Server.Reset();
-            try
+            WithServerData("{\"/api/ClientVersion/GetRequiredAndroid\":\"0.1.80\"}", () =>
             {
                 Game.Start();
                 Game.Command("wait 2");
 
                 Assert.Contains("Show update client window : has required updates - True", Log.ToString());
                 Assert.Equal(PopupType.UpdateClientWindow, WindowController.CurrentWindowType);
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("GAME_SERVER_DATA", null);
-                GameServer.Server.Reset();
-            }
+            });
         }
 
         // Rule: a version part that is not a number counts as 0, and a longer client version with equal parts is actual.
@@ -186,15 +166,10 @@ namespace Game.Tests
         [Fact]
         public void BackendMessagesReachTheMailList()
         {
-            string data = Path.Combine(DataPath, "server.json");
-            Directory.CreateDirectory(DataPath);
-            File.WriteAllText(data, "{\"/api/SystemMessage/GetAllMessages\":[{\"Id\":\"m1\",\"Type\":\"ApprovedLiveRequest\",\"SenderId\":\"f1\",\"Comment\":\"\"},{\"Id\":\"m2\",\"Type\":\"ApprovedBlockerHelpRequest\",\"SenderId\":\"f2\",\"Comment\":\"\"}]}");
-            Environment.SetEnvironmentVariable("GAME_SERVER_DATA", data);
-            GameServer.Server.Reset();
             int unseen = -1;
             Action<int> counter = n => unseen = n;
             ProxyOrganism.MailChanged_Event += counter;
-            try
+            WithServerData("{\"/api/SystemMessage/GetAllMessages\":[{\"Id\":\"m1\",\"Type\":\"ApprovedLiveRequest\",\"SenderId\":\"f1\",\"Comment\":\"\"},{\"Id\":\"m2\",\"Type\":\"ApprovedBlockerHelpRequest\",\"SenderId\":\"f2\",\"Comment\":\"\"}]}", () =>
             {
                 Game.Start();
                 var proxy = SingleScript<ProxyOrganism>.I;
@@ -206,13 +181,8 @@ namespace Game.Tests
                 Assert.Single(proxy.GetMailList());
                 Assert.Equal(MailType.ApprovedLiveRequest, proxy.GetMailList()[0].MessageType);
                 Assert.Equal(1, unseen); // the login prompt the guest has not seen yet
-            }
-            finally
-            {
-                ProxyOrganism.MailChanged_Event -= counter;
-                Environment.SetEnvironmentVariable("GAME_SERVER_DATA", null);
-                GameServer.Server.Reset();
-            }
+            });
+            ProxyOrganism.MailChanged_Event -= counter;
         }
 
         // Friends already asked for lives are not offered again.
