@@ -29,7 +29,7 @@ public partial class Board
 	/// </summary>
 	bool ItemIsAboutToFall()
 	{
-		System.Func<Cell, bool> canGive = x => x != null && x.CanPushItem() && !x.CurrentItem.IsDestroying && x.CurrentItem.CanMove;
+		System.Func<Cell, bool> canGive = x => x != null && x.CanPushItem() && x.ItemCanBePulled();
 		return _cells.Values.Any(c => c.CanPullItem() && (c.ShouldPullThroughHighPriority() ? canGive(c.PrevHighPriorityCell) : c.PrevLowPriorityCells.Any(canGive)))
 			|| GeneratorsReadyToGenerate().Any();
 	}
