@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Application (no engine here): an Android phone; the persistent data folder comes from a setting.
+// Stand-in for UnityEngine.Application (no engine here): an Android phone; the persistent data folder and the data
+// folder come from settings.
 using System;
 using System.IO;
 
@@ -43,9 +44,15 @@ namespace UnityEngine
             get { return SystemLanguage.English; }
         }
 
+        // The project's Assets folder as the editor has it (its Resources, its StreamingAssets): the folder named by the
+        // setting GAME_DATA_PATH (environment), else one in the temporary folder; never the game's shipped Resources.
         public static string dataPath
         {
-            get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); }
+            get
+            {
+                string setting = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+                return Folder(string.IsNullOrEmpty(setting) ? Path.Combine(Path.GetTempPath(), "game-data") : setting.TrimEnd('/', '\\'));
+            }
         }
 
         public static string streamingAssetsPath
