@@ -48,14 +48,6 @@ namespace Host
             Set(level, "starsAnimators", stars.Select(s => s.gameObject.AddComponent<Animator>()).ToArray());
         }
 
-        // A prefab field holds the prefab, not an object of the scene.
-        private static void Prefab(object target, string name)
-        {
-            var part = (Component)Field(target, name);
-            Set(target, name, Resources.Load(part.name, part.GetType()));
-            UnityEngine.Object.DestroyImmediate(part.gameObject);
-        }
-
         // Children named "0", "1", ...
         private static Transform[] Children(Transform parent, int count)
         {

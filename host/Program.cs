@@ -5,10 +5,12 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Host
 {
-    // The start: loads scene 0, runs frames, and plays the typed commands of standard input, one a line.
+    // The start: loads scene 0 (or the scene named by the first argument), runs frames, and plays the typed commands of
+    // standard input, one a line.
     public static class Program
     {
         public const float StartSeconds = 10f;
@@ -16,7 +18,10 @@ namespace Host
         public static int Main(string[] args)
         {
             var game = new Game();
-            game.Start();
+            if (!game.Start(args.FirstOrDefault()))
+            {
+                return 1;
+            }
             string line;
             while (!Engine.QuitRequested && (line = Console.In.ReadLine()) != null)
             {
@@ -35,10 +40,14 @@ namespace Host
     {
         public TextWriter Out = Console.Out;
 
-        public void Start()
+        public bool Start(string scene = null)
         {
-            Engine.Start(SceneTable.Scenes, SceneTable.ScriptExecutionOrder);
+            if (!Engine.Start(SceneTable.Scenes, SceneTable.ScriptExecutionOrder, scene))
+            {
+                return false;
+            }
             Engine.Run(Program.StartSeconds);
+            return true;
         }
 
         // Plays one command; false when the player quits.
@@ -66,6 +75,9 @@ namespace Host
                         Call(parts[1], parts.Skip(2).ToArray());
                         Engine.Run(1f);
                         break;
+                    case "type":
+                        TypeInto(parts[1], string.Join(" ", parts.Skip(2)));
+                        break;
                     case "key":
                         Input.PressKey(parts[1] == "escape" ? KeyCode.Escape : (KeyCode)Enum.Parse(typeof(KeyCode), parts[1], true));
                         Engine.Run(1f);
@@ -80,7 +92,7 @@ namespace Host
                         break;
                 }
             }
-            catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)
+            catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException || e is InvalidOperationException || e is MissingMemberException)
             {
                 Out.WriteLine("bad command: " + line + " (" + e.Message + ")");
             }
@@ -123,15 +135,16 @@ namespace Host
         }
 
         // What a UI button wired in the scene does: the method of the live component of that class (LevelItem#<n>: the
-        // map's level n).
+        // map's level n; LDCell#<col>,<row>: the level designer's cell there).
         public void Call(string target, string[] args)
         {
             int dot = target.LastIndexOf('.');
             string className = target.Substring(0, dot);
             string methodName = target.Substring(dot + 1);
             int level = className.StartsWith("LevelItem#") ? int.Parse(className.Substring(10)) : 0;
-            className = level > 0 ? "LevelItem" : className;
-            Type type = typeof(EntrypointLoaderInvoker).Assembly.GetTypes().FirstOrDefault(t => t.Name == className);
+            string cell = className.StartsWith("LDCell#") ? className.Substring(7) : null;
+            className = level > 0 ? "LevelItem" : cell != null ? "LDCell" : className;
+            Type type = GameType(className);
             if (type == null)
             {
                 Out.WriteLine("no class " + className);
@@ -139,6 +152,7 @@ namespace Host
             }
             UnityEngine.Object component = level > 0
                 ? UnityEngine.Object.FindObjectsOfType<LevelItem>().FirstOrDefault(i => i.LevelNum + 1 == level)
+                : cell != null ? UnityEngine.Object.FindObjectsOfType<LDCell>().FirstOrDefault(c => c.Position.Col + "," + c.Position.Row == cell)
                 : UnityEngine.Object.FindObjectOfType(type);
             if (component == null)
             {
@@ -146,15 +160,13 @@ namespace Host
                 return;
             }
             MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == args.Length);
+                .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && args.Length <= m.GetParameters().Length);
             if (method == null)
             {
                 Out.WriteLine("no method " + methodName + " with " + args.Length + " arguments on " + className);
                 return;
             }
-            object[] values = method.GetParameters()
-                .Select((p, i) => p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i]) : Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture))
-                .ToArray();
+            object[] values = method.GetParameters().Select((p, i) => i < args.Length ? Argument(p.ParameterType, args[i]) : p.DefaultValue).ToArray();
             try
             {
                 method.Invoke(component, values);
@@ -162,6 +174,70 @@ namespace Host
             catch (TargetInvocationException e)
             {
                 Debug.LogException(e.InnerException);
+            }
+        }
+
+        // A typed argument: an enum's value by its name, a number, a truth value or a text; where any kind is taken,
+        // <Enum>.<value>; a new object of the game's class, <Class>(<arguments>) by its constructor, or
+        // <Class>(<property>=<value>,...); for a label a button passes, the live one showing that text.
+        private static object Argument(Type type, string text)
+        {
+            int open = text.IndexOf('(');
+            if (open > 0 && text.EndsWith(")") && type != typeof(string))
+            {
+                Type made = GameType(text.Substring(0, open));
+                string[] parts = text.Substring(open + 1, text.Length - open - 2).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                string[] given = parts.Where(a => !a.Contains('=')).ToArray();
+                ConstructorInfo constructor = made.GetConstructors().First(c => c.GetParameters().Length == given.Length);
+                object value = constructor.Invoke(constructor.GetParameters().Select((p, i) => Argument(p.ParameterType, given[i])).ToArray());
+                foreach (string[] pair in parts.Where(a => a.Contains('=')).Select(a => a.Split('=')))
+                {
+                    PropertyInfo property = made.GetProperty(pair[0]);
+                    property.SetValue(value, Argument(property.PropertyType, pair[1]));
+                }
+                return value;
+            }
+            if (type == typeof(object) && text.Contains('.'))
+            {
+                string[] pair = text.Split('.');
+                return Enum.Parse(GameType(pair[0]), pair[1]);
+            }
+            if (typeof(Component).IsAssignableFrom(type))
+            {
+                return UnityEngine.Object.FindObjectsOfType(type).First(c => c is Behaviour b && b.isActiveAndEnabled && Equals(type.GetProperty("text")?.GetValue(c), text));
+            }
+            Type plain = Nullable.GetUnderlyingType(type) ?? type;
+            return plain.IsEnum ? Enum.Parse(plain, text) : Convert.ChangeType(text, plain, CultureInfo.InvariantCulture);
+        }
+
+        private static Type GameType(string name)
+        {
+            return typeof(EntrypointLoaderInvoker).Assembly.GetTypes().FirstOrDefault(t => t.Name == name);
+        }
+
+        // What a player types into an input field of the live component of that class (a toggle: True or False).
+        public void TypeInto(string target, string text)
+        {
+            int dot = target.LastIndexOf('.');
+            Type type = GameType(target.Substring(0, dot));
+            UnityEngine.Object component = type == null ? null : UnityEngine.Object.FindObjectOfType(type);
+            if (component == null)
+            {
+                Out.WriteLine("no live " + target.Substring(0, dot));
+                return;
+            }
+            object field = SceneFields.Field(component, target.Substring(dot + 1));
+            if (field is InputField input)
+            {
+                input.text = text;
+            }
+            else if (field is Toggle toggle)
+            {
+                toggle.isOn = bool.Parse(text);
+            }
+            else
+            {
+                Out.WriteLine("no input field " + target);
             }
         }
 
@@ -177,10 +253,17 @@ namespace Host
             foreach (Component text in UnityEngine.Object.FindObjectsOfType<Component>())
             {
                 PropertyInfo property = text.GetType().GetProperty("text");
-                if (property != null && property.PropertyType == typeof(string) && text is Behaviour b && b.isActiveAndEnabled)
+                if (property != null && property.PropertyType == typeof(string) && text is Behaviour b && b.isActiveAndEnabled && text.GetComponentInParent<LDCell>() == null)
                 {
                     Out.WriteLine("text " + text.name + ": " + property.GetValue(text));
                 }
+            }
+            if (SingleScript<LDLevel>.Exists)
+            {
+                // The level designer's field as the level files give it, its top row first.
+                var edited = SingleScript<LDLevel>.I.GetCurrentLevelModel();
+                Out.WriteLine("field " + edited.Level.TrimEnd().Replace(Environment.NewLine, Environment.NewLine + "field "));
+                Out.WriteLine("pathways " + edited.Pathways.TrimEnd().Replace(Environment.NewLine, Environment.NewLine + "pathways "));
             }
             if (SingleScript<Board>.Exists)
             {

@@ -73,6 +73,20 @@ namespace Host
                         Root(typeof(Tutorial)),
                         Root(typeof(PathwaysHelperInitiator)),
                         Root(typeof(EffectsPool))),
+                    // The editor's own scenes, started by name: the level designer (its field, tools and windows) and
+                    // the tool that writes the default data files from the game server's.
+                    new SceneContent("LevelDesigner", LevelDesignerScene.Settings,
+                        Root(typeof(LDField)),
+                        Root(typeof(LDCommandSelector)),
+                        Root(typeof(LDCommandsExecuter)),
+                        Root(typeof(LDLevel)),
+                        Root(typeof(LDWindowsController)),
+                        Root(typeof(LDNewLevelWindow)),
+                        Root(typeof(LDFilesBrowserWindow))),
+                    new SceneContent("DefaultFilesUpdater",
+                        Root(typeof(DefaultFilesUpdater)),
+                        Root(typeof(AuthProvider)),
+                        Root(typeof(ProxyOrganism))),
                 };
             }
         }

@@ -50,13 +50,20 @@ namespace UnityEngine
             get { return Scenes.Loaded.OrderBy(s => s != Scenes.Active).Select(s => s.Name).ToList(); }
         }
 
-        // Loads build scene 0 of the table, as a player does at start.
-        public static void Start(IList<SceneContent> sceneTable, IList<Type> scriptExecutionOrder)
+        // Loads build scene 0 of the table, as a player does at start, or the scene of that name, as the editor plays an
+        // open scene; false when the table has no such scene.
+        public static bool Start(IList<SceneContent> sceneTable, IList<Type> scriptExecutionOrder, string sceneName = null)
         {
             SceneTable = sceneTable;
             ScriptExecutionOrder = scriptExecutionOrder;
             QuitRequested = false;
-            Scenes.Load(0, UnityEngine.SceneManagement.LoadSceneMode.Single);
+            int index = sceneName == null ? 0 : Scenes.IndexOf(sceneName);
+            if (index < 0)
+            {
+                return false;
+            }
+            Scenes.Load(index, UnityEngine.SceneManagement.LoadSceneMode.Single);
+            return true;
         }
 
         public static void Step()
