@@ -46,11 +46,14 @@ namespace Game.Tests
             }
         }
 
+        // The scene the host process is started with (none: scene 0).
+        protected string HostScene;
+
         // A fresh start of the host as its own process (the game's statics are those of one run) with this test's save
         // folder: the player's commands, then the end of its input, and what the host printed.
         protected string RunHostProcess(params string[] commands)
         {
-            var info = new System.Diagnostics.ProcessStartInfo("dotnet", "\"" + typeof(Host.Game).Assembly.Location + "\"")
+            var info = new System.Diagnostics.ProcessStartInfo("dotnet", "\"" + typeof(Host.Game).Assembly.Location + "\" " + HostScene)
             {
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,

@@ -19,6 +19,19 @@ namespace Game.Tests
             Assert.Contains("Scene 'Entrypoint' loaded (Single)", Log.ToString());
         }
 
+        // As the editor plays an open scene; the platform stays the phone's, so the designer's playtest is not chosen.
+        [Fact]
+        public void ANamedSceneStartsInsteadOfSceneZeroOnThePhonesPlatform()
+        {
+            Assert.False(Game.Start("NoSuchScene"));
+            Assert.True(Game.Start("LevelDesigner"));
+
+            Assert.Contains("Scene 'LevelDesigner' loaded (Single)", Log.ToString());
+            Assert.DoesNotContain("Scene 'Entrypoint'", Log.ToString());
+            Assert.IsType<DefaultLevelModelProvider>(PlatformSpecificFactory.GetLevelModelProvider());
+            Assert.IsType<GameStarter>(PlatformSpecificFactory.GetGameStarter());
+        }
+
         [Fact]
         public void SceneTableHoldsEverySceneTheLoaderNames()
         {
