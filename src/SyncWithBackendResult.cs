@@ -1,8 +1,13 @@
+/// <summary>
+/// How a sync with the backend ended. The sync names its results Success and
+/// FailedToReceiveUserProgress; a "buy later" order waits for SyncSuccess and SyncFailed, the
+/// same results under other names.
+/// </summary>
 public enum SyncWithBackendResult
 {
     Success,
-    SyncSuccess,
-    SyncFailed,
+    SyncSuccess = Success,
     CantLogin,
-    FailedToReceiveUserProgress
+    FailedToReceiveUserProgress,
+    SyncFailed = FailedToReceiveUserProgress
 }
