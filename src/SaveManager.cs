@@ -1076,8 +1076,7 @@ public static class SaveManager
         var syncRequired = false;
         // lives
         var remoteEnergy = energyData["Lives"].ToString().ToInt();
-        // A missing local energy counts as 0 here, not the HeartsMax default used by GetEnergy.
-        var localEnergy = mContainer.GetSaver(SavingType.Normal).GetInt(EnergyKey, 0);
+        var localEnergy = GetEnergy();
         var mergedEnergy = DataMerger.Merge<int>(localEnergy, remoteEnergy, Mathf.Max);
         if(localEnergy != mergedEnergy)
         {

@@ -24,6 +24,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheServerHoldsTheLivesTheGameShowsAfterTheFirstStart()
+        {
+            StartUntilReady();
+
+            Assert.Equal(5, PlayerProfile.Energy);
+            Assert.Equal(5, (int)JsonMapper.ToObject(Server("/api/UserResource/GetUserResource"))["LiveInfo"]["Lives"]);
+        }
+
+        [Fact]
         public void AGoldOrderToBuyLaterSyncsAndReachesTheStoreWhichLeavesItUnpaid()
         {
             StartUntilReady();
