@@ -70,12 +70,17 @@ public class SocialNetworkConnectionWindow : BaseWindow
 				{
 					if(SSingleton<FacebookController>.Instance != null)
 					{
-						SetConnected();
+						// The new identity logs in to the backend again and the game starts from the
+						// synced progress.
+						BackendInteractor.TrySyncWithBackend(syncResult =>
+						{
+							SetConnected();
 
-						// Every outcome re-enables input, so input is never left off after the
-						// attempt.
-						EventSystemController.SetInputEnabled(true);
-						PlatformSpecificFactory.GetGameStarter().StartGame();
+							// Every outcome re-enables input, so input is never left off after the
+							// attempt.
+							EventSystemController.SetInputEnabled(true);
+							PlatformSpecificFactory.GetGameStarter().StartGame();
+						}, new DataMerger(DataMergeType.Merge));
 					}
 					else
 					{
@@ -94,11 +99,11 @@ public class SocialNetworkConnectionWindow : BaseWindow
 		else
 		{
 			SetConnecting();
-			RunDeferred(0.5f, () => SSingleton<FacebookController>.Instance.Logout(() => 
+			RunDeferred(0.5f, () => SSingleton<FacebookController>.Instance.Logout(() => BackendInteractor.TrySyncWithBackend(syncResult =>
 			{
 				RunDeferred(0.5f, () => EventSystemController.SetInputEnabled(true));
 				SetDisconnected();
-			}));
+			}, new DataMerger(DataMergeType.Merge))));
 		}
 	}
 

@@ -16,11 +16,59 @@ namespace Game.Tests
             return new WWW(PlatformSpecificFactory.CreateConfig().GetBackendLink() + path).text;
         }
 
-        private void StartUntilReady()
+        // Three friends in the game, and the first five levels won (the map's first blocker is reached).
+        private static readonly string FriendsAndLevels = "{\"/api/UserProgress/GetUserFriendPosition\":["
+            + "{\"SnUserId\":\"f1\",\"FirstName\":\"Ann\",\"LastLevel\":3},{\"SnUserId\":\"f2\",\"FirstName\":\"Bob\",\"LastLevel\":2},"
+            + "{\"SnUserId\":\"f3\",\"FirstName\":\"Cid\",\"LastLevel\":1}],\"/api/UserProgress/GetBestResults\":["
+            + string.Join(",", Enumerable.Range(0, 5).Select(i => "{\"Level\":" + i + ",\"Score\":100,\"Stars\":1}")) + "]}";
+
+        private void Play(params string[] commands)
         {
-            Game.Start();
-            Assert.True(Engine.RunUntil(() => PlayerProfile.IsReady, 30f));
-            Engine.Run(2f);
+            foreach (string command in commands)
+            {
+                Game.Command(command);
+            }
+        }
+
+        private static string[] Recipients()
+        {
+            JsonData sent = JsonMapper.ToObject(Server("/api/SystemMessage/SendMessages"))["RecipientIds"];
+            return Enumerable.Range(0, sent.Count).Select(i => (string)sent[i]).OrderBy(id => id).ToArray();
+        }
+
+        [Fact]
+        public void AFacebookSignInOnTheWelcomeScreenLogsInToTheServerAndAsksThreeFriendsForLives()
+        {
+            WithServerData(FriendsAndLevels, () =>
+            {
+                Game.Start();
+                Play("call SceneGuiWelcom.OnFacebookClick", "wait 10", "call SceneGuiAdv.OnAddEnergyClick", "wait 2",
+                    "call GetLivesWindow.OnFriendsClick", "wait 2", "call AskWindow.AskLives", "wait 2");
+
+                Assert.Equal("Local Player", ProxyOrganism.I.Me.Name);
+                Assert.Equal("LiveRequest", (string)JsonMapper.ToObject(Server("/api/SystemMessage/SendMessages"))["Type"]);
+                Assert.Equal(new[] { "f1", "f2", "f3" }, Recipients());
+                Assert.Contains("SPFacebook.AppRequest 'ask_lives.fb_title' to 3 friends", Log.ToString());
+                Assert.DoesNotContain("ticket is null", Log.ToString());
+            });
+        }
+
+        [Fact]
+        public void WithNobodySelectedAskingSendsNothing()
+        {
+            WithServerData(FriendsAndLevels, () =>
+            {
+                Game.Start();
+                Play("call SceneGuiWelcom.OnFacebookClick", "wait 10", "call SceneGuiAdv.OnAddEnergyClick", "wait 2",
+                    "call GetLivesWindow.OnFriendsClick", "wait 2");
+                var window = (AskWindow)WindowController.I.FocusWindow;
+                window.GetComponentsInChildren<FriendItem>().ToList().ForEach(item => item.Toggle.isOn = false);
+                Play("call AskWindow.AskLives", "wait 2");
+
+                Assert.Equal(string.Empty, Server("/api/SystemMessage/SendMessages"));
+                Assert.DoesNotContain("SPFacebook.AppRequest", Log.ToString());
+                Assert.Equal(PopupType.AskFriendsWindow, WindowController.CurrentWindowType);
+            });
         }
 
         [Fact]
