@@ -3,8 +3,9 @@ using UnityEngine;
 
 /// <summary>
 /// The "Entrypoint" scene's starter: prepares the platform, loads the settings, starts the
-/// notifications, makes the player's profile ready (synced with the backend, or offline when it
-/// cannot be reached) and then loads the welcome scene. Also holds what the start found out.
+/// notifications, signs a saved Facebook user in again, makes the player's profile ready (synced
+/// with the backend, or offline when it cannot be reached) and then loads the welcome scene. Also
+/// holds what the start found out.
 /// </summary>
 public class Entrypoint : MonoBehaviour
 {
@@ -36,6 +37,19 @@ public class Entrypoint : MonoBehaviour
         NotificationController.Instance.StartNotificationController(PlatformSpecificFactory.CreateNotificationController());
         SSingleton<PaymentsMaker>.I.Initialize();
         Board.FromEntrypoint = true;
+        // A player saved as a Facebook user is signed in to Facebook again before the backend login.
+        if (FacebookController.PlayerPrefsIsFbUser)
+        {
+            SSingleton<FacebookController>.I.TryLogin(signedIn => SyncWithBackend());
+        }
+        else
+        {
+            SyncWithBackend();
+        }
+    }
+
+    private void SyncWithBackend()
+    {
         BackendInteractor.TrySyncWithBackend(OnProfileReady, new DataMerger(DataMergeType.Merge));
     }
 

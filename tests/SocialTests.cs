@@ -72,6 +72,31 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APlayerSavedAsAFacebookUserIsSignedInAgainAtTheStartAndAsksFriendsForKeys()
+        {
+            PlayerPrefs.SetInt("IsFB", 1);
+            WithServerData(FriendsAndLevels, () =>
+            {
+                Game.Start();
+                Play("call SceneGuiWelcom.OnPlayClick", "wait 10", "call BlockerItem.OnClick", "wait 2", "call BlockerWindow.OnFriends", "wait 2");
+                Assert.Equal(PopupType.AskFriendsWindow, WindowController.CurrentWindowType);
+                Play("call AskWindow.AskLives", "wait 2");
+
+                Assert.True(FacebookController.PlayerPrefsIsFbUser);
+                Assert.Equal("BlockerHelpRequest", (string)JsonMapper.ToObject(Server("/api/SystemMessage/SendMessages"))["Type"]);
+                Assert.Equal(new[] { "f1", "f2", "f3" }, Recipients());
+                Assert.Contains("SPFacebook.AppRequest 'ask_keys.fb_title' to 3 friends", Log.ToString());
+            });
+        }
+
+        private void StartUntilReady()
+        {
+            Game.Start();
+            Assert.True(Engine.RunUntil(() => PlayerProfile.IsReady, 30f));
+            Engine.Run(2f);
+        }
+
+        [Fact]
         public void TheServerHoldsTheLivesTheGameShowsAfterTheFirstStart()
         {
             StartUntilReady();
