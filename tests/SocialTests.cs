@@ -96,6 +96,41 @@ namespace Game.Tests
             Engine.Run(2f);
         }
 
+        // A lives request, approved lives and keys, and system gifts of gold and boosters, one of them expired.
+        private static readonly string Messages = FriendsAndLevels.TrimEnd('}') + ",\"/api/SystemMessage/GetAllMessages\":["
+            + "{\"Id\":\"m1\",\"Type\":\"LiveRequest\",\"SenderId\":\"f1\"},{\"Id\":\"m2\",\"Type\":\"ApprovedLiveRequest\",\"SenderId\":\"f2\"},"
+            + "{\"Id\":\"m3\",\"Type\":\"ApprovedBlockerHelpRequest\",\"SenderId\":\"f3\"},"
+            + "{\"Id\":\"m4\",\"Type\":\"SystemGift\",\"Comment\":\"{\\\"goldAmount\\\":50,\\\"colorBombAmount\\\":2}\"},"
+            + "{\"Id\":\"m5\",\"Type\":\"SystemGift\",\"Comment\":\"{\\\"goldAmount\\\":1000,\\\"butterflyAmount\\\":5,\\\"maxDate_UTCSeconds\\\":1}\"}]}";
+
+        [Fact]
+        public void AcceptingTheMessagesCreditsLivesKeysGoldAndBoostersOfUnexpiredGiftsAndPostsTheApprovals()
+        {
+            WithServerData(Messages, () =>
+            {
+                Game.Start();
+                Play("call SceneGuiWelcom.OnFacebookClick", "wait 10");
+                PlayerProfile.DecreaseEnergy(2);
+                int gold = PlayerProfile.Gold, bombs = PlayerProfile.GetBoostersAmount(BoosterType.ColorBombBoost);
+                int butterflies = PlayerProfile.GetBoostersAmount(BoosterType.ButterflyBoost);
+                Play("call SceneGuiAdv.OnMsgsCklick", "wait 2");
+                Assert.Equal(6, WindowController.I.FocusWindow.GetComponentsInChildren<MsgItem>().Count(row => row.Mail != null));
+                Play("call MessengerWindow.Accept", "wait 2");
+
+                Assert.DoesNotContain("Exception", Log.ToString());
+                Assert.Equal(4, PlayerProfile.Energy);
+                Assert.Equal(1, NSSingleton<BlockerController>.I.Keys);
+                Assert.Equal(gold + 50, PlayerProfile.Gold);
+                Assert.Equal(bombs + 2, PlayerProfile.GetBoostersAmount(BoosterType.ColorBombBoost));
+                Assert.Equal(butterflies, PlayerProfile.GetBoostersAmount(BoosterType.ButterflyBoost));
+                Assert.Empty(ProxyOrganism.I.GetMailList());
+                Assert.Equal("[\"m1\"]", Server("/api/SystemMessage/ApproveLiveRequests"));
+                Assert.Equal("[\"m2\"]", Server("/api/SystemMessage/ProcessApprovedLiveRequests"));
+                Assert.Equal("[\"m3\"]", Server("/api/SystemMessage/ProcessApprovedBlockerHelpRequests"));
+                Assert.Equal("[\"m4\",\"m5\"]", Server("/api/SystemMessage/ProcessGifts"));
+            });
+        }
+
         [Fact]
         public void TheServerHoldsTheLivesTheGameShowsAfterTheFirstStart()
         {

@@ -251,7 +251,10 @@ namespace UnityEngine
             {
                 return SerializedFields.Part(type, (string)value, prefab);
             }
-            Object part = SerializedFields.Part(type, (string)value["name"], prefab);
+            // A listed component that derives from the field's type is the part's own script.
+            Type own = value.ContainsKey("components") ? value["components"].Cast<JsonData>()
+                .Select(c => BehaviourNamed((string)c)).FirstOrDefault(t => t != null && type.IsAssignableFrom(t)) : null;
+            Object part = SerializedFields.Part(own ?? type, (string)value["name"], prefab);
             GameObject go = part as GameObject ?? ((Component)part).gameObject;
             if (part is MonoBehaviour script)
             {
