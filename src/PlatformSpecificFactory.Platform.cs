@@ -1,4 +1,5 @@
-using System.Collections.Generic;
+using System;
+using System.Linq;
 using Assets.Scripts.Platform;
 using UnityEngine;
 
@@ -124,21 +125,33 @@ public static partial class PlatformSpecificFactory
     }
 
     /// <summary>
-    /// Invites the player's Facebook friends who do not play yet; with no social network there is
-    /// no one to invite.
+    /// Opens InviteFriendsWindow with the player's Facebook friends who do not play yet; the friends
+    /// picked there are sent the Facebook request. With no social network there is no one to invite.
     /// </summary>
     public static void InviteButtonAction()
     {
         if ((IsAndroid || IsIPhone) && SSingleton<FacebookController>.I.IsFbLoggedIn)
         {
-            SPFacebook.Instance.AppRequest(
-                Localization.Value("invite_friends.fb_message"),
-                null,
-                new List<object> { "app_non_users" },
-                null,
-                null,
-                string.Empty,
-                Localization.Value("invite_friends.fb_title"));
+            Action<FB_Result> onLoaded = null;
+            onLoaded = result =>
+            {
+                SPFacebook.OnInvitableFriendsDataLoadCompleteAction -= onLoaded;
+                var data = new InviteFriendsWindow.Data
+                {
+                    Friends = SPFacebook.Instance.InvitableFriendsList.Select(friend => new FBUser { Id = friend.Id, Name = friend.Name }).ToList(),
+                    InviteAction = ids => SPFacebook.Instance.AppRequest(
+                        Localization.Value("invite_friends.fb_message"),
+                        ids.ToArray(),
+                        null,
+                        null,
+                        null,
+                        string.Empty,
+                        Localization.Value("invite_friends.fb_title"))
+                };
+                SSingleton<WindowController>.I.OpenWindowInSequence(PopupType.InviteFriendsWindow, WindowController.CurrentWindowType, data, BaseWindow.BUTTON_ACTION_DELAY);
+            };
+            SPFacebook.OnInvitableFriendsDataLoadCompleteAction += onLoaded;
+            SPFacebook.Instance.LoadInvitableFriendsInfo();
             return;
         }
         new EmptyFriendsInviter().ShowInviteFriendsDialog();

@@ -132,6 +132,48 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void InviteListsTheFacebookFriendsWhoDoNotPlayAndSendsTheRequestToThoseSelected()
+        {
+            string friends = System.IO.Path.Combine(DataPath, "facebook.json");
+            System.IO.Directory.CreateDirectory(DataPath);
+            System.IO.File.WriteAllText(friends, "[{\"id\":\"i1\",\"name\":\"Dan\"},{\"id\":\"i2\",\"name\":\"Eve\"},{\"id\":\"i3\",\"name\":\"Fay\"}]");
+            Environment.SetEnvironmentVariable("GAME_FACEBOOK_FRIENDS", friends);
+            try
+            {
+                WithServerData(FriendsAndLevels, () =>
+                {
+                    Game.Start();
+                    Play("call SceneGuiWelcom.OnFacebookClick", "wait 10", "call SceneGuiAdv.OnAddEnergyClick", "wait 2",
+                        "call GetLivesWindow.OnFriendsClick", "wait 2", "call AskWindow.OnInviteFriendsClicked", "wait 2");
+                    Assert.Equal(PopupType.InviteFriendsWindow, WindowController.CurrentWindowType);
+                    var window = (InviteFriendsWindow)WindowController.I.FocusWindow;
+                    var rows = window.GetComponentsInChildren<FriendItem>().Where(item => item.Id != null).ToList();
+                    Assert.Equal(new[] { "i1", "i2", "i3" }, rows.Select(item => item.Id).OrderBy(id => id));
+                    rows.ForEach(item => item.Toggle.isOn = item.Id != "i3");
+                    Play("call InviteFriendsWindow.Invite", "wait 2");
+
+                    Assert.Contains("SPFacebook.AppRequest 'invite_friends.fb_title' to 2 friends: i1, i2", Log.ToString());
+                });
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("GAME_FACEBOOK_FRIENDS", null);
+            }
+        }
+
+        [Fact]
+        public void APlayerWithNoSocialNetworkHasNoOneToInvite()
+        {
+            StartUntilReady();
+
+            PlatformSpecificFactory.InviteButtonAction();
+            Engine.Run(2f);
+
+            Assert.Contains("not available outside of social network", Log.ToString());
+            Assert.Equal(PopupType.None, WindowController.CurrentWindowType);
+        }
+
+        [Fact]
         public void TheServerHoldsTheLivesTheGameShowsAfterTheFirstStart()
         {
             StartUntilReady();
