@@ -150,9 +150,9 @@ public class MapPathSetter : SingleScript<MapPathSetter>
                 blockers[i].transform.position = levels[levelIndex - 1].Jumper.transform.position - new Vector3(0 * path.transform.localScale.x, -20, 0);
 
                 var state = BlockerController.I.GetBlockerState(blokersWorldIndices[i]);
-                // Locked while the blocker is in progress or has no state, unless the world's first
+                // Locked while the blocker is closed or has no state, unless the world's first
                 // level is already done.
-                var lockState = ((state == BlockerState.InProgress || state == BlockerState.None) && !(PlayerProfile.GetLevelState(firstLevelOfBlockerWorldIndex) == LevelState.Done));
+                var lockState = ((state == BlockerState.Closed || state == BlockerState.None) && !(PlayerProfile.GetLevelState(firstLevelOfBlockerWorldIndex) == LevelState.Done));
                 blockers[i].SetLock(lockState);
             }
         }

@@ -144,7 +144,7 @@ public class SettingsWindow : BaseWindow
 		{
 			// Slot i is the position panel i had in the authored layout. Every panel must have a
 			// RectTransform.
-			panelPositions[i] = ((Component)settingPanels.Values.ElementAt(i).SettingsPanel).GetComponent<RectTransform>().anchoredPosition;
+			panelPositions[i] = ((Component)settingPanels.Values[i].SettingsPanel).GetComponent<RectTransform>().anchoredPosition;
 		}
 	}
 
@@ -165,13 +165,13 @@ public class SettingsWindow : BaseWindow
 
 		for(int i = 0; i < settingPanels.Keys.Count; ++i)
 		{
-			counter += settingPanels.Values.ElementAt(i).IsActive
+			counter += settingPanels.Values[i].IsActive
 				? 0
 				: 1;
 
-			if(settingPanels.Values.ElementAt(i).PositionIndex > settingPanels[panel].PositionIndex)
+			if(settingPanels.Values[i].PositionIndex > settingPanels[panel].PositionIndex)
 			{
-				settingPanels.Values.ElementAt(i).SettingsPanel.PushTo(panelPositions[i - counter], immediate);
+				settingPanels.Values[i].SettingsPanel.PushTo(panelPositions[i - counter], immediate);
 			}
 		}
 
