@@ -78,9 +78,11 @@ namespace Host
         }
 
         // The loading screen's artwork sets as the scene sets them (SceneLoader.itemsSets; ShowThroughAlpha shows one
-        // of them on every load): one set, its (blank) art object under the loading screen.
+        // of them on every load): one set, its (blank) art object under the loading screen. The input is on as the
+        // scene has it (InputController._isEnable: nothing in the code turns it on).
         private static void LoadingScreenSets(GameObject[] roots)
         {
+            SceneFields.Set(SceneFields.Find<InputController>(roots), "_isEnable", true);
             SceneLoader loader = SceneFields.Find<SceneLoader>(roots);
             var art = new GameObject("ItemsSet");
             art.transform.SetParent(loader.transform);

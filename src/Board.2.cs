@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 
 public partial class Board
@@ -29,17 +28,8 @@ public partial class Board
 	/// </summary>
 	bool ItemIsAboutToFall()
 	{
-		System.Func<Cell, bool> canGive = x => x != null && x.CanPushItem() && x.ItemCanBePulled();
+		System.Func<Cell, bool> canGive = x => x != null && x.CanPushItem() && !x.CurrentItem.IsDestroying && x.CurrentItem.CanMove;
 		return _cells.Values.Any(c => c.CanPullItem() && (c.ShouldPullThroughHighPriority() ? canGive(c.PrevHighPriorityCell) : c.PrevLowPriorityCells.Any(canGive)))
-			|| GeneratorsReadyToGenerate().Any();
-	}
-
-	/// <summary>
-	/// A generator gets a new item only after its previous item has left and its cell can take
-	/// one.
-	/// </summary>
-	IEnumerable<Generator> GeneratorsReadyToGenerate()
-	{
-		return _generators.Where(x => x.currentItem == null && x.Enabled && x.CurCell().CanPullItem());
+			|| _generators.Any(x => x.currentItem == null && x.Enabled && x.CurCell().CanPullItem());
 	}
 }

@@ -1102,7 +1102,9 @@ public partial class Board : SingleScript<Board>
 	{
 		var bottleGeneratorIndex = -1;
 		var timerBombGeneratorIndex = -1;
-		var enabledGenerators = GeneratorsReadyToGenerate().ToList();
+		// A generator gets a new item only after its previous item has left and its cell can take
+		// one.
+		var enabledGenerators = _generators.Where(x => x.currentItem == null && x.Enabled && x.CurCell().CanPullItem()).ToList();
 		if (enabledGenerators.Count == 0) {
 			return;
 		}

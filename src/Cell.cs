@@ -437,17 +437,9 @@ public class Cell : MonoBehaviour
 	    return false;
 	}
 
-	/// <summary>
-	/// The cell's item may be pulled on: it is there, at rest, not going away and movable.
-	/// </summary>
-	public bool ItemCanBePulled()
-	{
-		return CurrentItem != null && !CurrentItem.IsMoving && !CurrentItem.IsDestroying && CurrentItem.CanMove;
-	}
-
 	public bool PullItem(Cell sourceCell)
 	{
-		if (!sourceCell.ItemCanBePulled())
+		if (sourceCell.CurrentItem == null || sourceCell.CurrentItem.IsMoving || sourceCell.CurrentItem.IsDestroying || !sourceCell.CurrentItem.CanMove)
 			return false;
 
 		// Pulling is allowed only from a cell linked as a predecessor of this one, whether high or

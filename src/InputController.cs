@@ -17,9 +17,8 @@ public class InputController : SingleScript<InputController> {
     [SerializeField]
     bool considerEvenetTriggers;
 
-    // On as the scenes had it: nothing in the code turns it on.
     [SerializeField]
-    bool _isEnable = true;
+    bool _isEnable;
 
     public event Action<ScreenTouch> TouchBegan_Event;
 

@@ -27,12 +27,6 @@ public class MobileBilling : SSingleton<MobileBilling>
 		EventsSubscription();
 	}
 
-	protected override void OnDestroy()
-	{
-		base.OnDestroy();
-		UM_InAppPurchaseManager.OnPurchaseFlowFinishedAction -= OnPurchaseFlowFinishedAction;
-	}
-
 	public void StartBillingManager()
 	{
 		Initialize();

@@ -222,7 +222,6 @@ public class RequestController : SSingleton<RequestController>
 	
 	public static void PostLiveRequests(List<string> friendIDs)
 	{
-		SingleScript<ProxyOrganism>.Instance.LivesSentFriends.AddRange(friendIDs);
 		SSingleton<RequestController>.Instance.fPostLiveRequests(friendIDs);
 	}
 
@@ -258,7 +257,6 @@ public class RequestController : SSingleton<RequestController>
 
 	public static void PostUnlockRequests(List<string> friendsList, int world)
 	{
-		SingleScript<ProxyOrganism>.Instance.BlockerSentFriends.AddRange(friendsList);
 		SSingleton<RequestController>.Instance.fPostUnlockRequests(friendsList, world);
 	}
 

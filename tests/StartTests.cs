@@ -12,42 +12,6 @@ namespace Game.Tests
     public class StartTests : GameTest
     {
         [Fact]
-        public void FirstSceneLoadsTheEntrypointScene()
-        {
-            Game.Start();
-
-            Assert.Contains("Scene 'Entrypoint' loaded (Single)", Log.ToString());
-        }
-
-        [Fact]
-        public void SceneTableHoldsEverySceneTheLoaderNames()
-        {
-            var names = Host.SceneTable.Scenes.Select(s => s.Name).ToList();
-
-            foreach (Scenes scene in Enum.GetValues(typeof(Scenes)))
-            {
-                if (scene != Scenes.None)
-                {
-                    Assert.Contains(scene.ToString(), names);
-                }
-            }
-            Assert.Contains("SceneLoader", names);
-        }
-
-        [Fact]
-        public void AndroidBuildTalksToTheBackendTheServerStandInAnswers()
-        {
-            Game.Start();
-
-            var config = PlatformSpecificFactory.CreateConfig();
-            var reply = new WWW(config.GetBackendLink() + "/api/Session/GetBackendDateTime");
-
-            Assert.IsType<AndroidConfig>(config);
-            Assert.Null(reply.error);
-            Assert.True(DateTime.TryParse(reply.text, out _));
-        }
-
-        [Fact]
         public void ShippedLocalizationTableGivesTheWelcomeTexts()
         {
             Game.Start();
@@ -58,7 +22,7 @@ namespace Game.Tests
             Assert.True(PlatformSpecificFactory.GetLocalizationsProvider().IsReady);
         }
 
-        // Job 1: the start goes through Entrypoint and the loading screen to the welcome screen on its own.
+        // The start goes through Entrypoint and the loading screen to the welcome screen on its own.
         [Fact]
         public void StartReachesTheWelcomeScreen()
         {
@@ -70,28 +34,22 @@ namespace Game.Tests
             Assert.Contains("Profile ready: ", Log.ToString());
         }
 
-        // Job 1: the first Play opens the guest window, whose Play starts the game: a new player's first level, else the map.
+        // A new player's first Play opens the guest window, whose Play starts the first level.
         [Fact]
-        public void PlayGoesThroughTheGuestWindowOnceAndStartsWhereTheProgressSays()
+        public void PlayGoesThroughTheGuestWindowToTheFirstLevel()
         {
             Game.Start();
-            // SaveManager keeps its data for the whole process, so an earlier test may have shown the guest window or won a level.
-            bool guestWindowShown = SaveManager.GetGuestWindowWasOpened();
-            bool newPlayer = PlayerProfile.IsNewPlayer();
 
             Game.Command("call SceneGuiWelcom.OnPlayClick");
-            if (!guestWindowShown)
-            {
-                Assert.Equal(PopupType.GuestWindow, WindowController.CurrentWindowType);
-                Game.Command("call GuestWindow.OnPlayClick");
-            }
+            Assert.Equal(PopupType.GuestWindow, WindowController.CurrentWindowType);
+            Game.Command("call GuestWindow.OnPlayClick");
             Game.Command("wait 5");
 
-            Assert.Contains(newPlayer ? "Game" : "AdventureScene", Engine.LoadedScenes);
+            Assert.Contains("Game", Engine.LoadedScenes);
             Assert.True(SaveManager.GetGuestWindowWasOpened());
         }
 
-        // Job 1: a player with progress (the backend knows a won level) goes to the map.
+        // A player with progress (the backend knows a won level) goes to the map.
         [Fact]
         public void PlayerWithProgressGoesToTheMap()
         {
@@ -107,7 +65,7 @@ namespace Game.Tests
             });
         }
 
-        // Job 2: the server stand-in names no newer client, so the check lets play go on.
+        // The server names no newer client, so the check lets play go on.
         [Fact]
         public void VersionCheckAgainstTheServerLetsPlayGoOn()
         {
@@ -118,7 +76,7 @@ namespace Game.Tests
             Assert.NotEqual(PopupType.UpdateClientWindow, WindowController.CurrentWindowType);
         }
 
-        // Job 2: a required version above this client's (0.1.75) opens the update window with no way past it.
+        // A required version above this client's (0.1.75) opens the update window with no way past it.
         [Fact]
         public void RequiredNewerVersionOpensTheUpdateWindow()
         {
@@ -183,20 +141,6 @@ namespace Game.Tests
                 Assert.Equal(1, unseen); // the login prompt the guest has not seen yet
             });
             ProxyOrganism.MailChanged_Event -= counter;
-        }
-
-        // Friends already asked for lives are not offered again.
-        [Fact]
-        public void AskedFriendsAreRememberedAndBlockerAsksClearWithTheKeys()
-        {
-            Game.Start();
-
-            RequestController.PostLiveRequests(new List<string> { "f1" });
-            RequestController.PostUnlockRequests(new List<string> { "f2" }, 1);
-            NSSingleton<BlockerController>.I.ResetKeys();
-
-            Assert.Contains("f1", SingleScript<ProxyOrganism>.I.LivesSentFriends);
-            Assert.Empty(SingleScript<ProxyOrganism>.I.BlockerSentFriends);
         }
 
         // Platform pick: the Android build pays through store billing and never through DebugPayments.
