@@ -459,6 +459,18 @@ public class MapManager : SingleScript<MapManager>
             });
     }
 
+    /// <summary>
+    /// Shows the given world as the minimap does: a camera move within the loaded section, else a
+    /// reload of the map at it.
+    /// </summary>
+    public void ChangeWorldTo(int worldIndex)
+    {
+        if (CurrentMapScene.ContainsWorld(worldIndex))
+            SingleScript<CameraMover>.Instance.MoveToWorld(worldIndex);
+        else
+            ShowMapSceneWithReloadByMinimap(worldIndex);
+    }
+
     public void ShowMapSceneWithReloadByMinimap(int worldIndex)
     {
         _currentMapSceneWorldIndex = worldIndex;

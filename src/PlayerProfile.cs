@@ -204,6 +204,14 @@ public static class PlayerProfile
         return levelNum;
     }
 
+    /// <summary>
+    /// Every adventure type is played on the one levels map here, so each reads its progress.
+    /// </summary>
+    public static int GetOpenedLevelNum(AdventureType adventureType)
+    {
+        return GetOpenedLevelNum(LevelsProgressType.Adventure);
+    }
+
     public static bool IsNewPlayer()
     {
         return GetOpenedLevelNum() == 0 && !IsStartDialogShown;
@@ -218,6 +226,14 @@ public static class PlayerProfile
     {
         int levelNum = GetOpenedLevelNum();
         // A negative value only occurs when GetMaxLevel returns 0.
+        if (levelNum < 0)
+            return AdventureSceneConfig.Instance.GetWorldsAmount() - 1;
+        return AdventureSceneConfig.Instance.GetWorldIndexOfLevel(levelNum);
+    }
+
+    public static int GetOpenedWorldNum(AdventureType adventureType)
+    {
+        int levelNum = GetOpenedLevelNum(adventureType);
         if (levelNum < 0)
             return AdventureSceneConfig.Instance.GetWorldsAmount() - 1;
         return AdventureSceneConfig.Instance.GetWorldIndexOfLevel(levelNum);

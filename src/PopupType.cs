@@ -15,7 +15,6 @@ public enum PopupType
     Boosters,
     BuyBoostersWindow,
     BuyGoldWindow,
-    CollectionsWindow,
     FindGoalsWindow,
     FortuneWheelContentWindow,
     FortuneWheelWindow,

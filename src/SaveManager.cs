@@ -60,6 +60,8 @@ public static class SaveManager
     private const string QuestsKey = "QuestsKey";
     private const string QuestsSkipDateKey = "QuestsSkipDateKey";
     private const string QuestsRefillDateKey = "QuestsRefillDateKey";
+    private const string CollectionsKey = "CollectionsKey";
+    private const string ChestStartDateKey = "ChestStartDateKey";
 
 	private static SaverContainer mContainer;
 
@@ -796,6 +798,21 @@ public static class SaveManager
     public static void SaveQuestRefillDate(DateTime date)
     {
         mContainer.GetSaver(SavingType.Normal).SaveString(QuestsRefillDateKey, date.ToString());
+    }
+
+    public static void SaveCollections(string collections)
+    {
+        mContainer.GetSaver(SavingType.Normal).SaveString(CollectionsKey, collections);
+    }
+
+    public static string GetCollections()
+    {
+        return mContainer.GetSaver(SavingType.Normal).GetString(CollectionsKey, null);
+    }
+
+    public static DateTime GetChestStartDate()
+    {
+        return fSavedOrDefaultDateTime(mContainer.GetSaver(SavingType.Normal).GetString(ChestStartDateKey, null));
     }
 
     public static void DeleteAll()

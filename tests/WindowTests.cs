@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // The popup windows (job 1's hardware back on the welcome screen, and WindowController's rules).
+    // The popup windows (the hardware back on the welcome screen, and WindowController's rules).
     public class WindowTests : GameTest, System.IDisposable
     {
         [Fact]
@@ -90,7 +90,7 @@ namespace Game.Tests
             Game.Command("wait 10");
             var told = new[] { PopupType.None, PopupType.GameResultWindow, PopupType.BlockerWindow, PopupType.GoldPackSuggesterWindow,
                 PopupType.InviteFriendsWindow, PopupType.OutOfMovesWindow, PopupType.PurchaseHandlerWindow, PopupType.UpdateClientWindow,
-                PopupType.CollectionsWindow, PopupType.SaleWindow, PopupType.SocialNetworkConnectionWindow };
+                PopupType.SaleWindow, PopupType.SocialNetworkConnectionWindow };
             foreach (PopupType type in System.Enum.GetValues(typeof(PopupType)).Cast<PopupType>().Except(told))
             {
                 WindowController.I.OpenWindow(type);
