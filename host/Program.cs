@@ -122,7 +122,7 @@ namespace Host
             Engine.Run(1f);
         }
 
-        // What a UI button wired in the scene does: the method of the live component of that class (LevelItem#<n>: the
+        // What a UI button wired in the scene does: the public method of the live component of that class (LevelItem#<n>: the
         // map's level n).
         public void Call(string target, string[] args)
         {
@@ -145,7 +145,7 @@ namespace Host
                 Out.WriteLine("no live " + className);
                 return;
             }
-            MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+            MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
                 .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == args.Length);
             if (method == null)
             {

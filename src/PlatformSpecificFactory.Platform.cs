@@ -31,9 +31,9 @@ public static partial class PlatformSpecificFactory
     /// </summary>
     public static GameStarter GetGameStarter()
     {
-        if (IsAndroid || IsIPhone)
-            return new GameStarter();
-        return new LaunchLevelGameStarter();
+        if (Application.isEditor)
+            return new LaunchLevelGameStarter();
+        return new GameStarter();
     }
 
     public static ITokenSource CreateTicketSource()
@@ -75,13 +75,13 @@ public static partial class PlatformSpecificFactory
     }
 
     /// <summary>
-    /// Phones pay through the store's billing; the editor's DebugPayments grants packs for free.
+    /// Builds pay through the store's billing; the editor's DebugPayments, alone, grants packs for free.
     /// </summary>
     public static IPayments CreatePaymentSystem()
     {
-        if (IsAndroid || IsIPhone)
-            return new MobilePayments();
-        return new DebugPayments();
+        if (Application.isEditor)
+            return new DebugPayments();
+        return new MobilePayments();
     }
 
     /// <summary>
