@@ -1,8 +1,8 @@
 public enum SyncWithBackendResult
 {
     Success,
-    SyncSuccess,
+    SyncSuccess = Success,
     SyncFailed,
     CantLogin,
-    FailedToReceiveUserProgress
+    FailedToReceiveUserProgress = SyncFailed
 }

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 5: level 1 is played in the Game scene: a 7x7 board of plain pieces, a score goal of 1000 and 25 moves
+    // Level 1 is played in the Game scene: a 7x7 board of plain pieces, a score goal of 1000 and 25 moves
     // (src/Resources/Levels/*1.txt). The player's finger reaches the board through the host's drag and touch.
     public class BoardTests : GameTest
     {

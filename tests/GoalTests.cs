@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 5: each goal kind's level (src/Resources/Levels/Goal{n}.txt) is started from the map as a player who
+    // Each goal kind's level (src/Resources/Levels/Goal{n}.txt) is started from the map as a player who
     // has won the levels before it, and won through Board with the moves the game's own MatchSuggestor finds.
     public class GoalTests : GameTest
     {

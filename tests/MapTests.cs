@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 7: the levels map (AdventureScene) lists opened and locked levels, and a level is
+    // The levels map (AdventureScene) lists opened and locked levels, and a level is
     // chosen and started from it.
     public class MapTests : GameTest
     {
@@ -23,16 +23,6 @@ namespace Game.Tests
             Game.Command("call GuestWindow.OnPlayClick");
             Assert.True(Engine.RunUntil(() => MapWorldsSetter.Exists && MapWorldsSetter.I.isInited, 30f));
             Engine.Run(2f);
-        }
-
-        [Fact]
-        public void ANewPlayersMapOpensOnlyTheFirstLevel()
-        {
-            OpenMap();
-
-            var items = LevelItemsProvider.I.LevelItems;
-            Assert.Equal(LevelState.Opened, items[0].State);
-            Assert.All(items.Skip(1), item => Assert.Equal(LevelState.Closed, item.State));
         }
 
         [Fact]

@@ -58,10 +58,30 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheShopHasPricesOnlyOnceTheStoreIsConnected()
+        public void APaidStarterPackBoughtInItsWindowCreditsItsGoldAndIsNotOfferedAgain()
         {
             StartUntilPaymentsReady();
+            int gold = PlayerProfile.Gold;
+            UM_InAppPurchaseManager.StandInPurchasesSucceed = true;
+            WindowController.I.OpenWindow(PopupType.StarterPackWindow);
+            Engine.Run(2f);
+
+            Game.Command("call StarterPackWindow.OnBuyClick");
+            Engine.Run(25f);
+
+            Assert.Contains("Product gold_pack_6 purchase Success", Log.ToString());
+            Assert.Equal(gold + 55, PlayerProfile.Gold);
+            Assert.True(SaveManager.GetStarterPackIsBought());
+        }
+
+        [Fact]
+        public void TheShopHasPricesOnlyOnceTheStoreIsConnected()
+        {
             IGoldPriceSetter prices = PlatformSpecificFactory.GetGoldPriceSetter();
+            Assert.True(prices.NeedToInitPaymentsMaker());
+            Assert.False(prices.UniquePriceExists(IPayments.GetProductId(1)));
+
+            StartUntilPaymentsReady();
             string shown = null;
 
             prices.SetPrice(IPayments.GetProductId(1), text => shown = text);

@@ -5,10 +5,10 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Daily quests (job 23): the manager's slots, claim and skip, with the shipped quest list.
+    // Daily quests: the manager's slots, claim and skip, with the shipped quest list.
     public class QuestTests : GameTest
     {
-        // A started game with an empty save (the process-wide SaveManager may hold an earlier test's).
+        // A started game with an empty save.
         private QuestsManager StartQuests()
         {
             Game.Start();

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 6: progress, lives, gold and boosters persist. The play happens in this process; the
+    // Progress, lives, gold and boosters persist. The play happens in this process; the
     // second start is a fresh run of the host with the same save folder, and the save is read
     // back by the game's own reader of that folder (a new PersistentDataSaver).
     public class SaveTests : GameTest
