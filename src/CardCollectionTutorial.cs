@@ -99,7 +99,7 @@ public class QuestGiversFriendsCardCollectionTutorial : CardCollectionTutorial
 
         int currentLevel = PlayerProfile.GetCurrentLevel();
         // Outside map scene 0, the tutorial is marked as shown and permanently skipped.
-        bool completed = AdventureSceneConfig.Instance.CurrentAdventure.GetMapSceneByLevel(currentLevel).SceneIndex == 0; //map scene 0 - firstWorld
+        bool completed = SOSingleton<AdventureSceneConfig>.I.CurrentAdventure.GetMapSceneByLevel(currentLevel).SceneIndex == 0; //map scene 0 - firstWorld
         if (!completed)
         {
             SaveManager.SaveCardCollectionsTutorialShown(Type);

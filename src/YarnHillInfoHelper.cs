@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using System.Linq;
 using UnityEngine.UI;
 
 /// <summary>

@@ -1,3 +1,4 @@
+using Holders;
 using System;
 using System.Linq;
 using UnityEngine;
@@ -82,7 +83,7 @@ public class YarnHillWindow : BonusEventsWindow
     //=============================================================================================
     #region BaseWindow implementation
 
-    public override void InitializeView(WindowTransitionInfo transitionInfo, object param)
+    public override void InitializeView(object param)
     {
         // A missing param reuses the info from the last opening; with none at all the window
         // closes on the next frame rather than during its own setup.
@@ -184,7 +185,7 @@ public class YarnHillWindow : BonusEventsWindow
                 var desc = Localization.Value(info.visualInfo.descriptionKey, false);
                 // The description format expects the bonus world's level count as {0} and the
                 // duration in hours as {1}.
-                desc = string.Format(desc, AdventureSceneConfig.Instance.GetAdventureByType(AdventureType.YarnHill).GetLevelsAmount(), info.duration_hours);
+                desc = string.Format(desc, SOSingleton<AdventureSceneConfig>.I.GetAdventureByType(AdventureType.YarnHill).GetLevelsAmount(), info.duration_hours);
 
                 if (Localization.IsAra)
                     desc = ArabicSupportNew.ArabicFixer.Fix(desc);
