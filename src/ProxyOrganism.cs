@@ -29,12 +29,12 @@ public class ProxyOrganism : SingleScript<ProxyOrganism>
     public Texture2D Avatar { get; set; }
 
     /// <summary>
-    /// Friends asked for lives in this run; they are not offered again.
+    /// Friends the lives asker leaves out (AskWindow); nothing in this version fills it.
     /// </summary>
     public List<string> LivesSentFriends = new List<string>();
 
     /// <summary>
-    /// Friends asked for keys to the current blocker; emptied once the blocker opens.
+    /// Friends the keys asker leaves out (AskWindow); emptied once the blocker opens.
     /// </summary>
     public List<string> BlockerSentFriends = new List<string>();
 
