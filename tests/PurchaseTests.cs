@@ -50,6 +50,7 @@ namespace Game.Tests
             }
 
             Assert.Contains("Product gold_pack_1 purchase Failed", Log.ToString());
+            Assert.Contains("payment_error", Log.ToString());
             Assert.Empty(paidPacks);
             Assert.Equal(gold, PlayerProfile.Gold);
             Assert.Equal(goldBought, PlayerProfile.GoldBoughtAmount);
