@@ -134,7 +134,7 @@ namespace Host
             Engine.Run(1f);
         }
 
-        // What a UI button wired in the scene does: the method of the live component of that class (LevelItem#<n>: the
+        // What a UI button wired in the scene does: the public method of the live component of that class (LevelItem#<n>: the
         // map's level n; LDCell#<col>,<row>: the level designer's cell there).
         public void Call(string target, string[] args)
         {
@@ -159,7 +159,7 @@ namespace Host
                 Out.WriteLine("no live " + className);
                 return;
             }
-            MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+            MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
                 .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && args.Length <= m.GetParameters().Length);
             if (method == null)
             {
