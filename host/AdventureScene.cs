@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using Assets.Scripts.Gameplay;
 using UnityEngine;
 using static Host.SceneFields;
 
@@ -33,6 +34,8 @@ namespace Host
             sign.SetActive(true);
             ((GameObject)Field(Find<MapPortalsSetter>(roots), "_portalPrefab")).AddComponent<PortalWidget>();
             ((GameObject)Field(Find<AdvSceneEffects>(roots), "levelItemStarGlowPrefab")).AddComponent<Animator>();
+            // The level-opened effect's prefab carries its controller (and the level label it shows).
+            Find<AdvSceneEffects>(roots).EffectsTransforms[EffectType.LevelOpened] = Resources.Load<LevelOpenedEffectController>("LevelOpenedEffect").transform;
         }
 
         // A level item: a rope for each path point, done or not, and three stars.

@@ -98,12 +98,16 @@ namespace Game.Tests
             PlayUntilWon(2);
             Assert.Equal(0, Board.Goal.GoalCounter);
 
-            // Next: the map, with the next level's start window.
+            // Next: the map, with the next level opened (its label shown by the opening effect) and its start window.
             Game.Command("call GameResultWindow.Next");
             Game.Command("wait 10");
             Assert.Equal(new[] { "SceneLoader", "AdventureScene" }, Engine.LoadedScenes);
             Assert.Equal(PopupType.StartLevelWindow, WindowController.CurrentWindowType);
             Assert.Equal(2, PlayerProfile.CurrentLevel());
+            LevelItem next = LevelItemsProvider.I.GetLevelItemGlobal(2);
+            Assert.Equal(LevelState.Opened, next.State);
+            Assert.Contains(next.GetComponentsInChildren<TMPro.TextMeshPro>(), label => label.text == "3");
+            Assert.DoesNotContain("Exception", Log.ToString());
         }
 
         [Fact]
