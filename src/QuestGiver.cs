@@ -251,6 +251,8 @@ public class QuestGiver : Script, ITouchable
       dialogueGO.transform.SetParent (_dialogueRoot);
       dialogueGO.transform.localPosition = Vector3.zero;
       dialogueGO.transform.localScale = Vector3.one;
+      // A quest giver no world state reaches (a world not yet reached) speaks as its initial state.
+      Init(State);
    }
 
    #endregion

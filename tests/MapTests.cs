@@ -88,6 +88,25 @@ namespace Game.Tests
             Assert.Equal(lives - 1, new PersistentDataSaver().GetInt("EnergyKey"));
         }
 
+        // The minimap shows each world's stars and whether it is open; a world not yet reached is still shown by its
+        // quest giver when clicked.
+        [Fact]
+        public void TheMiniMapListsEachWorldsStarsAndMovesToAWorldNotYetReached()
+        {
+            OpenMap(1);
+            Game.Command("call SceneGuiAdv.OnMapClick");
+
+            MiniMapWorld[] worlds = Object.FindObjectsOfType<MiniMapWorld>().OrderBy(w => w.name).ToArray();
+            Assert.Equal(new[] { "1/15", "0/15" }, worlds.Select(w => w.GetComponentInChildren<TMPro.TextMeshProUGUI>().text));
+            Assert.Equal(new[] { true, false }, worlds.Select(w => w.transform.Find("opened").gameObject.activeSelf));
+            Assert.Equal(new[] { false, true }, worlds.Select(w => w.transform.Find("closed").gameObject.activeSelf));
+
+            Game.Command("call MiniMapWindow.OnWorldClicked 1");
+            Game.Command("wait 3");
+            Assert.DoesNotContain("Exception", Log.ToString());
+            Assert.Equal(QuestGiversProvider.I.GetQuestGiver(1).GetPosition(), CameraMover.I.transform.position.x, 1);
+        }
+
         [Fact]
         public void AClosedLevelIgnoresClicks()
         {
