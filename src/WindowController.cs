@@ -319,7 +319,11 @@ public class WindowController : SSingleton<WindowController>, ISceneLoadAffecter
         sequence.Clear();
         if (FocusWindow != null)
         {
-            yield return StartCoroutine(Hide(FocusWindow));
+            // The window left open closes under the loading screen: the scene that loads finds none in focus.
+            BaseWindow window = FocusWindow;
+            FocusWindow = null;
+            CurrentWindowType = PopupType.None;
+            yield return StartCoroutine(Hide(window));
         }
         if (canPreloadWindows)
         {

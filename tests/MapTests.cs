@@ -107,6 +107,16 @@ namespace Game.Tests
             Assert.Equal(QuestGiversProvider.I.GetQuestGiver(1).GetPosition(), CameraMover.I.transform.position.x, 1);
         }
 
+        // The guest window is closed as the game starts, so the map's queued popups (the daily fortune wheel, from level 5
+        // on) open as they do for a player coming straight from the welcome screen.
+        [Fact]
+        public void APlayerComingThroughTheGuestWindowGetsTheMapsQueuedPopups()
+        {
+            OpenMap(5);
+
+            Assert.Equal(PopupType.FortuneWheelWindow, WindowController.CurrentWindowType);
+        }
+
         [Fact]
         public void AClosedLevelIgnoresClicks()
         {
