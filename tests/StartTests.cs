@@ -95,7 +95,7 @@ namespace Game.Tests
         [Fact]
         public void PlayerWithProgressGoesToTheMap()
         {
-            WithServerData("{\"/api/UserProgress/GetBestResults\":[{\"Level\":1,\"Score\":900,\"Stars\":2}]}", () =>
+            WithServerData("{\"/api/UserProgress/GetBestResults\":[{\"Level\":0,\"Score\":900,\"Stars\":2}]}", () =>
             {
                 Game.Start();
                 Game.Command("call SceneGuiWelcom.OnPlayClick");
@@ -104,6 +104,10 @@ namespace Game.Tests
 
                 Assert.False(PlayerProfile.IsNewPlayer());
                 Assert.Contains("AdventureScene", Engine.LoadedScenes);
+                // The server numbers levels from 0: its level 0 is the map's first.
+                Assert.Equal(LevelState.Done, LevelItemsProvider.I.GetLevelItemGlobal(0).State);
+                Assert.Equal(2, PlayerProfile.GetLevelStars(0));
+                Assert.Equal(LevelState.Opened, LevelItemsProvider.I.GetLevelItemGlobal(1).State);
             });
         }
 
