@@ -534,7 +534,7 @@ public class MapManager : SingleScript<MapManager>
                                                            AdventureSceneConfig.Instance.GetWorldIndexOfLevel(level),
                                                            () =>
                                                            {
-                                                               LevelItemsProvider.I.OnLevelItemClicked(LevelItemsProvider.I.GetLevelItemGlobal(PlayerProfile.GetCurrentLevel()));
+                                                               LevelItemsProvider.I.OnLevelItemClicked(LevelItemsProvider.I.GetLevelItemGlobal(level));
                                                            }
                                                    );
                                            });

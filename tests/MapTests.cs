@@ -117,6 +117,24 @@ namespace Game.Tests
             Assert.Equal(PopupType.FortuneWheelWindow, WindowController.CurrentWindowType);
         }
 
+        // The second world's blocker bought open: its first level (level 6) opens on the map with its start window,
+        // though the booster that level unlocks moves the current level to it on the way.
+        [Fact]
+        public void UnlockingTheSecondWorldOpensItsFirstLevelsStartWindow()
+        {
+            OpenMap(5);
+            WindowController.I.CloseWindow();
+            PlayerProfile.IncreaseGold(100, false);
+
+            Game.Command("call BlockerItem.OnClick");
+            Game.Command("call BlockerWindow.OnBuy");
+            Game.Command("wait 30");
+
+            Assert.Equal(LevelState.Opened, LevelItemsProvider.I.GetLevelItemGlobal(5).State);
+            Assert.Equal(PopupType.StartLevelWindow, WindowController.CurrentWindowType);
+            Assert.Equal(5, PlayerProfile.CurrentLevel());
+        }
+
         [Fact]
         public void AClosedLevelIgnoresClicks()
         {
