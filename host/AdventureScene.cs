@@ -33,13 +33,19 @@ namespace Host
             Set(sign.AddComponent<ComingSoonWidget>(), "_animator", sign.AddComponent<Animator>());
             sign.SetActive(true);
             ((GameObject)Field(Find<MapPortalsSetter>(roots), "_portalPrefab")).AddComponent<PortalWidget>();
-            ((GameObject)Field(Find<AdvSceneEffects>(roots), "levelItemStarGlowPrefab")).AddComponent<Animator>();
-            // The level-opened effect's prefab carries its controller (and the level label it shows).
-            Find<AdvSceneEffects>(roots).EffectsTransforms[EffectType.LevelOpened] = Resources.Load<LevelOpenedEffectController>("LevelOpenedEffect").transform;
+            Effects(Find<AdvSceneEffects>(roots));
+        }
+
+        // The map effects' prefabs: the star glow plays its clip; the level-opened effect carries its controller (and the
+        // level label it shows).
+        internal static void Effects(AdvSceneEffects effects)
+        {
+            ((GameObject)Field(effects, "levelItemStarGlowPrefab")).AddComponent<Animator>();
+            effects.EffectsTransforms[EffectType.LevelOpened] = Resources.Load<LevelOpenedEffectController>("LevelOpenedEffect").transform;
         }
 
         // A level item: a rope for each path point, done or not, and three stars.
-        private static void LevelItem(LevelItem level)
+        internal static void LevelItem(LevelItem level)
         {
             var ropes = Enumerable.Range(0, PathPoints).Select(i => new Sprite()).ToArray();
             Set(level, "yRopes_sprites", ropes);

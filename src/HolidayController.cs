@@ -21,7 +21,9 @@ public class HolidayController : SSingleton<HolidayController>
 
 	void OnLevelWasLoaded(int level)
 	{
-		var levelName = SceneManager.GetActiveScene().name;
+		// The level loaded, not the active scene: an additive load leaves the loader's scene active until SceneLoader
+		// makes the new one active, after this message.
+		var levelName = SceneManager.GetSceneByBuildIndex(level).name;
 		if (levelName.Equals(Scenes.HolidayScene.ToString()))
 		{
 			// Other scenes leave the flag as it is, so it survives a trip to the game scene.
@@ -45,6 +47,9 @@ public class HolidayController : SSingleton<HolidayController>
 			return;
 
 		SaveManager.SetCurrentHoliday(JsonMapper.ToJson(currentHoliday));
+		// A profile loaded before the holiday was known (a first run) sized no holiday progress: it is loaded again.
+		if (PlayerProfile.IsReady)
+			PlayerProfile.Init();
 	}
 
 	public string GetHolidayType()

@@ -161,6 +161,42 @@ namespace Game.Tests
             Assert.Equal(0, Board.Goal.GoalCounter);
         }
 
+        // The server's holiday opens from the map's holiday event onto the holiday map; its level (here the first level's
+        // board) is played without spending a life, and winning the holiday's last level gives its reward.
+        [Fact]
+        public void AHolidayLevelIsPlayedWithoutALifeAndItsWinGivesTheHolidaysReward()
+        {
+            WithServerData("{\"/api/UserProgress/GetBestResults\":[{\"Level\":0,\"Score\":900,\"Stars\":2},{\"Level\":1,\"Score\":900,\"Stars\":2}],"
+                + "\"/api/Holiday/Get\":{\"Type\":\"Valentines\",\"StartDate\":\"2026-01-01T00:00:00\",\"FinishDate\":\"2099-01-01T00:00:00\","
+                + "\"Reward\":{\"UnlimitLivesHours\":24,\"Gold\":10,\"LollipopBonusAmount\":1,\"LollipopXBonusAmount\":1},\"LevelNumbers\":[0]}}", () =>
+            {
+                Game.Start();
+                Game.Command("call SceneGuiWelcom.OnPlayClick");
+                Game.Command("call GuestWindow.OnPlayClick");
+                Game.Command("wait 15");
+                Assert.Equal(PopupType.ValentinesBonusEventWindow, WindowController.CurrentWindowType);
+                int lives = PlayerProfile.Energy;
+
+                Game.Command("call ValentinesEventWindow.OnEventButtonClick");
+                Game.Command("wait 20");
+                Assert.Contains("HolidayScene", Engine.LoadedScenes);
+                Assert.Equal(PopupType.StartLevelWindow, WindowController.CurrentWindowType);
+                Game.Command("call StartLevelWindow.StartLevel");
+                Assert.True(Engine.RunUntil(() => SingleScript<Board>.Exists, 30f), Log.ToString());
+                Game.Command("wait 4");
+                Game.Command("call Tutorial.SkipTutorial");
+                Assert.True(HolidayController.I.PlayingHolidayLevel);
+                Assert.Equal(lives, PlayerProfile.Energy);
+
+                PlayUntilWon(1);
+                Game.Command("call GameResultWindow.Next");
+                Game.Command("wait 20");
+                Assert.True(SaveManager.GetHolidayIsCompleted("Valentines"));
+                Assert.True(SaveManager.GetUnlimitedLivesEndDate() > System.DateTime.UtcNow.AddHours(23));
+                Assert.DoesNotContain("Exception", Log.ToString());
+            });
+        }
+
         // A start booster chosen before the level is put on the board as its special piece once the goals are shown,
         // and is taken from the player's stock; then the board takes touches.
         [Fact]

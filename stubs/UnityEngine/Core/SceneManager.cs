@@ -70,6 +70,12 @@ namespace UnityEngine.SceneManagement
             return data == null ? default(Scene) : data.Handle;
         }
 
+        public static Scene GetSceneByBuildIndex(int buildIndex)
+        {
+            SceneData data = Scenes.Loaded.FirstOrDefault(s => s.BuildIndex == buildIndex);
+            return data == null ? default(Scene) : data.Handle;
+        }
+
         public static bool SetActiveScene(Scene scene)
         {
             SceneData data = scene.Data;
