@@ -1,3 +1,4 @@
+using System.Linq;
 using Assets.Scripts.Gameplay;
 using UnityEngine;
 using Xunit;
@@ -10,9 +11,9 @@ namespace Game.Tests
     {
         private Board Board { get { return SingleScript<Board>.I; } }
 
-        // The map of a player whose save holds the levels before `level` won; the level's item and Start play it.
-        // The board's colours come from UnityEngine.Random, seeded here so that each level's play repeats.
-        private void EnterLevel(int level, int seed = 1)
+        // The map of a player whose save holds the levels before `level` won (and what `save` adds), with the level's
+        // start window opened by its item.
+        private void OpenStartWindow(int level, int seed = 1, System.Action save = null)
         {
             Game.Start();
             SaveManager.DeleteAll();
@@ -21,6 +22,10 @@ namespace Game.Tests
                 SaveManager.SaveLevelProgress(won, new LevelStats { State = LevelState.Done, Score = 100, Stars = 1 });
             }
             SaveManager.SaveIsStartDialogShown(true);
+            if (save != null)
+            {
+                save();
+            }
             PlayerProfile.Init();
             if (level > 5)
             {
@@ -36,6 +41,18 @@ namespace Game.Tests
             LevelItemsProvider.I.GetLevelItemLocal(level - 1).OnClick();
             Engine.Run(1f);
             Assert.Equal(PopupType.StartLevelWindow, WindowController.CurrentWindowType);
+        }
+
+        // The level's start window and Start play it. The board's colours come from UnityEngine.Random, seeded by
+        // OpenStartWindow so that each level's play repeats.
+        private void EnterLevel(int level, int seed = 1)
+        {
+            OpenStartWindow(level, seed);
+            StartLevel(level);
+        }
+
+        private void StartLevel(int level)
+        {
             Game.Command("call StartLevelWindow.StartLevel");
             Assert.True(Engine.RunUntil(() => SingleScript<Board>.Exists, 30f), Log.ToString());
             Game.Command("wait 4");
@@ -195,6 +212,47 @@ namespace Game.Tests
                 Assert.True(SaveManager.GetUnlimitedLivesEndDate() > System.DateTime.UtcNow.AddHours(23));
                 Assert.DoesNotContain("Exception", Log.ToString());
             });
+        }
+
+        // A start booster none of which is owned opens the window that sells it: with too little gold its buy opens the
+        // gold shop; with enough, the gold buys the booster's pack (saved), chooses it, and the level starts with it on
+        // the board. In the level, a booster none of which is owned opens the window that sells it too.
+        [Fact]
+        public void AStartBoosterNoneOwnedIsBoughtForGoldChosenAndPutOnTheBoard()
+        {
+            OpenStartWindow(9, 1, () => SaveManager.SaveBoostersAmount(BoosterType.UnivBombBoost, 0));
+            PlayerProfile.DecreaseGold(PlayerProfile.Gold);
+            StartBooster bomb = Object.FindObjectsOfType<StartBooster>().Single(b => b.TargetBooster == BoosterType.UnivBombBoost);
+
+            bomb.ChangeState();
+            Engine.Run(1f);
+            Assert.IsType<BuyBoostersWindow>(WindowController.I.FocusWindow);
+            Game.Command("call BuyBoostersWindow.OnButtonBuyClicked");
+            Assert.Equal(PopupType.BuyGoldWindow, WindowController.CurrentWindowType);
+
+            Game.Command("key escape");
+            Assert.Equal(PopupType.Booster, WindowController.CurrentWindowType);
+            PlayerProfile.IncreaseGold(40, false);
+            Game.Command("call BuyBoostersWindow.OnButtonBuyClicked");
+            Game.Command("wait 1");
+            Assert.Equal(10, PlayerProfile.Gold);
+            Assert.Equal(3, PlayerProfile.GetBoostersAmount(BoosterType.UnivBombBoost));
+            Assert.Equal(3, new PersistentDataSaver().GetInt("BoosterAmountKeyUnivBombBoost"));
+            Assert.Equal(10, new PersistentDataSaver().GetInt("GoldKey"));
+            Assert.Equal(PopupType.PurchaseHandlerWindow, WindowController.CurrentWindowType);
+            Game.Command("call PurchaseHandlerWindow.onExitClicked");
+            Assert.Equal(PopupType.StartLevelWindow, WindowController.CurrentWindowType);
+            Assert.True(bomb.IsSelected);
+
+            StartLevel(9);
+            Assert.Single(Board.GetItems(), item => item.SpecialType == SpecialItemType.Flash);
+            Assert.Equal(2, PlayerProfile.GetBoostersAmount(BoosterType.UnivBombBoost));
+
+            PlayerProfile.ChangeBoostersAmount(BoosterType.LollipopBoost, -PlayerProfile.GetBoostersAmount(BoosterType.LollipopBoost));
+            Game.Command("call SceneGuiGame.OnBoosterClick " + (int)BoosterType.LollipopBoost);
+            Game.Command("wait 1");
+            Assert.IsType<BuyBoostersWindow>(WindowController.I.FocusWindow);
+            Assert.Equal(PopupType.BoosterWindow, WindowController.CurrentWindowType);
         }
 
         // A start booster chosen before the level is put on the board as its special piece once the goals are shown,
