@@ -78,6 +78,53 @@ namespace Game.Tests
             Assert.Equal(lives - 1, new PersistentDataSaver().GetInt("EnergyKey"));
         }
 
+        // The minimap shows each world's stars and whether it is open; a world not yet reached is still shown by its
+        // quest giver when clicked.
+        [Fact]
+        public void TheMiniMapListsEachWorldsStarsAndMovesToAWorldNotYetReached()
+        {
+            OpenMap(1);
+            Game.Command("call SceneGuiAdv.OnMapClick");
+
+            MiniMapWorld[] worlds = Object.FindObjectsOfType<MiniMapWorld>().OrderBy(w => w.name).ToArray();
+            Assert.Equal(new[] { "1/15", "0/15" }, worlds.Select(w => w.GetComponentInChildren<TMPro.TextMeshProUGUI>().text));
+            Assert.Equal(new[] { true, false }, worlds.Select(w => w.transform.Find("opened").gameObject.activeSelf));
+            Assert.Equal(new[] { false, true }, worlds.Select(w => w.transform.Find("closed").gameObject.activeSelf));
+
+            Game.Command("call MiniMapWindow.OnWorldClicked 1");
+            Game.Command("wait 3");
+            Assert.DoesNotContain("Exception", Log.ToString());
+            Assert.Equal(QuestGiversProvider.I.GetQuestGiver(1).GetPosition(), CameraMover.I.transform.position.x, 1);
+        }
+
+        // The guest window is closed as the game starts, so the map's queued popups (the daily fortune wheel, from level 5
+        // on) open as they do for a player coming straight from the welcome screen.
+        [Fact]
+        public void APlayerComingThroughTheGuestWindowGetsTheMapsQueuedPopups()
+        {
+            OpenMap(5);
+
+            Assert.Equal(PopupType.FortuneWheelWindow, WindowController.CurrentWindowType);
+        }
+
+        // The second world's blocker bought open: its first level (level 6) opens on the map with its start window,
+        // though the booster that level unlocks moves the current level to it on the way.
+        [Fact]
+        public void UnlockingTheSecondWorldOpensItsFirstLevelsStartWindow()
+        {
+            OpenMap(5);
+            WindowController.I.CloseWindow();
+            PlayerProfile.IncreaseGold(100, false);
+
+            Game.Command("call BlockerItem.OnClick");
+            Game.Command("call BlockerWindow.OnBuy");
+            Game.Command("wait 30");
+
+            Assert.Equal(LevelState.Opened, LevelItemsProvider.I.GetLevelItemGlobal(5).State);
+            Assert.Equal(PopupType.StartLevelWindow, WindowController.CurrentWindowType);
+            Assert.Equal(5, PlayerProfile.CurrentLevel());
+        }
+
         [Fact]
         public void AClosedLevelIgnoresClicks()
         {
