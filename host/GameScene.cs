@@ -121,6 +121,7 @@ namespace Host
         private static void Panel(OrientationPanel panel)
         {
             panel.Goals.AddComponent<TextMeshProUGUI>();
+            panel.settingsUIBlocker.SetActive(false);
             panel._lines = new[] { Child("Line1", panel.transform), Child("Line2", panel.transform) };
             panel._stars = Enumerable.Range(1, 3).Select(i => Child("Star" + i, Child("StarRoot" + i, panel.transform).transform).AddComponent<Image>()).ToArray();
             // The goals sit at the top of the screen (the tutorial points at them, goal pieces fly to them).

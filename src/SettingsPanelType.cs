@@ -3,5 +3,9 @@ public enum SettingsPanelType
     Exit,
     FullScreen,
     GooglePlay,
-    GooglePlayAchievements
+    GooglePlayAchievements,
+    Sound,
+    Music,
+    Privacy,
+    Support
 }

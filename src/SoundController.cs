@@ -262,13 +262,13 @@ public class SoundController : SSingleton<SoundController>
 
 	public void SetMusicVolume(float value)
 	{
-		// The stored value is scaled by 0.8, so 1.0 becomes 0.8. New music objects then apply 0.75
-		// on top, giving 0.6.
-		mMusicVolume = value * MUSIC_VOLUME_MULTIPLIER;
+		// The slider's value is stored as it is (the settings show it back); playing music is scaled
+		// by 0.8, so 1.0 plays at 0.8.
+		mMusicVolume = value;
 
 		foreach(SoundObjectMus music in mCurMusic.Values)
 		{
-			music.UpdateVolume(value);
+			music.UpdateVolume(value * MUSIC_VOLUME_MULTIPLIER);
 		}
 	}
 

@@ -215,7 +215,7 @@ public class WindowController : SSingleton<WindowController>, ISceneLoadAffecter
 
     /// <summary>
     /// Shows uiObject for one frame, so it wakes and lays out, then hides it; with isWindow its
-    /// BaseWindow.WarmUp runs too. callback runs at the end.
+    /// BaseWindow.WarmUp runs before it hides (a window's warm-up may start its coroutines). callback runs at the end.
     /// </summary>
     public void WarmUpWindowAsync(GameObject uiObject, Action callback, bool isWindow)
     {
@@ -227,11 +227,11 @@ public class WindowController : SSingleton<WindowController>, ISceneLoadAffecter
     {
         uiObject.SetActive(true);
         yield return null;
-        uiObject.SetActive(false);
         if (isWindow)
         {
             uiObject.GetComponent<BaseWindow>().WarmUp();
         }
+        uiObject.SetActive(false);
         uiBundleClientsCount--;
         if (callback != null)
         {

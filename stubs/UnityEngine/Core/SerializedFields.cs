@@ -58,7 +58,7 @@ namespace UnityEngine
 
         internal static void FillPrefab(GameObject prefab)
         {
-            var context = new Context();
+            var context = PrefabContext(prefab);
             foreach (Component c in prefab.components.Where(c => !(c is Transform)).ToList())
             {
                 Fill(c, prefab, context, 0);
@@ -194,7 +194,15 @@ namespace UnityEngine
         // A named part of a prefab: a child object carrying the component, filled like the rest.
         internal static Object Part(Type type, string name, GameObject owner)
         {
-            return (Object)Placeholder(type, name, owner, new Context(), 0);
+            Context context = PrefabContext(owner);
+            context.RootComponents.RemoveAll(type.IsInstanceOfType);
+            return (Object)Placeholder(type, name, owner, context, 0);
+        }
+
+        // As in a scene, a field of a prefab's part whose type is one of the prefab's own components points at it.
+        private static Context PrefabContext(GameObject part)
+        {
+            return new Context { RootComponents = part.transform.root.gameObject.components.Where(c => !(c is Transform)).ToList() };
         }
 
         private static Transform Child(string name, GameObject owner)
