@@ -244,9 +244,15 @@ namespace UnityEngine
         }
 
         // A part of a prefab: its name, or {"name": ..., "components": [script names], "children": [parts]} and what
-        // the part's own script sets (its fields by name).
+        // the part's own script sets (its fields by name), or the path of one made under another part ("Page/Part").
         private static Object PrefabPart(JsonData value, Type type, GameObject prefab)
         {
+            if (value.IsString && ((string)value).Contains("/"))
+            {
+                // A path: the part made earlier under another part.
+                Transform found = prefab.transform.Find((string)value);
+                return type == typeof(GameObject) ? (Object)found.gameObject : found.GetComponent(type);
+            }
             if (value.IsString)
             {
                 return SerializedFields.Part(type, (string)value, prefab);

@@ -199,10 +199,11 @@ namespace UnityEngine
             return (Object)Placeholder(type, name, owner, context, 0);
         }
 
-        // As in a scene, a field of a prefab's part whose type is one of the prefab's own components points at it.
+        // As in a scene, a field of a prefab's part whose type is one of the part's own components or of the prefab's
+        // points at it.
         private static Context PrefabContext(GameObject part)
         {
-            return new Context { RootComponents = part.transform.root.gameObject.components.Where(c => !(c is Transform)).ToList() };
+            return new Context { RootComponents = part.components.Concat(part.transform.root.gameObject.components).Where(c => !(c is Transform)).Distinct().ToList() };
         }
 
         private static Transform Child(string name, GameObject owner)
