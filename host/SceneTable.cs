@@ -22,12 +22,13 @@ namespace Host
                 return new List<SceneContent>
                 {
                     new SceneContent("Start", Root(typeof(EntrypointLoaderInvoker))),
-                    // The starter and the objects kept for the whole run (the loading splash and the version check
-                    // carry DontDestroyOnLoad; the singletons keep themselves).
+                    // The starter and the objects kept for the whole run (the loading splash, the version check and Google
+                    // Analytics carry DontDestroyOnLoad; the singletons keep themselves).
                     new SceneContent("Entrypoint",
                         Root(typeof(Entrypoint)),
                         Root(typeof(ProgressScreen), typeof(DontDestroyOnLoad)),
                         Root(typeof(VersionUpdater), typeof(DontDestroyOnLoad)),
+                        Root(typeof(GoogleAnalyticsV4), typeof(DontDestroyOnLoad)),
                         Root(typeof(DataManager)),
                         Root(typeof(AuthProvider)),
                         Root(typeof(ResourcesManager)),

@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// The "Entrypoint" scene's starter: prepares the platform, loads the settings, starts the
-/// notifications, makes the player's profile ready (synced with the backend, or offline when it
+/// notifications and push, makes the player's profile ready (synced with the backend, or offline when it
 /// cannot be reached) and then loads the welcome scene. Also holds what the start found out.
 /// </summary>
 public class Entrypoint : MonoBehaviour
@@ -34,6 +34,7 @@ public class Entrypoint : MonoBehaviour
         PlatformSpecificFactory.GetEntrypointLoadedEventHandler().Invoke();
         LoadSettings();
         NotificationController.Instance.StartNotificationController(PlatformSpecificFactory.CreateNotificationController());
+        SSingleton<PushNotificator>.I.Init();
         SSingleton<PaymentsMaker>.I.Initialize();
         Board.FromEntrypoint = true;
         BackendInteractor.TrySyncWithBackend(OnProfileReady, new DataMerger(DataMergeType.Merge));

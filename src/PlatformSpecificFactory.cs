@@ -66,7 +66,9 @@ public static partial class PlatformSpecificFactory
 
     public static AnalyticsReporter GetAnalyticsReporter()
     {
-        return analyticsReporter ?? (analyticsReporter = new EmptyAnalyticsReporter());
+        if (analyticsReporter == null)
+            analyticsReporter = IsAndroid || IsIPhone ? new MobileAnalyticsReporter() : new EmptyAnalyticsReporter();
+        return analyticsReporter;
     }
 
     public static LocalizationsProvider GetLocalizationsProvider()
