@@ -1,20 +1,26 @@
-using System.Collections.Generic;
-using UnityEngine;
-
 /// <summary>
-/// The platform's game service (achievements). No achievements service is reachable here: the
-/// switch the player sets is kept, and achievement progress is counted on the device while
-/// connected.
+/// The game service (Google Play Games achievements). The player's switch is kept in the save, so a
+/// later start signs in again; achievement progress goes to the service while connected.
 /// </summary>
 public class GameService : NSSingleton<GameService>
 {
-    private readonly Dictionary<AchievementType, int> achievementsProgress = new Dictionary<AchievementType, int>();
-
     public bool IsConnected { get; private set; }
+
+    public GameService()
+    {
+        IsConnected = SaveManager.GetGooglePlayLoggedIn();
+        if (IsConnected)
+            GooglePlayConnection.Instance.Connect();
+    }
 
     public void SetService(bool value)
     {
         IsConnected = value;
+        SaveManager.SetGooglePlayLoggedIn(value);
+        if (value)
+            GooglePlayConnection.Instance.Connect();
+        else
+            GooglePlayConnection.Instance.Disconnect();
     }
 
     public void IncreaseAchievementByType(AchievementType type, int amount)
@@ -22,9 +28,6 @@ public class GameService : NSSingleton<GameService>
         if (!IsConnected)
             return;
 
-        int progress;
-        achievementsProgress.TryGetValue(type, out progress);
-        achievementsProgress[type] = progress + amount;
-        Debug.Log("Achievement " + type + " progress: " + achievementsProgress[type]);
+        GooglePlayManager.Instance.IncrementAchievementById(type.ToString(), amount);
     }
 }

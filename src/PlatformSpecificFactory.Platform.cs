@@ -144,16 +144,16 @@ public static partial class PlatformSpecificFactory
         new EmptyFriendsInviter().ShowInviteFriendsDialog();
     }
 
+    /// <summary>
+    /// Whether the game service (Google Play Games) has the player signed in.
+    /// </summary>
     public static bool GetGameServiceIsConnected()
     {
-        return NSSingleton<GameService>.I.IsConnected;
+        return GooglePlayConnection.IsConnected;
     }
 
-    /// <summary>
-    /// No platform here has an achievements screen to show; the progress is counted by GameService.
-    /// </summary>
     public static void GameServiceShowAchievements()
     {
-        Debug.Log("Achievements screen is not available on this platform, connected: " + GetGameServiceIsConnected());
+        GooglePlayManager.Instance.ShowAchievementsUI();
     }
 }
