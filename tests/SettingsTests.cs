@@ -57,8 +57,7 @@ namespace Game.Tests
             Game.Command("call SettingsButton.OnClick");
             Game.Command("call ExitSettingPanel.OnClick");
             Assert.True(Engine.RunUntil(() => Engine.LoadedScenes.Contains("WelcomeScene"), 10f));
-            Assert.DoesNotContain("'FullScreenPanel' is inactive", Log.ToString());
-            Assert.DoesNotContain("'AskWindow(Clone)' is inactive", Log.ToString());
+            Assert.DoesNotContain("Coroutine couldn't be started", Log.ToString());
         }
 
         [Fact]
