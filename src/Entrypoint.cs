@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// The "Entrypoint" scene's starter: prepares the platform, loads the settings, starts the
-/// notifications, signs a saved Facebook user in again, makes the player's profile ready (synced
+/// notifications and push, signs a saved Facebook user in again, makes the player's profile ready (synced
 /// with the backend, or offline when it cannot be reached) and then loads the welcome scene. Also
 /// holds what the start found out.
 /// </summary>
@@ -35,6 +35,7 @@ public class Entrypoint : MonoBehaviour
         PlatformSpecificFactory.GetEntrypointLoadedEventHandler().Invoke();
         LoadSettings();
         NotificationController.Instance.StartNotificationController(PlatformSpecificFactory.CreateNotificationController());
+        SSingleton<PushNotificator>.I.Init();
         SSingleton<PaymentsMaker>.I.Initialize();
         Board.FromEntrypoint = true;
         // A player saved as a Facebook user is signed in to Facebook again before the backend login.
