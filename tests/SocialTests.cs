@@ -48,7 +48,7 @@ namespace Game.Tests
                 Assert.Equal("Local Player", ProxyOrganism.I.Me.Name);
                 Assert.Equal("LiveRequest", (string)JsonMapper.ToObject(Server("/api/SystemMessage/SendMessages"))["Type"]);
                 Assert.Equal(new[] { "f1", "f2", "f3" }, Recipients());
-                Assert.Contains("SPFacebook.AppRequest 'ask_lives.fb_title' to 3 friends", Log.ToString());
+                Assert.Contains("SPFacebook.AppRequest 'A life, please!' to 3 friends", Log.ToString());
                 Assert.DoesNotContain("ticket is null", Log.ToString());
             });
         }
@@ -85,7 +85,7 @@ namespace Game.Tests
                 Assert.True(FacebookController.PlayerPrefsIsFbUser);
                 Assert.Equal("BlockerHelpRequest", (string)JsonMapper.ToObject(Server("/api/SystemMessage/SendMessages"))["Type"]);
                 Assert.Equal(new[] { "f1", "f2", "f3" }, Recipients());
-                Assert.Contains("SPFacebook.AppRequest 'ask_keys.fb_title' to 3 friends", Log.ToString());
+                Assert.Contains("SPFacebook.AppRequest 'A key, please!' to 3 friends", Log.ToString());
             });
         }
 
@@ -152,7 +152,7 @@ namespace Game.Tests
                     rows.ForEach(item => item.Toggle.isOn = item.Id != "i3");
                     Play("call InviteFriendsWindow.Invite", "wait 2");
 
-                    Assert.Contains("SPFacebook.AppRequest 'invite_friends.fb_title' to 2 friends: i1, i2", Log.ToString());
+                    Assert.Contains("SPFacebook.AppRequest 'Play with me!' to 2 friends: i1, i2", Log.ToString());
                 });
             }
             finally
