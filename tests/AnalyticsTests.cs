@@ -13,7 +13,7 @@ namespace Game.Tests
             Game.Start();
 
             Assert.Contains("Pushwoosh.RegisterForPushNotifications", Log.ToString());
-            Assert.Contains("Error ocurred while registering to push notifications", Log.ToString());
+            Assert.Contains("Pushwoosh token: ", Log.ToString());
         }
 
         [Fact]

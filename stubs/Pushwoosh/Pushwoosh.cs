@@ -1,4 +1,5 @@
-// Stand-in for the Pushwoosh Unity SDK's Pushwoosh: each call is logged; with no push service here, registration fails.
+// Stand-in for the Pushwoosh Unity SDK's Pushwoosh: each call is logged; registration is accepted with a token made on
+// this device (no push service here, so no push ever arrives).
 using System;
 using UnityEngine;
 
@@ -36,23 +37,19 @@ public class Pushwoosh : MonoBehaviour
         }
     }
 
-    // Registration never succeeds here, so there is never a push token.
-    public string PushToken
-    {
-        get
-        {
-            return string.Empty;
-        }
-    }
+    // Empty until registered.
+    public string PushToken { get; private set; } = string.Empty;
 
     public void RegisterForPushNotifications()
     {
         Debug.Log("Pushwoosh.RegisterForPushNotifications app=" + ApplicationCode);
-        OnFailedToRegisteredForPushNotifications("no push service available");
+        PushToken = Guid.NewGuid().ToString("N");
+        OnRegisteredForPushNotifications(PushToken);
     }
 
     public void UnregisterForPushNotifications()
     {
         Debug.Log("Pushwoosh.UnregisterForPushNotifications");
+        PushToken = string.Empty;
     }
 }
