@@ -31,7 +31,9 @@ namespace Host
             sign.SetActive(false);
             Set(sign.AddComponent<ComingSoonWidget>(), "_animator", sign.AddComponent<Animator>());
             sign.SetActive(true);
-            ((GameObject)Field(Find<MapPortalsSetter>(roots), "_portalPrefab")).AddComponent<PortalWidget>();
+            var portal = ((GameObject)Field(Find<MapPortalsSetter>(roots), "_portalPrefab")).AddComponent<PortalWidget>();
+            Set(portal, "_portalRenderer", portal.gameObject.AddComponent<SpriteRenderer>());
+            Set(portal, "_closedView", Children(portal.transform, 1)[0].gameObject);
             ((GameObject)Field(Find<AdvSceneEffects>(roots), "levelItemStarGlowPrefab")).AddComponent<Animator>();
         }
 

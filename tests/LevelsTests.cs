@@ -76,6 +76,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void EveryLevelOfTheMapShipsAsAValidLevel()
+        {
+            int levels = AdventureSceneConfig.Instance.GetLevelsAmount();
+
+            Assert.True(levels >= 30);
+            for (int i = 0; i < levels; i++)
+            {
+                Assert.True(new GameInfoStateValidator().Validate(GameInfoStateProvider.Provide(i)).IsValid, "level " + (i + 1));
+            }
+        }
+
+        [Fact]
         public void GoalDataIsReadAsTheLevelTextsSayIt()
         {
             var score = GameInfoStateProvider.Provide(9);
