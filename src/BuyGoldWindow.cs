@@ -117,7 +117,7 @@ public class BuyGoldWindow : BaseWindow
 		GoldShopContainer info = GoldShopInfo.GetInfo();
 		// The height counts every configured item, including ones skipped below, plus 10. For
 		// example, 4 items of 100 and 1 special item of 150 give 560.
-		itemsRoot.sizeDelta = new Vector2(itemsRoot.sizeDelta.x, info.items.Count * prefab_item.GetComponent<BuyGoldItem>().height + info.specialItems.Count * prefab_specialItem.GetComponent<BuyGoldItem>().height + 10f);
+		itemsRoot.sizeDelta = new Vector2(itemsRoot.sizeDelta.x, info.items.Length * prefab_item.GetComponent<BuyGoldItem>().height + info.specialItems.Length * prefab_specialItem.GetComponent<BuyGoldItem>().height + 10f);
 		// The first item sits 10 below the top edge, measured from the root's centre: a height of
 		// 560 gives 270. Each item then moves down by its own height.
 		float num = itemsRoot.sizeDelta.y / 2f - 10f;

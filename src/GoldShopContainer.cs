@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 
 /// <summary>
 /// The gold shop as the settings describe it: plain gold packs and special packs with boosters.
@@ -7,6 +6,6 @@ using System.Collections.Generic;
 [Serializable]
 public class GoldShopContainer
 {
-    public List<GoldShopItemInfo> items;
-    public List<GoldShopSpecialItemInfo> specialItems;
+    public GoldShopItemInfo[] items;
+    public GoldShopSpecialItemInfo[] specialItems;
 }

@@ -194,7 +194,7 @@ public class PurchaseHandlerWindow : BaseWindow
 
                 defaultPackIcoRoot.Do(a =>
                 {
-                    var awardInstance = Instantiate(awardePrefab).GetComponent<BuyGoldAward>();
+                    var awardInstance = Instantiate(awardePrefab).GetComponent<SaleAward>();
                     awardInstance.ico.sprite = saleInfo.icon;
                     awardInstance.transform.SetParent(a);
                     awardInstance.transform.localScale = Vector3.one;

@@ -46,6 +46,23 @@ namespace Game.Tests
             }
         }
 
+        // The map of a player (past the start dialog) whose save holds the given number of won levels.
+        protected void OpenMap(int levelsWon = 0)
+        {
+            Game.Start();
+            SaveManager.DeleteAll();
+            for (int level = 0; level < levelsWon; level++)
+            {
+                SaveManager.SaveLevelProgress(level, new LevelStats { State = LevelState.Done, Score = 100, Stars = 1 });
+            }
+            SaveManager.SaveIsStartDialogShown(true);
+            PlayerProfile.Init();
+            Game.Command("call SceneGuiWelcom.OnPlayClick");
+            Game.Command("call GuestWindow.OnPlayClick");
+            Assert.True(Engine.RunUntil(() => MapWorldsSetter.Exists && MapWorldsSetter.I.isInited, 30f));
+            Engine.Run(2f);
+        }
+
         // A fresh start of the host as its own process (the game's statics are those of one run) with this test's save
         // folder: the player's commands, then the end of its input, and what the host printed.
         protected string RunHostProcess(params string[] commands)

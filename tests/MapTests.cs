@@ -8,23 +8,6 @@ namespace Game.Tests
     // chosen and started from it.
     public class MapTests : GameTest
     {
-        // The map of a player (past the start dialog) whose save holds the given number of won levels.
-        private void OpenMap(int levelsWon = 0)
-        {
-            Game.Start();
-            SaveManager.DeleteAll();
-            for (int level = 0; level < levelsWon; level++)
-            {
-                SaveManager.SaveLevelProgress(level, new LevelStats { State = LevelState.Done, Score = 100, Stars = 1 });
-            }
-            SaveManager.SaveIsStartDialogShown(true);
-            PlayerProfile.Init();
-            Game.Command("call SceneGuiWelcom.OnPlayClick");
-            Game.Command("call GuestWindow.OnPlayClick");
-            Assert.True(Engine.RunUntil(() => MapWorldsSetter.Exists && MapWorldsSetter.I.isInited, 30f));
-            Engine.Run(2f);
-        }
-
         [Fact]
         public void ANewPlayersMapOpensOnlyTheFirstLevel()
         {

@@ -71,5 +71,63 @@ namespace Game.Tests
             Assert.Equal(UM_InAppPurchaseManager.Instance.InAppProducts[1].ActualPrice + " USD", shown);
             Assert.False(prices.UniquePriceExists("gold_pack_unknown"));
         }
+
+        // The map's gold button: the shop lists the packs the store sells with their prices; a buy goes through the
+        // connection window to the store, which leaves it unpaid: the failed-purchase window, no gold.
+        [Fact]
+        public void TheMapsGoldShopListsThePacksAndABuyTheStoreLeavesUnpaidEndsInTheFailedPurchaseWindow()
+        {
+            OpenMap(12);
+            Assert.True(Engine.RunUntil(() => SSingleton<PaymentsMaker>.I.IsAvailable, 30f));
+            int gold = PlayerProfile.Gold;
+
+            Game.Command("call SceneGuiAdv.OnAddGoldClick");
+            Game.Command("wait 2");
+            Assert.Equal(PopupType.BuyGoldWindow, WindowController.CurrentWindowType);
+            Game.Command("show");
+            Assert.Contains("text lbl_goldAward: 1400", Game.Out.ToString());
+            Assert.Contains("text text: 19.99 USD", Game.Out.ToString());
+
+            Game.Command("call BuyGoldWindow.OnBuyGoldClick 2");
+            Assert.Equal(PopupType.InternetConnectionWindow, WindowController.CurrentWindowType);
+            Engine.Run(30f);
+
+            Assert.Equal(PopupType.PurchaseHandlerWindow, WindowController.CurrentWindowType);
+            Game.Command("show");
+            Assert.Contains("text hatText: Purchase failed", Game.Out.ToString());
+            Assert.Contains("payment_error", Log.ToString());
+            Assert.Equal(gold, PlayerProfile.Gold);
+            Game.Command("call PurchaseHandlerWindow.onExitClicked");
+            Game.Command("wait 2");
+            Assert.Equal(PopupType.None, WindowController.CurrentWindowType);
+        }
+
+        // Offline the connection window stays with its retry; a retry once the backend is back places the order.
+        [Fact]
+        public void OfflineTheBuyWaitsInTheConnectionWindowUntilARetryReachesTheBackend()
+        {
+            OpenMap(12);
+            Assert.True(Engine.RunUntil(() => SSingleton<PaymentsMaker>.I.IsAvailable, 30f));
+            Game.Command("call SceneGuiAdv.OnAddGoldClick");
+            Game.Command("wait 2");
+            string host = GameServer.Server.Host;
+            GameServer.Server.Host = "nowhere.invalid";
+            try
+            {
+                Game.Command("call BuyGoldWindow.OnBuyGoldClick 1");
+                Engine.Run(10f);
+                Assert.Equal(PopupType.InternetConnectionWindow, WindowController.CurrentWindowType);
+            }
+            finally
+            {
+                GameServer.Server.Host = host;
+            }
+
+            Game.Command("call InternetConnectionWindow.OnRetryClick");
+            Engine.Run(30f);
+
+            Assert.Equal(PopupType.PurchaseHandlerWindow, WindowController.CurrentWindowType);
+            Assert.Contains("Product gold_pack_1 purchase Failed", Log.ToString());
+        }
     }
 }
