@@ -37,7 +37,7 @@ namespace Host
                     new SceneContent("SceneLoader", LoadingScreenSets,
                         Root(typeof(SceneLoader), typeof(Localize)),
                         Root(typeof(AlphaController), typeof(CanvasAlphaChangeable), typeof(CanvasGroup)),
-                        Root(typeof(WindowsContainer)),
+                        Root(typeof(WindowsContainer), typeof(RectTransform)),
                         Root(typeof(EventSystemController), typeof(EventSystem)),
                         Root(typeof(InputController))),
                     new SceneContent("WelcomeScene", Root(typeof(SceneGuiWelcom))),
@@ -85,6 +85,8 @@ namespace Host
             var art = new GameObject("ItemsSet");
             art.transform.SetParent(loader.transform);
             SceneFields.Set(loader, "itemsSets", new List<SceneLoader.ItemsSet> { new SceneLoader.ItemsSet { name = "default", go = art } });
+            // The windows canvas fills the screen.
+            ((RectTransform)SceneFields.Find<WindowsContainer>(roots).transform).sizeDelta = new Vector2(Screen.width, Screen.height);
         }
 
         private static Type[] Root(params Type[] components)

@@ -1,3 +1,5 @@
+using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -32,6 +34,27 @@ namespace Game.Tests
             Assert.True(sectorsEntered >= 16);
             Assert.True(DailyBonusManager.instance.ActivatedToday);
             Assert.Equal(DailyBonusPackType.None, SaveManager.GetDailyBonusSavedBonusChoice());
+        }
+
+        // From the map: the twist shows the reward, which is credited; "Get reward" closes the window; not twice a day.
+        [Fact]
+        public void TheWheelFromTheMapCreditsItsRewardOnceADayAndCloses()
+        {
+            OpenMap(12);
+            Func<int> owned = () => PlayerProfile.Gold + new[] { BoosterType.LollipopBoost, BoosterType.LollipopXBoost, BoosterType.UnivBombBoost, BoosterType.ColorBombBoost, BoosterType.ButterflyBoost }.Sum(t => PlayerProfile.GetBoostersAmount(t));
+            int before = owned();
+
+            Game.Command("call SceneGuiAdv.OpenPopup FortuneWheelWindow");
+            Game.Command("wait 3");
+            Game.Command("call FortuneWheelWindow.TwistButton");
+            Game.Command("wait 15");
+            Game.Command("call FortuneWheelWindow.TwistButton");
+            Game.Command("wait 3");
+
+            Assert.True(owned() > before);
+            Assert.NotEqual(PopupType.FortuneWheelWindow, WindowController.CurrentWindowType);
+            Assert.DoesNotContain("Exception", Log.ToString());
+            Assert.True(DailyBonusManager.instance.ActivatedToday);
         }
     }
 }
