@@ -3512,6 +3512,7 @@ public partial class Board : SingleScript<Board>
 	}
 
 	void ReportLevelFinished(GameResult gameResult, LevelFinishedInfo levelFinishedInfo) {
+		SSingleton<QuestsLevelStatsCounter>.I.Deinit();
 		var report = GetReport(gameResult, levelFinishedInfo);
 		RequestController.ReportLevelFinished(report);
 	}
