@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
 using System.Runtime.CompilerServices;
+using Assets.Scripts.Gameplay;
 using UnityEngine;
 using Xunit;
 
@@ -61,6 +62,27 @@ namespace Game.Tests
             Game.Command("call GuestWindow.OnPlayClick");
             Assert.True(Engine.RunUntil(() => MapWorldsSetter.Exists && MapWorldsSetter.I.isInited, 30f));
             Engine.Run(2f);
+        }
+
+        // From the map of a player who has won the levels before it, a score level played to a win: its score reached,
+        // then its last move (which beforeMove sees first); it ends on the result window.
+        protected void WinScoreLevelFromMap(int levelsWon, int level, Action<Board, SuggestionInfo> beforeMove = null)
+        {
+            OpenMap(levelsWon);
+            Game.Command("call LevelItem#" + level + ".OnClick");
+            Game.Command("wait 2");
+            Game.Command("call StartLevelWindow.StartLevel");
+            Assert.True(Engine.RunUntil(() => SingleScript<Board>.Exists && SingleScript<Board>.I.CanTouch, 30f));
+            Game.Command("wait 4");
+            Board board = SingleScript<Board>.I;
+            SuggestionInfo move = MatchSuggestor.FindSuggestedMatch3Combination(new ISuggestionType[] { new AchieveGoalSuggestionType(GoalInfo.GoalType.Empty) });
+            beforeMove?.Invoke(board, move);
+            SingleScript<GameController>.I.AddScore(5000);
+            board.MovesLeft = 1;
+            Func<Position, Vector2> screen = p => board.BoardCamera.WorldToScreenPoint(board.transform.position + board.GetBoardCoordinates(p));
+
+            Game.Drag(screen(move.MoveFromPosition), screen(move.MoveToPosition));
+            Assert.True(Engine.RunUntil(() => WindowController.CurrentWindowType == PopupType.GameResultWindow, 60f));
         }
 
         // A fresh start of the host as its own process (the game's statics are those of one run) with this test's save

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Assets.Scripts.Gameplay;
 using UnityEngine;
 using Xunit;
 
@@ -106,25 +105,16 @@ namespace Game.Tests
         [Fact]
         public void APlayedLevelPastTheQuestsFirstLevelCountsTowardTheDaysQuestsAndIsSaved()
         {
-            // Level 21 has a score goal.
-            OpenMap(20);
-            Game.Command("call LevelItem#21.OnClick");
-            Game.Command("wait 2");
-            Game.Command("call StartLevelWindow.StartLevel");
-            Assert.True(Engine.RunUntil(() => SingleScript<Board>.Exists && SingleScript<Board>.I.CanTouch, 30f));
-            Game.Command("wait 4");
-            Board board = SingleScript<Board>.I;
-            var move = MatchSuggestor.FindSuggestedMatch3Combination(new ISuggestionType[] { new AchieveGoalSuggestionType(GoalInfo.GoalType.Empty) });
-            ItemType colour = board.GetItemByPosition(move.MoveFromPosition).Type;
-            QuestCompleteCondition condition = SSingleton<QuestsManager>.I.GetActiveQuests()[0].CompleteConditions[0];
-            condition.QuestCompleteConditionType = QuestCompleteCondition.FromItemType(colour);
-            condition.CurrentValue = 0;
-            SingleScript<GameController>.I.AddScore(5000);
-            board.MovesLeft = 1;
-            Func<Position, Vector2> screen = p => board.BoardCamera.WorldToScreenPoint(board.transform.position + board.GetBoardCoordinates(p));
+            QuestCompleteCondition condition = null;
 
-            Game.Drag(screen(move.MoveFromPosition), screen(move.MoveToPosition));
-            Assert.True(Engine.RunUntil(() => WindowController.CurrentWindowType == PopupType.GameResultWindow, 60f));
+            // Level 21 has a score goal.
+            WinScoreLevelFromMap(20, 21, (board, move) =>
+            {
+                condition = SSingleton<QuestsManager>.I.GetActiveQuests()[0].CompleteConditions[0];
+                condition.QuestCompleteConditionType = QuestCompleteCondition.FromItemType(board.GetItemByPosition(move.MoveFromPosition).Type);
+                condition.CurrentValue = 0;
+            });
+
             Assert.True(condition.CurrentValue >= 3);
             Game.Command("call GameResultWindow.Next");
             Assert.True(Engine.RunUntil(() => MapWorldsSetter.Exists && MapWorldsSetter.I.isInited, 30f));
