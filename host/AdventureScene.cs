@@ -35,6 +35,29 @@ namespace Host
             Set(portal, "_portalRenderer", portal.gameObject.AddComponent<SpriteRenderer>());
             Set(portal, "_closedView", Children(portal.transform, 1)[0].gameObject);
             ((GameObject)Field(Find<AdvSceneEffects>(roots), "levelItemStarGlowPrefab")).AddComponent<Animator>();
+
+            // The bonus events' widgets on the map, one for each kind of event, stacked.
+            var widgets = (BonusEventsUI)Field(Find<SceneGuiAdv>(roots), "bonusWidgets");
+            foreach (var eventType in new[] { "MTSGoldBonusPack", "ValentinesBonusEvent", "StarterPackEvent", "FortuneWheel", "Sale" })
+            {
+                var widget = new GameObject(eventType);
+                widget.SetActive(false);
+                widget.AddComponent<RectTransform>();
+                widget.transform.SetParent(widgets.transform);
+                var script = widget.AddComponent<BonusEventWidget>();
+                script.EventType = eventType;
+                script.AutoSort = true;
+                Set(script, "icon", widget.AddComponent<UnityEngine.UI.Image>());
+                if (eventType == "Sale")
+                {
+                    // Its text is the sale's, set before it shows.
+                    var label = widget.AddComponent<Localize>();
+                    Set(label, "text", widget.AddComponent<TMPro.TextMeshProUGUI>());
+                    Set(script, "text", label);
+                }
+                widget.AddComponent<Animator>();
+                ((System.Collections.Generic.List<BonusEventWidget>)Field(widgets, "widgets")).Add(script);
+            }
         }
 
         // A level item: a rope for each path point, done or not, and three stars.

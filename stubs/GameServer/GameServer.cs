@@ -1,6 +1,7 @@
 // Stand-in for the game's backend server: answers the /api/... requests in-process, from a JSON file of stored data
 // (environment GAME_SERVER_DATA; none: a new player with nothing stored). A POST stores its body under its path, so a
-// later GET of that path returns it. No game rules: stored replies are given back as they are.
+// later GET of that path returns it. No game rules: stored replies are given back as they are. Files it hosts outside
+// /api/ (sale pictures) are given when the data file holds them under their path.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -48,6 +49,11 @@ namespace GameServer
             string path = "/" + uri.AbsolutePath.TrimStart('/');
             if (!path.StartsWith("/api/", StringComparison.OrdinalIgnoreCase))
             {
+                // A file the server hosts (a sale's picture) is given when the data file holds it.
+                if (postData == null && Store.ContainsKey(path))
+                {
+                    return (string)Store[path];
+                }
                 error = "404 Not Found";
                 return null;
             }
