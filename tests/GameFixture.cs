@@ -64,9 +64,9 @@ namespace Game.Tests
             Engine.Run(2f);
         }
 
-        // From the map of a player who has won the levels before it, a score level played to a win: its score reached,
-        // then its last move (which beforeMove sees first); it ends on the result window.
-        protected void WinScoreLevelFromMap(int levelsWon, int level, Action<Board, SuggestionInfo> beforeMove = null)
+        // From the map of a player who has won the levels before it, a score level played to its end: the score given
+        // (5000 wins), then its last move (which beforeMove sees first); it ends on the result or out-of-moves window.
+        protected void PlayScoreLevelFromMap(int levelsWon, int level, int score = 5000, Action<Board, SuggestionInfo> beforeMove = null)
         {
             OpenMap(levelsWon);
             Game.Command("call LevelItem#" + level + ".OnClick");
@@ -77,12 +77,13 @@ namespace Game.Tests
             Board board = SingleScript<Board>.I;
             SuggestionInfo move = MatchSuggestor.FindSuggestedMatch3Combination(new ISuggestionType[] { new AchieveGoalSuggestionType(GoalInfo.GoalType.Empty) });
             beforeMove?.Invoke(board, move);
-            SingleScript<GameController>.I.AddScore(5000);
+            SingleScript<GameController>.I.AddScore(score);
             board.MovesLeft = 1;
             Func<Position, Vector2> screen = p => board.BoardCamera.WorldToScreenPoint(board.transform.position + board.GetBoardCoordinates(p));
 
             Game.Drag(screen(move.MoveFromPosition), screen(move.MoveToPosition));
-            Assert.True(Engine.RunUntil(() => WindowController.CurrentWindowType == PopupType.GameResultWindow, 60f));
+            Assert.True(Engine.RunUntil(() => WindowController.CurrentWindowType == PopupType.GameResultWindow
+                || WindowController.CurrentWindowType == PopupType.OutOfMovesWindow, 60f));
         }
 
         // A fresh start of the host as its own process (the game's statics are those of one run) with this test's save

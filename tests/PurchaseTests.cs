@@ -129,5 +129,35 @@ namespace Game.Tests
             Assert.Equal(PopupType.PurchaseHandlerWindow, WindowController.CurrentWindowType);
             Assert.Contains("Product gold_pack_1 purchase Failed", Log.ToString());
         }
+
+        // Past level 28, a lost level retried with no lives left: the map suggests one of the two gold packs with
+        // lives; its buy ends unpaid.
+        [Fact]
+        public void PastLevel28ARetryWithoutLivesSuggestsAGoldPackWhoseBuyEndsUnpaid()
+        {
+            PlayScoreLevelFromMap(29, 30, 0, (board, move) =>
+            {
+                PlayerProfile.DecreaseEnergy(PlayerProfile.Energy);
+                // The wheel already twisted today.
+                SaveManager.SetDailyBonusActivationDate(DateTime.Now);
+            });
+            int gold = PlayerProfile.Gold;
+            Game.Command("call OutOfMovesWindow.ActivateRetryGame");
+            Assert.True(Engine.RunUntil(() => WindowController.CurrentWindowType == PopupType.GameResultWindow, 20f));
+
+            Game.Command("call GameResultWindow.Retry");
+            // The starter pack offer comes first; the player closes it.
+            Assert.True(Engine.RunUntil(() => WindowController.CurrentWindowType == PopupType.StarterPackWindow, 30f));
+            Game.Command("call StarterPackWindow.OnExitClick true");
+            Assert.True(Engine.RunUntil(() => WindowController.CurrentWindowType == PopupType.GoldPackSuggesterWindow, 30f), WindowController.CurrentWindowType.ToString());
+            Game.Command("show");
+            Assert.Contains("USD", Game.Out.ToString());
+            Game.Command("call GoldPackSuggesterWindow.OnBuyClick");
+            Engine.Run(30f);
+
+            Assert.Equal(PopupType.PurchaseHandlerWindow, WindowController.CurrentWindowType);
+            Assert.Equal(gold, PlayerProfile.Gold);
+            Assert.False(PlayerProfile.UnlimitedEnergy);
+        }
     }
 }

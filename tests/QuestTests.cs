@@ -108,7 +108,7 @@ namespace Game.Tests
             QuestCompleteCondition condition = null;
 
             // Level 21 has a score goal.
-            WinScoreLevelFromMap(20, 21, (board, move) =>
+            PlayScoreLevelFromMap(20, 21, beforeMove: (board, move) =>
             {
                 condition = SSingleton<QuestsManager>.I.GetActiveQuests()[0].CompleteConditions[0];
                 condition.QuestCompleteConditionType = QuestCompleteCondition.FromItemType(board.GetItemByPosition(move.MoveFromPosition).Type);

@@ -10,7 +10,7 @@ namespace Game.Tests
         // A player in a later session who wins level 21 and goes on to the map: the rate window opens there.
         private void WinAndBackToMap()
         {
-            WinScoreLevelFromMap(20, 21, (board, move) =>
+            PlayScoreLevelFromMap(20, 21, beforeMove: (board, move) =>
             {
                 // The player's second start, the wheel already twisted today.
                 SaveManager.AddSessionNum();
@@ -42,7 +42,7 @@ namespace Game.Tests
         [Fact]
         public void RatingTheWonLevelOnTheResultWindowSendsItsEvent()
         {
-            WinScoreLevelFromMap(20, 21);
+            PlayScoreLevelFromMap(20, 21);
 
             Game.Command("call RateLevelPanel.Rate good");
 
