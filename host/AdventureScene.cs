@@ -32,8 +32,33 @@ namespace Host
             sign.SetActive(false);
             Set(sign.AddComponent<ComingSoonWidget>(), "_animator", sign.AddComponent<Animator>());
             sign.SetActive(true);
-            ((GameObject)Field(Find<MapPortalsSetter>(roots), "_portalPrefab")).AddComponent<PortalWidget>();
+            var portal = ((GameObject)Field(Find<MapPortalsSetter>(roots), "_portalPrefab")).AddComponent<PortalWidget>();
+            Set(portal, "_portalRenderer", portal.gameObject.AddComponent<SpriteRenderer>());
+            Set(portal, "_closedView", Children(portal.transform, 1)[0].gameObject);
             Effects(Find<AdvSceneEffects>(roots));
+
+            // The bonus events' widgets on the map, one for each kind of event, stacked.
+            var widgets = (BonusEventsUI)Field(Find<SceneGuiAdv>(roots), "bonusWidgets");
+            foreach (var eventType in new[] { "MTSGoldBonusPack", "ValentinesBonusEvent", "StarterPackEvent", "FortuneWheel", "Sale" })
+            {
+                var widget = new GameObject(eventType);
+                widget.SetActive(false);
+                widget.AddComponent<RectTransform>();
+                widget.transform.SetParent(widgets.transform);
+                var script = widget.AddComponent<BonusEventWidget>();
+                script.EventType = eventType;
+                script.AutoSort = true;
+                Set(script, "icon", widget.AddComponent<UnityEngine.UI.Image>());
+                if (eventType == "Sale")
+                {
+                    // Its text is the sale's, set before it shows.
+                    var label = widget.AddComponent<Localize>();
+                    Set(label, "text", widget.AddComponent<TMPro.TextMeshProUGUI>());
+                    Set(script, "text", label);
+                }
+                widget.AddComponent<Animator>();
+                ((System.Collections.Generic.List<BonusEventWidget>)Field(widgets, "widgets")).Add(script);
+            }
         }
 
         // The map effects' prefabs: the star glow plays its clip; the level-opened effect carries its controller (and the

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
 using System.Runtime.CompilerServices;
+using Assets.Scripts.Gameplay;
 using UnityEngine;
 using Xunit;
 
@@ -48,6 +49,45 @@ namespace Game.Tests
 
         // The scene the host process is started with (none: scene 0).
         protected string HostScene;
+
+        // The map of a player (past the start dialog) whose save holds the given number of won levels.
+        protected void OpenMap(int levelsWon = 0)
+        {
+            Game.Start();
+            SaveManager.DeleteAll();
+            for (int level = 0; level < levelsWon; level++)
+            {
+                SaveManager.SaveLevelProgress(level, new LevelStats { State = LevelState.Done, Score = 100, Stars = 1 });
+            }
+            SaveManager.SaveIsStartDialogShown(true);
+            PlayerProfile.Init();
+            Game.Command("call SceneGuiWelcom.OnPlayClick");
+            Game.Command("call GuestWindow.OnPlayClick");
+            Assert.True(Engine.RunUntil(() => MapWorldsSetter.Exists && MapWorldsSetter.I.isInited, 30f));
+            Engine.Run(2f);
+        }
+
+        // From the map of a player who has won the levels before it, a score level played to its end: the score given
+        // (5000 wins), then its last move (which beforeMove sees first); it ends on the result or out-of-moves window.
+        protected void PlayScoreLevelFromMap(int levelsWon, int level, int score = 5000, Action<Board, SuggestionInfo> beforeMove = null)
+        {
+            OpenMap(levelsWon);
+            Game.Command("call LevelItem#" + level + ".OnClick");
+            Game.Command("wait 2");
+            Game.Command("call StartLevelWindow.StartLevel");
+            Assert.True(Engine.RunUntil(() => SingleScript<Board>.Exists && SingleScript<Board>.I.CanTouch, 30f));
+            Game.Command("wait 4");
+            Board board = SingleScript<Board>.I;
+            SuggestionInfo move = MatchSuggestor.FindSuggestedMatch3Combination(new ISuggestionType[] { new AchieveGoalSuggestionType(GoalInfo.GoalType.Empty) });
+            beforeMove?.Invoke(board, move);
+            SingleScript<GameController>.I.AddScore(score);
+            board.MovesLeft = 1;
+            Func<Position, Vector2> screen = p => board.BoardCamera.WorldToScreenPoint(board.transform.position + board.GetBoardCoordinates(p));
+
+            Game.Drag(screen(move.MoveFromPosition), screen(move.MoveToPosition));
+            Assert.True(Engine.RunUntil(() => WindowController.CurrentWindowType == PopupType.GameResultWindow
+                || WindowController.CurrentWindowType == PopupType.OutOfMovesWindow, 60f));
+        }
 
         // A fresh start of the host as its own process (the game's statics are those of one run) with this test's save
         // folder: the player's commands, then the end of its input, and what the host printed.

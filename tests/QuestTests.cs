@@ -99,5 +99,27 @@ namespace Game.Tests
             Assert.Equal(2, loaded.CompleteConditions[0].CurrentValue);
             Assert.Equal(3, quests.GetActiveQuests().Count);
         }
+
+        // A level past the quests' first level played to its end hands its totals to the day's quests, which are
+        // saved when the player is back on the map.
+        [Fact]
+        public void APlayedLevelPastTheQuestsFirstLevelCountsTowardTheDaysQuestsAndIsSaved()
+        {
+            QuestCompleteCondition condition = null;
+
+            // Level 21 has a score goal.
+            PlayScoreLevelFromMap(20, 21, beforeMove: (board, move) =>
+            {
+                condition = SSingleton<QuestsManager>.I.GetActiveQuests()[0].CompleteConditions[0];
+                condition.QuestCompleteConditionType = QuestCompleteCondition.FromItemType(board.GetItemByPosition(move.MoveFromPosition).Type);
+                condition.CurrentValue = 0;
+            });
+
+            Assert.True(condition.CurrentValue >= 3);
+            Game.Command("call GameResultWindow.Next");
+            Assert.True(Engine.RunUntil(() => MapWorldsSetter.Exists && MapWorldsSetter.I.isInited, 30f));
+
+            Assert.Equal(condition.CurrentValue, SaveManager.GetQuests().quests[0].CompleteConditions[0].CurrentValue);
+        }
     }
 }
