@@ -167,9 +167,6 @@ namespace Game.Tests
             Assert.True(Engine.RunUntil(() => WindowController.CurrentWindowType == PopupType.GameResultWindow, 20f));
 
             Game.Command("call GameResultWindow.Retry");
-            // The starter pack offer comes first; the player closes it.
-            Assert.True(Engine.RunUntil(() => WindowController.CurrentWindowType == PopupType.StarterPackWindow, 30f));
-            Game.Command("call StarterPackWindow.OnExitClick true");
             Assert.True(Engine.RunUntil(() => WindowController.CurrentWindowType == PopupType.GoldPackSuggesterWindow, 30f), WindowController.CurrentWindowType.ToString());
             Game.Command("show");
             Assert.Contains("USD", Game.Out.ToString());

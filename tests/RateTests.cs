@@ -18,9 +18,6 @@ namespace Game.Tests
                 SaveManager.SetDailyBonusActivationDate(DateTime.Now);
             });
             Game.Command("call GameResultWindow.Next");
-            // The starter pack offer comes first; the player closes it.
-            Assert.True(Engine.RunUntil(() => WindowController.CurrentWindowType == PopupType.StarterPackWindow, 30f));
-            Game.Command("call StarterPackWindow.OnExitClick true");
             Assert.True(Engine.RunUntil(() => WindowController.CurrentWindowType == PopupType.RateAppWindow, 30f), WindowController.CurrentWindowType.ToString());
         }
 
