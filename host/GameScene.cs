@@ -79,10 +79,16 @@ namespace Host
             Set(gui, "_boosterButtons", boosters.Select(type => BoosterButton(type, gui.transform)).ToArray());
 
             // The tutorial's overlay fades in and out as a canvas group.
-            var fader = (AlphaController)Field(Field(Find<Tutorial>(roots), "uiTutorialDrawer"), "alphaController");
+            object drawer = Field(Find<Tutorial>(roots), "uiTutorialDrawer");
+            var fader = (AlphaController)Field(drawer, "alphaController");
             var overlay = fader.gameObject.AddComponent<CanvasAlphaChangeable>();
             Set(overlay, "canvasGroup", fader.gameObject.AddComponent<CanvasGroup>());
             fader.target = overlay;
+            // The booster buttons the booster tutorial points at: below the board, or left of it on a landscape screen.
+            ((Transform)Field(drawer, "lollypopIconBottom")).position = new Vector3(-1.5f, -8f, 0f);
+            ((Transform)Field(drawer, "lollypopXIconBottom")).position = new Vector3(1.5f, -8f, 0f);
+            ((Transform)Field(drawer, "lollypopIconLeft")).position = new Vector3(-5f, -1.5f, 0f);
+            ((Transform)Field(drawer, "lollypopXIconLeft")).position = new Vector3(-5f, 1.5f, 0f);
         }
 
         // Item.GetSpriteName (and the pieces a colour bomb recolours): a colour, a colour and its special kind, a coloured colour bomb, or the kind alone.
@@ -111,6 +117,12 @@ namespace Host
             Set(cell, "backSprites", Sprites(CellSpritesInfo.backsInfo));
             Set(cell, "faceSprites", Sprites(CellSpritesInfo.facesInfo));
             Set(cell, "bordersSprites", new[] { "OutsideCorner", "InsideCorner", "Straight" }.Select(n => Resources.Load<Sprite>(n)).ToArray());
+            // A spread cell's spreader and a bonus generator's icons are prefabs of their own; the spreader's is saved
+            // inactive, as the cell sets it up before showing it (Cell.CreateSpreader).
+            var spreader = Resources.Load<UISpreader>("UISpreader").gameObject;
+            spreader.SetActive(false);
+            Set(cell, "prefab_spreader", spreader);
+            Set(cell, "prefab_generator", Resources.Load<GeneratorSpriteSetter>("GeneratorSpriteSetter").gameObject);
         }
 
         private static Sprite[] Sprites(Dictionary<string, CellSpritesInfo.SpriteInfo> info)
@@ -194,7 +206,9 @@ namespace Host
                 }
                 if (finishedByTheirClip.TryGetValue(type, out float clipLength))
                 {
-                    effect.animators = new[] { new BaseEffect.AnimatorInfo { animator = Animator(effect.gameObject, clipLength, clipLength, "CallFinishedAction", type.ToString()), stateName = type.ToString() } };
+                    // The bear's effect plays its own clips (GoalDoneEffectController.InitBearEffect).
+                    string[] clips = type == EffectType.RabbitEffect ? new[] { type.ToString(), "rabbit_animation", "rabbit_rotating" } : new[] { type.ToString() };
+                    effect.animators = new[] { new BaseEffect.AnimatorInfo { animator = Animator(effect.gameObject, clipLength, clipLength, "CallFinishedAction", clips), stateName = type.ToString() } };
                 }
                 if (type == EffectType.BombExplosion)
                 {

@@ -72,6 +72,7 @@ namespace Host
                         Root(typeof(BoardPhysicsEffects)),
                         Root(typeof(Tutorial)),
                         Root(typeof(PathwaysHelperInitiator)),
+                        Root(typeof(BonusGeneratorVisualActivator)),
                         Root(typeof(EffectsPool))),
                 };
             }

@@ -2,8 +2,8 @@ using Assets.Scripts.Gameplay.Cells;
 
 /// <summary>
 /// Builds a cell's layer stack from its letters in the level text, bottom first: C / CC ice,
-/// R..RRRR rock, B black and W / WW white chocolate, S spreader, I the item, H..HHHH honey over the
-/// item, X a cage over it.
+/// R..RRRR rock, B black and W / WW white chocolate, S spreader, I the item, H..HHHH honey (over the
+/// item when "I" comes first), X a cage over it.
 /// </summary>
 public static class ActionableCellFactory
 {
@@ -12,7 +12,6 @@ public static class ActionableCellFactory
         var cell = new ActionableCell();
         cell.Add(new BottomStackableCell());
         var level = 0;
-        var hasItem = false;
         for (var i = 0; i < cellType.Length; i++)
         {
             // Repeated letters are the levels of one layer: the n-th letter of a run is level n.
@@ -25,17 +24,9 @@ public static class ActionableCellFactory
                 case 'W': cell.Add(level == 1 ? (IStackableCell)new WhiteChocolate1StackableCell() : new WhiteChocolate2StackableCell()); break;
                 case 'S': cell.Add(new SpreaderStackableCell()); break;
                 case 'X': cell.Add(new CageStackableCell()); break;
-                case 'I':
-                    hasItem = true;
-                    cell.Add(new ItemStackableCell());
-                    break;
+                case 'I': cell.Add(new ItemStackableCell()); break;
                 case 'H':
-                    // Honey is written without "I", yet it always covers an item.
-                    if (!hasItem)
-                    {
-                        hasItem = true;
-                        cell.Add(new ItemStackableCell());
-                    }
+                    // Honey without "I" holds no item (a honey bear sits there); the item layer comes once it is eaten.
                     cell.Add(new HoneyStackableCell(level));
                     break;
             }

@@ -18,12 +18,15 @@ public class ActivateBoosterTutorialStep : TutorialStep
     protected override void DisableBlocks()
     {
         Board.I.BoosterTutorialEnabled = true;
+        // The board takes the booster's activation (Board.ActivateBoost asks CanTouch) while its pieces ignore touches.
+        Board.I.TutorialBlocksTouch = false;
         SetBoardTouchable(false);
         Board.I.SetSuggestionsActive(false);
     }
 
     protected override void EnableDisabledBlocks()
     {
+        Board.I.TutorialBlocksTouch = true;
         SetBoardTouchable(true);
         Board.I.SetSuggestionsActive(true);
     }

@@ -956,6 +956,11 @@ public partial class Board : SingleScript<Board>
 			// Respawned special items appear after a short delay. Each one triggers a full-board
 			// match check, because the new item may complete a match.
 			StartCoroutine(WaitFor(RESPAWN_ITEM_DELAY_SECONDS, (x) => {
+				// A bomb between its two blasts keeps its cell: the end of the turn waits for its second blast.
+				var bomb = GetItemByPosition(new Position(x.Col, x.Row));
+				if (bomb != null && bomb.IsBombing) {
+					return;
+				}
 				CreateItem(x); 
 				
 				if(SpecialItemCreatedEvent != null) {

@@ -63,8 +63,8 @@ public static class GameInfoStateParser
                 var cellType = separator < 0 ? text : text.Substring(0, separator);
                 cells.Add(new CellInfo { Col = col, Row = row, Type = cellType });
 
-                // Honey covers an item without writing "I"; the other layers without "I" hold none.
-                if (cellType.Contains("I") || cellType.Contains("H"))
+                // The layers without "I" hold no item.
+                if (cellType.Contains("I"))
                 {
                     items.Add(ParseItem(col, row, separator < 0 ? string.Empty : text.Substring(separator + 1)));
                 }

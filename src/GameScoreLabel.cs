@@ -2,7 +2,8 @@ using TMPro;
 using UnityEngine;
 
 /// <summary>
-/// The level's score on the HUD.
+/// The level's score on the HUD, with its panel's score bar filled towards the third star's score
+/// and a star lit for each star's score passed.
 /// </summary>
 public class GameScoreLabel : MonoBehaviour
 {
@@ -10,11 +11,19 @@ public class GameScoreLabel : MonoBehaviour
 
 	public void ResetScore()
 	{
-		SetScore(0);
+		label.text = "0";
+		SceneGuiGame.Instance.FillProgressBar(GetComponentInParent<OrientationPanel>(), 0f);
 	}
 
 	public void SetScore(int score)
 	{
 		label.text = score.ToString();
+		var panel = GetComponentInParent<OrientationPanel>();
+		var thirdStarScore = Board.I.curGameInfoState.LevelOptionsInfo.ThirdStarScore;
+		SceneGuiGame.Instance.FillProgressBar(panel, Mathf.Min(1f, (float)score / thirdStarScore));
+		for (int i = 0; i < StarsCalculator.Calculate(score); i++)
+		{
+			SceneGuiGame.Instance.MakeStarAchieved(panel, i);
+		}
 	}
 }

@@ -163,6 +163,8 @@ public class MatchThreeGame
             _swapMatchingStrategies.Add(new UniversalBombWithUniversalBombMatchingStrategy());
             _swapMatchingStrategies.Add(new ColorBombWithColorBombMatchingStrategy());
             _swapMatchingStrategies.Add(new ColorBombWithUniversalBombMatchingStrategy());
+            _swapMatchingStrategies.Add(new UniversalBombMatchingStrategy());
+            _swapMatchingStrategies.Add(new ColorBombSwapMatchingStrategy());
             _swapMatchingStrategies.Add(new BombWithBombMatchingStrategy());
             _swapMatchingStrategies.Add(new LinearBombWithLinearBombMatchingStrategy());
             _swapMatchingStrategies.Add(new LinearBombWithBombSwapMatchingStrategy());
@@ -171,8 +173,6 @@ public class MatchThreeGame
             _swapMatchingStrategies.Add(new ButterflyWithLinearBombMatchingStrategy());
             _swapMatchingStrategies.Add(new ButterflyWithBombMatchingStrategy());
             _swapMatchingStrategies.Add(new ButterflyWithButterflyMatchingStrategy());
-            _swapMatchingStrategies.Add(new UniversalBombMatchingStrategy());
-            _swapMatchingStrategies.Add(new ColorBombSwapMatchingStrategy());
             
             // This must stay last because it handles an ordinary swap once no special combination
             // has matched.
@@ -195,6 +195,8 @@ public class MatchThreeGame
             _bonusSwapMatchingStrategies.Add(new UniversalBombWithUniversalBombMatchingStrategy());
             _bonusSwapMatchingStrategies.Add(new ColorBombWithColorBombMatchingStrategy());
             _bonusSwapMatchingStrategies.Add(new ColorBombWithUniversalBombMatchingStrategy());
+            _bonusSwapMatchingStrategies.Add(new UniversalBombMatchingStrategy());
+            _bonusSwapMatchingStrategies.Add(new ColorBombSwapMatchingStrategy());
             _bonusSwapMatchingStrategies.Add(new BombWithBombMatchingStrategy());
             _bonusSwapMatchingStrategies.Add(new LinearBombWithLinearBombMatchingStrategy());
             _bonusSwapMatchingStrategies.Add(new LinearBombWithBombSwapMatchingStrategy());
@@ -203,8 +205,6 @@ public class MatchThreeGame
             _bonusSwapMatchingStrategies.Add(new ButterflyWithLinearBombMatchingStrategy());
             _bonusSwapMatchingStrategies.Add(new ButterflyWithBombMatchingStrategy());
             _bonusSwapMatchingStrategies.Add(new ButterflyWithButterflyMatchingStrategy());
-            _bonusSwapMatchingStrategies.Add(new UniversalBombMatchingStrategy());
-            _bonusSwapMatchingStrategies.Add(new ColorBombSwapMatchingStrategy());
         }
 
         return _bonusSwapMatchingStrategies;

@@ -1,7 +1,7 @@
 using Assets.Scripts.Gameplay;
 
 /// <summary>
-/// Reach a target score; the counter shows the points still missing.
+/// Reach a target score; the counter shows the score so far.
 /// </summary>
 public class ScoreGoal : IGoal
 {
@@ -14,7 +14,7 @@ public class ScoreGoal : IGoal
 
     public int GoalCounter
     {
-        get { return GoalLeft; }
+        get { return SingleScript<GameController>.Instance.ScoreValue; }
     }
 
     public int GoalLeft

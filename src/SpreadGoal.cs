@@ -1,7 +1,7 @@
 using Assets.Scripts.Gameplay;
 
 /// <summary>
-/// Spread the spreader over every cell of the board; the counter shows the cells still to cover.
+/// Spread the spreader over every cell of the board; the counter shows the cells covered so far.
 /// </summary>
 public class SpreadGoal : IGoal
 {
@@ -16,7 +16,7 @@ public class SpreadGoal : IGoal
 
     public int GoalCounter
     {
-        get { return cellsToSpread; }
+        get { return maxCellsToSpread - cellsToSpread; }
     }
 
     public int GoalLeft

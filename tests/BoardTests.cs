@@ -327,6 +327,54 @@ namespace Game.Tests
             Assert.DoesNotContain(Board.GetItems(), i => square.Contains(i));
         }
 
+        // A butterfly swapped with a universal or a colour bomb is taken by the bomb's own rule: it fires and the turn ends.
+        [Theory]
+        [InlineData(SpecialItemType.Flash)]
+        [InlineData(SpecialItemType.ColorBomb)]
+        public void ButterflySwappedWithAUniversalOrColourBombFiresAndTheTurnEnds(SpecialItemType bomb)
+        {
+            EnterLevel();
+            ItemType[] plain = { ItemType.Blue, ItemType.Green, ItemType.Yellow, ItemType.Pink };
+            for (int c = 0; c < 7; c++)
+            {
+                for (int r = 0; r < 7; r++)
+                {
+                    Board.ChangeItemType(At(c, r), plain[(c + 2 * r) % 4]);
+                }
+            }
+            Item butterfly = Board.GetItemByPosition(At(3, 3));
+            butterfly.SetType(SpecialItemType.Butterfly, ItemType.Red);
+            Item other = Board.GetItemByPosition(At(4, 3));
+            other.SetType(bomb, ItemType.Green);
+
+            Swipe(At(3, 3), At(4, 3));
+
+            Assert.Equal(24, Board.MovesLeft);
+            Assert.True(other == null);
+            Assert.True(Score > 0);
+            // The recoloured pieces go off one after another; then the turn ends (or the level, its goal reached).
+            Assert.True(Engine.RunUntil(() => Board.CanTouch && BoardAnalizator.BoardIsCalmDawned() || Board.GameFinished, 30f));
+        }
+
+        // The HUD's stars light as the score passes 500, 800 and 1000, and its bar fills towards 1000.
+        [Fact]
+        public void StarsLightAsTheScorePassesEachThreshold()
+        {
+            EnterLevel();
+            OrientationPanel panel = SceneGuiGame.Instance.PortraitPanel;
+            Func<float> bar = () => panel._progBar.rectTransform.rect.height;
+            float empty = bar();
+
+            SingleScript<GameController>.I.AddScore(615);
+            Assert.Equal(new[] { true, false, false }, panel.starAchieved);
+            float filled = bar();
+            Assert.True(filled > empty);
+
+            SingleScript<GameController>.I.AddScore(400);
+            Assert.Equal(new[] { true, true, true }, panel.starAchieved);
+            Assert.True(bar() > filled);
+        }
+
         // Three moves are left when the goal is reached: the crusher turns them into pieces and sets them off.
         [Fact]
         public void ReachingTheGoalWithMovesLeftCrushesThemThenShowsTheResultAndTheLevelIsDone()
@@ -359,6 +407,8 @@ namespace Game.Tests
             // The window tells why the level is lost, with the icon of the level's goal alone.
             var icons = UnityEngine.Object.FindObjectOfType<OutOfMovesWindow>().transform.Find("GameOverReasonIcons");
             Assert.Equal(new[] { "Score" }, icons.Cast<Transform>().Where(icon => icon.gameObject.activeSelf).Select(icon => icon.name));
+            // The offer of more moves shows its price.
+            Assert.All(UnityEngine.Object.FindObjectOfType<OutOfMovesWindow>().PriceLables, label => Assert.True(int.Parse(label.text) > 0));
 
             Game.Command("call OutOfMovesWindow.ActivateRetryGame");
             Game.Command("wait 10");

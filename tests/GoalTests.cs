@@ -1,4 +1,6 @@
+using System.Linq;
 using Assets.Scripts.Gameplay;
+using TMPro;
 using UnityEngine;
 using Xunit;
 
@@ -12,7 +14,7 @@ namespace Game.Tests
 
         // The map of a player whose save holds the levels before `level` won; the level's item and Start play it.
         // The board's colours come from UnityEngine.Random, seeded here so that each level's play repeats.
-        private void EnterLevel(int level, int seed = 1)
+        private void EnterLevel(int level, int seed = 1, bool skipTutorial = true)
         {
             Game.Start();
             SaveManager.DeleteAll();
@@ -39,6 +41,10 @@ namespace Game.Tests
             Game.Command("call StartLevelWindow.StartLevel");
             Assert.True(Engine.RunUntil(() => SingleScript<Board>.Exists, 30f), Log.ToString());
             Game.Command("wait 4");
+            if (!skipTutorial)
+            {
+                return;
+            }
             // The level's tutorial, skipped as its skip button does.
             Game.Command("call Tutorial.SkipTutorial");
             Assert.True(Engine.RunUntil(() => Board.CanTouch, 20f), "the board takes no touch");
@@ -88,7 +94,15 @@ namespace Game.Tests
             Assert.True(Board.GameFinished, state);
             Assert.True(PlayerProfile.GetLevelStars(level - 1) > 0, state);
             Assert.Equal(LevelState.Done, PlayerProfile.GetLevelState(level - 1));
+            // The HUD's goal counter ends at its target: all found or spread, no chocolate left, the score reached.
+            IGoal goal = Board.Goal;
+            string target = goal.GoalType == GoalInfo.GoalType.Score ? goal.MaxGoalCounter.ToString()
+                : goal is EatChocolateGoal ? "0" : goal.MaxGoalCounter + "/" + goal.MaxGoalCounter;
+            Assert.Equal(target, GoalsLabel.text);
+            Assert.DoesNotContain("Exception", Log.ToString());
         }
+
+        private TextMeshProUGUI GoalsLabel { get { return SceneGuiGame.Instance.PortraitPanel.Goals.GetComponent<TextMeshProUGUI>(); } }
 
         [Fact]
         public void BearsLevelIsWonByFreeingItsBears()
@@ -144,8 +158,55 @@ namespace Game.Tests
         {
             EnterLevel(9);
             Assert.Equal(GoalInfo.GoalType.Spread, Board.Goal.GoalType);
+            // The counter counts the cells spread so far.
+            Assert.Equal("0/" + Board.Goal.MaxGoalCounter, GoalsLabel.text);
+            Assert.True(GoalsLabel.gameObject.activeSelf);
             PlayUntilWon(9);
-            Assert.Equal(0, Board.Goal.GoalCounter);
+            Assert.Equal(Board.Goal.MaxGoalCounter, Board.Goal.GoalCounter);
+        }
+
+        // Bonus generators drop special pieces from the top; the score goal's target shows from the start.
+        [Fact]
+        public void BonusGeneratorsLevelIsWonByItsScore()
+        {
+            EnterLevel(10);
+            Assert.Equal(GoalInfo.GoalType.Score, Board.Goal.GoalType);
+            Assert.True(GoalsLabel.gameObject.activeSelf);
+            PlayUntilWon(10);
+        }
+
+        // The bees wait in honey where no piece is: the board starts still, with no points, and takes the first move.
+        [Fact]
+        public void HoneyBearsLevelTakesItsFirstMoveWithNoPointsScored()
+        {
+            EnterLevel(3);
+            Assert.Equal(0, SingleScript<GameController>.I.ScoreValue);
+            Assert.Equal(3, Board.Goal.GoalCounter);
+            int moves = Board.MovesLeft;
+            SuggestionInfo move = MatchSuggestor.FindSuggestedMatch3Combination(new ISuggestionType[] { new AchieveGoalSuggestionType(GoalInfo.GoalType.Empty) });
+
+            Swipe(move.MoveFromPosition, move.MoveToPosition);
+
+            Assert.Equal(moves - 1, Board.MovesLeft);
+            Assert.True(SingleScript<GameController>.I.ScoreValue > 0);
+        }
+
+        // Level 8's tutorial points at the gold scissors on the HUD; picked there, they are used on the one piece it shows.
+        [Fact]
+        public void ScissorsTutorialLetsTheGoldScissorsBePickedAndUsed()
+        {
+            EnterLevel(8, skipTutorial: false);
+            Assert.True(Engine.RunUntil(() => Board.BoosterTutorialEnabled && Board.CanTouch, 20f));
+            Game.Command("call SceneGuiGame.OnBoosterClick " + (int)BoosterType.LollipopXBoost);
+            Assert.Equal(BoosterType.LollipopXBoost, Board.CurrentBooster);
+            Assert.True(Engine.RunUntil(() => Board.GetItems().Count(i => i.CanBeTouched) == 1, 10f));
+            Item target = Board.GetItems().Single(i => i.CanBeTouched);
+
+            Game.Touch(Screen(Board.GetPositionByItem(target)));
+            Game.Command("wait 5");
+
+            Assert.True(target == null);
+            Assert.DoesNotContain("UITutorialDrawer", Log.ToString());
         }
 
         [Fact]

@@ -102,7 +102,8 @@ namespace Game.Tests
         {
             var state = GameInfoStateParser.ParseLevel("0.0\n|RR:|I:R#|\n|H:|CCIX:?%6|\n");
             Assert.Equal("RR", state.Cells.Single(c => c.Col == 0 && c.Row == 1).Type);
-            Assert.Equal(3, state.Map.Length);
+            // Items stand where "I" is written; honey alone holds none (a honey bear sits there).
+            Assert.Equal(2, state.Map.Length);
             var bomb = state.Map.Single(i => i.Col == 1 && i.Row == 0);
             Assert.Equal(SpecialItemType.TimerBomb, bomb.SpecialType);
             Assert.Equal(6, bomb.SpecialItemTypeParam);
@@ -175,8 +176,8 @@ namespace Game.Tests
         [InlineData(SpecialItemType.Bomb, SpecialItemType.Bomb, typeof(BombWithBombMatchingStrategy))]
         [InlineData(SpecialItemType.VerticalLine, SpecialItemType.HorizontalLine, typeof(LinearBombWithLinearBombMatchingStrategy))]
         [InlineData(SpecialItemType.Bomb, SpecialItemType.HorizontalLine, typeof(LinearBombWithBombSwapMatchingStrategy))]
-        [InlineData(SpecialItemType.Flash, SpecialItemType.Butterfly, typeof(ButterflyUniversalBombMatchingStrategy))]
-        [InlineData(SpecialItemType.ColorBomb, SpecialItemType.Butterfly, typeof(ButterflyWithColorBombMatchingStrategy))]
+        [InlineData(SpecialItemType.Flash, SpecialItemType.Butterfly, typeof(UniversalBombMatchingStrategy))]
+        [InlineData(SpecialItemType.ColorBomb, SpecialItemType.Butterfly, typeof(ColorBombSwapMatchingStrategy))]
         [InlineData(SpecialItemType.Butterfly, SpecialItemType.VerticalLine, typeof(ButterflyWithLinearBombMatchingStrategy))]
         [InlineData(SpecialItemType.Butterfly, SpecialItemType.Bomb, typeof(ButterflyWithBombMatchingStrategy))]
         [InlineData(SpecialItemType.Butterfly, SpecialItemType.Butterfly, typeof(ButterflyWithButterflyMatchingStrategy))]
