@@ -176,6 +176,8 @@ namespace Game.Tests
             Assert.All(Board.GetCells(), c => Assert.NotNull(c.CurrentItem));
             Assert.Equal(25, Board.MovesLeft);
             Assert.Equal(0, Score);
+            // The score goal's target shows from the start.
+            Assert.True(SceneGuiGame.Instance.PortraitPanel.Goals.activeSelf);
         }
 
         // A random board is recoloured until it holds no match, so nothing is matched before the first move.

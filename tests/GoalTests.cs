@@ -144,7 +144,7 @@ namespace Game.Tests
         [Theory]
         [InlineData(6, GoalInfo.GoalType.BlackChocolate, 1)]
         [InlineData(7, GoalInfo.GoalType.WhiteChocolate, 1)]
-        [InlineData(8, GoalInfo.GoalType.Chocolate, 1)]
+        [InlineData(10, GoalInfo.GoalType.Chocolate, 1)]
         public void ChocolateLevelIsWonByEatingAllItsChocolate(int level, GoalInfo.GoalType goal, int seed)
         {
             EnterLevel(level, seed);
@@ -165,16 +165,6 @@ namespace Game.Tests
             Assert.Equal(Board.Goal.MaxGoalCounter, Board.Goal.GoalCounter);
         }
 
-        // Bonus generators drop special pieces from the top; the score goal's target shows from the start.
-        [Fact]
-        public void BonusGeneratorsLevelIsWonByItsScore()
-        {
-            EnterLevel(10);
-            Assert.Equal(GoalInfo.GoalType.Score, Board.Goal.GoalType);
-            Assert.True(GoalsLabel.gameObject.activeSelf);
-            PlayUntilWon(10);
-        }
-
         // The bees wait in honey where no piece is: the board starts still, with no points, and takes the first move.
         [Fact]
         public void HoneyBearsLevelTakesItsFirstMoveWithNoPointsScored()
@@ -191,22 +181,25 @@ namespace Game.Tests
             Assert.True(SingleScript<GameController>.I.ScoreValue > 0);
         }
 
-        // Level 8's tutorial points at the gold scissors on the HUD; picked there, they are used on the one piece it shows.
+        // Level 8 teaches the two scissors: each is picked from the HUD, then used on the one piece the tutorial shows
+        // (the plain scissors on a bear's cell under ice); then the board is the player's.
         [Fact]
-        public void ScissorsTutorialLetsTheGoldScissorsBePickedAndUsed()
+        public void ScissorsTutorialIsFinishedByUsingBothBoosters()
         {
             EnterLevel(8, skipTutorial: false);
-            Assert.True(Engine.RunUntil(() => Board.BoosterTutorialEnabled && Board.CanTouch, 20f));
-            Game.Command("call SceneGuiGame.OnBoosterClick " + (int)BoosterType.LollipopXBoost);
-            Assert.Equal(BoosterType.LollipopXBoost, Board.CurrentBooster);
-            Assert.True(Engine.RunUntil(() => Board.GetItems().Count(i => i.CanBeTouched) == 1, 10f));
-            Item target = Board.GetItems().Single(i => i.CanBeTouched);
-
-            Game.Touch(Screen(Board.GetPositionByItem(target)));
-            Game.Command("wait 5");
-
-            Assert.True(target == null);
-            Assert.DoesNotContain("UITutorialDrawer", Log.ToString());
+            foreach (BoosterType booster in new[] { BoosterType.LollipopXBoost, BoosterType.LollipopBoost })
+            {
+                Assert.True(Engine.RunUntil(() => Board.BoosterTutorialEnabled && Board.CanTouch && Board.CurrentBooster == BoosterType.None, 20f), booster.ToString());
+                Game.Command("call SceneGuiGame.OnBoosterClick " + (int)booster);
+                Assert.Equal(booster, Board.CurrentBooster);
+                Assert.True(Engine.RunUntil(() => Board.GetItems().Count(i => i.CanBeTouched) == 1, 10f), Log.ToString());
+                Item target = Board.GetItems().Single(i => i.CanBeTouched);
+                Game.Touch(Screen(Board.GetPositionByItem(target)));
+                Game.Command("wait 5");
+                Assert.True(target == null);
+            }
+            Assert.True(Engine.RunUntil(() => !Board.TutorialBlocksTouch && Board.GetItems().All(i => i.CanBeTouched), 20f));
+            Assert.DoesNotContain("Exception", Log.ToString());
         }
 
         [Fact]

@@ -62,9 +62,9 @@ namespace Game.Tests
         [InlineData(5, GoalInfo.GoalType.Bubble)]
         [InlineData(6, GoalInfo.GoalType.BlackChocolate)]
         [InlineData(7, GoalInfo.GoalType.WhiteChocolate)]
-        [InlineData(8, GoalInfo.GoalType.Chocolate)]
+        [InlineData(8, GoalInfo.GoalType.Bear)]
         [InlineData(9, GoalInfo.GoalType.Spread)]
-        [InlineData(10, GoalInfo.GoalType.Score)]
+        [InlineData(10, GoalInfo.GoalType.Chocolate)]
         public void EveryBundledLevelParsesIntoAValidLevelOfItsGoal(int n, GoalInfo.GoalType goal)
         {
             var state = GameInfoStateProvider.Provide(n - 1);
@@ -78,14 +78,14 @@ namespace Game.Tests
         [Fact]
         public void GoalDataIsReadAsTheLevelTextsSayIt()
         {
+            Assert.Equal(1000, GameInfoStateProvider.Provide(0).TargetScore);
             var score = GameInfoStateProvider.Provide(9);
-            Assert.Equal(1500, score.TargetScore);
-            Assert.Equal(20, score.LevelOptionsInfo.MovesCount);
+            Assert.Equal(40, score.LevelOptionsInfo.MovesCount);
             Assert.Equal(6, score.LevelOptionsInfo.ItemTypes.Count);
             Assert.Equal(new[] { "R", "RR" }, score.Cells.Where(c => c.Type.StartsWith("R")).Select(c => c.Type).OrderBy(t => t));
             Assert.Equal(GeneratorType.Queue, score.PathwaysInfo.GeneratorInfos[0].GeneratorType);
             var timerBomb = score.Map.Single(i => i.SpecialType == SpecialItemType.TimerBomb);
-            Assert.Equal((5, 2, 6), (timerBomb.Col, timerBomb.Row, (int)timerBomb.SpecialItemTypeParam));
+            Assert.Equal((5, 2, 30), (timerBomb.Col, timerBomb.Row, (int)timerBomb.SpecialItemTypeParam));
 
             var bears = GameInfoStateProvider.Provide(1).Bears;
             Assert.Equal(new[] { 1, 1 }, bears.Sizes);
