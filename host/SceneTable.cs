@@ -75,6 +75,7 @@ namespace Host
                         Root(typeof(BoardPhysicsEffects)),
                         Root(typeof(Tutorial)),
                         Root(typeof(PathwaysHelperInitiator)),
+                        Root(typeof(BonusGeneratorVisualActivator)),
                         Root(typeof(EffectsPool))),
                     // The editor's own scenes, started by name: the level designer (its field, tools and windows) and
                     // the tool that writes the default data files from the game server's.

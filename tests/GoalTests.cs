@@ -1,5 +1,6 @@
 using System.Linq;
 using Assets.Scripts.Gameplay;
+using TMPro;
 using UnityEngine;
 using Xunit;
 
@@ -45,17 +46,21 @@ namespace Game.Tests
 
         // The level's start window and Start play it. The board's colours come from UnityEngine.Random, seeded by
         // OpenStartWindow so that each level's play repeats.
-        private void EnterLevel(int level, int seed = 1)
+        private void EnterLevel(int level, int seed = 1, bool skipTutorial = true)
         {
             OpenStartWindow(level, seed);
-            StartLevel(level);
+            StartLevel(level, skipTutorial);
         }
 
-        private void StartLevel(int level)
+        private void StartLevel(int level, bool skipTutorial = true)
         {
             Game.Command("call StartLevelWindow.StartLevel");
             Assert.True(Engine.RunUntil(() => SingleScript<Board>.Exists, 30f), Log.ToString());
             Game.Command("wait 4");
+            if (!skipTutorial)
+            {
+                return;
+            }
             // The level's tutorial, skipped as its skip button does.
             Game.Command("call Tutorial.SkipTutorial");
             Assert.True(Engine.RunUntil(() => Board.CanTouch, 20f), "the board takes no touch");
@@ -105,7 +110,15 @@ namespace Game.Tests
             Assert.True(Board.GameFinished, state);
             Assert.True(PlayerProfile.GetLevelStars(level - 1) > 0, state);
             Assert.Equal(LevelState.Done, PlayerProfile.GetLevelState(level - 1));
+            // The HUD's goal counter ends at its target: all found or spread, no chocolate left, the score reached.
+            IGoal goal = Board.Goal;
+            string target = goal.GoalType == GoalInfo.GoalType.Score ? goal.MaxGoalCounter.ToString()
+                : goal is EatChocolateGoal ? "0" : goal.MaxGoalCounter + "/" + goal.MaxGoalCounter;
+            Assert.Equal(target, GoalsLabel.text);
+            Assert.DoesNotContain("Exception", Log.ToString());
         }
+
+        private TextMeshProUGUI GoalsLabel { get { return SceneGuiGame.Instance.PortraitPanel.Goals.GetComponent<TextMeshProUGUI>(); } }
 
         [Fact]
         public void BearsLevelIsWonByFreeingItsBears()
@@ -151,7 +164,7 @@ namespace Game.Tests
         [Theory]
         [InlineData(6, GoalInfo.GoalType.BlackChocolate, 1)]
         [InlineData(7, GoalInfo.GoalType.WhiteChocolate, 1)]
-        [InlineData(8, GoalInfo.GoalType.Chocolate, 1)]
+        [InlineData(10, GoalInfo.GoalType.Chocolate, 1)]
         public void ChocolateLevelIsWonByEatingAllItsChocolate(int level, GoalInfo.GoalType goal, int seed)
         {
             EnterLevel(level, seed);
@@ -165,8 +178,48 @@ namespace Game.Tests
         {
             EnterLevel(9);
             Assert.Equal(GoalInfo.GoalType.Spread, Board.Goal.GoalType);
+            // The counter counts the cells spread so far.
+            Assert.Equal("0/" + Board.Goal.MaxGoalCounter, GoalsLabel.text);
+            Assert.True(GoalsLabel.gameObject.activeSelf);
             PlayUntilWon(9);
-            Assert.Equal(0, Board.Goal.GoalCounter);
+            Assert.Equal(Board.Goal.MaxGoalCounter, Board.Goal.GoalCounter);
+        }
+
+        // The bees wait in honey where no piece is: the board starts still, with no points, and takes the first move.
+        [Fact]
+        public void HoneyBearsLevelTakesItsFirstMoveWithNoPointsScored()
+        {
+            EnterLevel(3);
+            Assert.Equal(0, SingleScript<GameController>.I.ScoreValue);
+            Assert.Equal(3, Board.Goal.GoalCounter);
+            int moves = Board.MovesLeft;
+            SuggestionInfo move = MatchSuggestor.FindSuggestedMatch3Combination(new ISuggestionType[] { new AchieveGoalSuggestionType(GoalInfo.GoalType.Empty) });
+
+            Swipe(move.MoveFromPosition, move.MoveToPosition);
+
+            Assert.Equal(moves - 1, Board.MovesLeft);
+            Assert.True(SingleScript<GameController>.I.ScoreValue > 0);
+        }
+
+        // Level 8 teaches the two scissors: each is picked from the HUD, then used on the one piece the tutorial shows
+        // (the plain scissors on a bear's cell under ice); then the board is the player's.
+        [Fact]
+        public void ScissorsTutorialIsFinishedByUsingBothBoosters()
+        {
+            EnterLevel(8, skipTutorial: false);
+            foreach (BoosterType booster in new[] { BoosterType.LollipopXBoost, BoosterType.LollipopBoost })
+            {
+                Assert.True(Engine.RunUntil(() => Board.BoosterTutorialEnabled && Board.CanTouch && Board.CurrentBooster == BoosterType.None, 20f), booster.ToString());
+                Game.Command("call SceneGuiGame.OnBoosterClick " + (int)booster);
+                Assert.Equal(booster, Board.CurrentBooster);
+                Assert.True(Engine.RunUntil(() => Board.GetItems().Count(i => i.CanBeTouched) == 1, 10f), Log.ToString());
+                Item target = Board.GetItems().Single(i => i.CanBeTouched);
+                Game.Touch(Screen(Board.GetPositionByItem(target)));
+                Game.Command("wait 5");
+                Assert.True(target == null);
+            }
+            Assert.True(Engine.RunUntil(() => !Board.TutorialBlocksTouch && Board.GetItems().All(i => i.CanBeTouched), 20f));
+            Assert.DoesNotContain("Exception", Log.ToString());
         }
 
         [Fact]
