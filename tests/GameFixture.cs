@@ -125,7 +125,6 @@ namespace Game.Tests
     {
         private static readonly List<FieldInfo> fields = new List<FieldInfo>();
         private static readonly List<(FieldInfo Field, object Value, object[] Items)> made = new List<(FieldInfo, object, object[])>();
-        private static bool saveLoaded;
 
         [ModuleInitializer]
         internal static void Find()
@@ -216,16 +215,13 @@ namespace Game.Tests
             }
         }
 
-        // The first call is the constructor's first run; later ones run it again (called by its address, as
-        // reflection does not call a static constructor).
+        // The constructor runs again against this test's folder (called by its address, as reflection does not call a
+        // static constructor): it may have run already, before the folder was set, when Restore set the fields of a
+        // class whose own static constructor reads the save.
         internal static unsafe void LoadSave()
         {
-            if (saveLoaded)
-            {
-                ((delegate*<void>)typeof(SaveManager).TypeInitializer.MethodHandle.GetFunctionPointer())();
-            }
             RuntimeHelpers.RunClassConstructor(typeof(SaveManager).TypeHandle);
-            saveLoaded = true;
+            ((delegate*<void>)typeof(SaveManager).TypeInitializer.MethodHandle.GetFunctionPointer())();
         }
     }
 }
