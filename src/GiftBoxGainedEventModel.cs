@@ -18,9 +18,9 @@ public class GiftBoxGainedEventModel : AnalyticsEventModel
 	
 		// The box id goes out under the QuestId parameter name, so reports read it in the quest id
 		// column.
-		SetAttribute( ref GiftBoxId, AnalyticsEventModelParameterName.QuestId.ToString(), giftBoxId );
+		SetAttribute( ref GiftBoxId, AnalyticsEventModelParameterName.QuestId, giftBoxId );
 	
 
-		SetMetric( ref RespawnCount, AnalyticsEventModelParameterName.Count.ToString(), respawnCount );
+		SetMetric( ref RespawnCount, AnalyticsEventModelParameterName.Count, respawnCount );
 	}
 }

@@ -20,11 +20,11 @@ public class QuestDoneEventModel : AnalyticsEventModel
 
 		EventName = AnalyticsEventName.quest_done;
 
-		SetAttribute( ref QuestId, AnalyticsEventModelParameterName.QuestId.ToString(), questId );
-		SetAttribute( ref QuestDifficultyType, AnalyticsEventModelParameterName.QuestDifficultyType.ToString(), questDifficultyType );
+		SetAttribute( ref QuestId, AnalyticsEventModelParameterName.QuestId, questId );
+		SetAttribute( ref QuestDifficultyType, AnalyticsEventModelParameterName.QuestDifficultyType, questDifficultyType );
 		// QuestIsDone is already set just above, so here it is passed back in as its own value.
-		SetMetric( ref QuestIsDone, AnalyticsEventModelParameterName.QuestIsDone.ToString(), QuestIsDone );
+		SetMetric( ref QuestIsDone, AnalyticsEventModelParameterName.QuestIsDone, QuestIsDone );
 
-		SetMetric( ref LevelsTriesCountBeforeQuestDone, AnalyticsEventModelParameterName.LevelsTriesCountBeforeQuestDone.ToString(), levelsTriesCountBeforeQuestDone );
+		SetMetric( ref LevelsTriesCountBeforeQuestDone, AnalyticsEventModelParameterName.LevelsTriesCountBeforeQuestDone, levelsTriesCountBeforeQuestDone );
 	}
 }

@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using Gui;
+using LibOrbits2;
 using UnityEngine;
+using VP_Framework;
 
 public class QuestsWindow : BaseWindow
 {
@@ -25,7 +28,7 @@ public class QuestsWindow : BaseWindow
         // Clones the first inspector item until there is one item per active quest; the backs
         // rotate through questItemBacks by index, for example with 2 backs the third item gets
         // back 0.
-        while (questItems.Count < QuestsManager.MAX_QUESTS)
+        while (questItems.Count < QuestsManager.ACTIVE_QUESTS_COUNT)
         {
             var questItem = Instantiate(questItems[0]);
             questItem.transform.SetParent(questItems[0].transform.parent);
@@ -93,14 +96,14 @@ public class QuestsWindow : BaseWindow
 
     private void FillQuests(List<Quest> quests)
     {
-        // The hardcoded 3 is compared separately from MAX_QUESTS; any extra quests are
+        // The hardcoded 3 is compared separately from ACTIVE_QUESTS_COUNT; any extra quests are
         // dropped by the Min below.
         if (quests.Count > 3)
         {
-            Debug.LogError("Too many quests : " + quests.Count + ". While maximum quests count = " + QuestsManager.MAX_QUESTS);
+            Debug.LogError("Too many quests : " + quests.Count + ". While maximum quests count = " + QuestsManager.ACTIVE_QUESTS_COUNT);
         }
 
-        var maxCount = Mathf.Min(quests.Count, QuestsManager.MAX_QUESTS);
+        var maxCount = Mathf.Min(quests.Count, QuestsManager.ACTIVE_QUESTS_COUNT);
         for (int i = 0; i < maxCount; i++)
         {
             questItems[i].Init(quests[i]);
