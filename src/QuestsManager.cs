@@ -15,6 +15,7 @@ public class QuestsManager : SSingleton<QuestsManager>
     public static event Action QuestCompletedEvent;
 
     public const int MAX_QUESTS = 3;
+    public const int ACTIVE_QUESTS_COUNT = MAX_QUESTS;
     public const int MAX_CONDITIONS_PER_QUEST = 3;
 
     public const int MIN_LEVEL = 11;

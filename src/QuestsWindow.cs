@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Gui;
-using LibOrbits2;
 using UnityEngine;
-using VP_Framework;
 
 public class QuestsWindow : BaseWindow
 {
