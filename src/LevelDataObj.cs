@@ -2,7 +2,7 @@ using System;
 using System.Xml.Serialization;
 
 /// <summary>
-/// Stored by name in the save; Closed is 0, the default for new stats.
+/// Numeric values matter because they are serialized; Closed is 0, the default for new stats.
 /// </summary>
 public enum LevelState
 {
