@@ -77,21 +77,6 @@ public partial class UISpreader : MonoBehaviour
 			activeSpreaders.Remove(parentCell.Position);
 	}
 
-	/// <summary>
-	/// Shows the thread towards each line neighbour that is an active spreader and hides the rest.
-	/// </summary>
-	void UpdateUI()
-	{
-		var linkedDirections = new List<Direction>();
-		foreach (var pos in SingleScript<Board>.I.GetLineNeighbourPositions(parentCell.Position))
-		{
-			if (activeSpreaders.ContainsKey(pos))
-				linkedDirections.Add(GetSpreadDirection(pos));
-		}
-		foreach (var direction in spreaderThreadByDirection.Keys)
-			spreaderThreadByDirection[direction].SetState(linkedDirections.Contains(direction));
-	}
-
 	Direction GetSpreadDirection(Assets.Scripts.Gameplay.Position x)
 	{
 		return parentCell.Position.GetDirectionToPosition(x).ToDirection();
