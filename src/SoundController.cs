@@ -262,13 +262,12 @@ public class SoundController : SSingleton<SoundController>
 
 	public void SetMusicVolume(float value)
 	{
-		// The slider's value is stored as it is (the settings show it back); playing music is scaled
-		// by 0.8, so 1.0 plays at 0.8.
+		// The slider's value is stored as it is, as the settings show it back.
 		mMusicVolume = value;
 
 		foreach(SoundObjectMus music in mCurMusic.Values)
 		{
-			music.UpdateVolume(value * MUSIC_VOLUME_MULTIPLIER);
+			music.UpdateVolume(value);
 		}
 	}
 
