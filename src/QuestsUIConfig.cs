@@ -50,7 +50,7 @@ public class QuestsUIConfig : ScriptableObject
     }
 
     [Serializable]
-    class QuestRewardElementItemDescriptionByBoosterType : SerializableDictionary<BoosterType, RewardElementItemDescription>
+    class QuestRewardElementItemDescriptionByBoosterType : SerializableDictionary<BoosterType, QuestRewardElementItemDescription>
     {
         public QuestRewardElementItemDescriptionByBoosterType () { }
     }
@@ -64,7 +64,7 @@ public class QuestsUIConfig : ScriptableObject
     [SerializeField]
     QuestRewardElementItemDescriptionByBoosterType questRewardElementItemDescriptionByBoosterType;
     [SerializeField]
-    RewardElementItemDescription goldQuestRewardElementItemDescription;
+    QuestRewardElementItemDescription goldQuestRewardElementItemDescription;
 
     public static QuestsUIConfig Instance
     {
@@ -133,7 +133,7 @@ public class QuestsUIConfig : ScriptableObject
         return Localization.Value(questDifficultyDescriptionByDifficulty[difficulty].NameLocalizeKey, true);
     }
 
-    public RewardElementItemDescription GetQuestRewardElementItemDescriptionByBoosterType (BoosterType boosterType)
+    public QuestRewardElementItemDescription GetQuestRewardElementItemDescriptionByBoosterType (BoosterType boosterType)
     {
         if (!questRewardElementItemDescriptionByBoosterType.ContainsKey(boosterType))
         {
@@ -144,7 +144,7 @@ public class QuestsUIConfig : ScriptableObject
         return questRewardElementItemDescriptionByBoosterType[boosterType];
     }
 
-    public RewardElementItemDescription GetGoldQuestRewardElementItemDescription ()
+    public QuestRewardElementItemDescription GetGoldQuestRewardElementItemDescription ()
     {
         return goldQuestRewardElementItemDescription;
     }
