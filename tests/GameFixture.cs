@@ -23,9 +23,10 @@ namespace Game.Tests
 
         protected GameTest()
         {
+            // The save folder is set first: restoring the statics may run a static constructor that reads the save.
+            Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", DataPath);
             StaticState.Restore();
             UnityEngine.Random.InitState(1);
-            Application.persistentDataPath = DataPath;
             StaticState.LoadSave();
             Debug.Output = line => Log.WriteLine(line);
         }
@@ -215,9 +216,8 @@ namespace Game.Tests
             }
         }
 
-        // The constructor runs again against this test's folder (called by its address, as reflection does not call a
-        // static constructor): it may have run already, before the folder was set, when Restore set the fields of a
-        // class whose own static constructor reads the save.
+        // The first call is the constructor's first run, unless Restore already ran it; the constructor then runs again
+        // (called by its address, as reflection does not call a static constructor).
         internal static unsafe void LoadSave()
         {
             RuntimeHelpers.RunClassConstructor(typeof(SaveManager).TypeHandle);
