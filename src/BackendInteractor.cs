@@ -220,7 +220,7 @@ public static class BackendInteractor
         DeferredRun.Run(() => waitingForRequestsCount == requestsDone, () =>
         {
             callback(requestsFailed == 0
-                         ? SyncWithBackendResult.SyncSuccess
+                         ? SyncWithBackendResult.Success
                          : SyncWithBackendResult.FailedToReceiveUserProgress);
         }
         );
