@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Chooses between local and remote save data by merge type; the Merge and MaxPriority types
-/// delegate to a caller function.
+/// Chooses between local and remote save data by merge type; the Merge type delegates to a caller
+/// function.
 /// </summary>
 public class DataMerger
 {
@@ -32,7 +32,6 @@ public class DataMerger
             case DataMergeType.TakeRemote :
                 return remote;
             case DataMergeType.Merge :
-            case DataMergeType.MaxPriority :
                 return mergeFunc(local, remote);
             default:
                 Debug.LogError("Unexpected merge type : " + MergeType);
