@@ -17,7 +17,7 @@ public class BonusEventsWindow : BaseWindow
     this.OnExitClick(false);
   }
 
-  public virtual void OnExitClick(bool withSound)
+  public void OnExitClick(bool withSound)
   {
     if (withSound)
       SoundController.PlaySound(AudioClipName.btn_click);
