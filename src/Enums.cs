@@ -24,6 +24,21 @@ public enum GumType
     Gum2 = 1
 }
 
+public enum GoalType
+{
+    Bear,
+    HoneyBear,
+    Bottle,
+    Bubble,
+    Chocolate,
+    WhiteChocolate,
+    BlackChocolate,
+    Spread,
+    Score,
+    Gum,
+    Empty
+}
+
 /// <summary>
 /// Implemented by goals that carry a minimum bottle percentage.
 /// </summary>
