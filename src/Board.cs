@@ -1409,7 +1409,7 @@ public partial class Board : SingleScript<Board>
 			var portal = cell.CurrentPortal;
 			// An enabled entry portal sends items to its paired exit, ignoring the cell's own
 			// direction.
-			if(portal != null && portal.Enabled && portal.Type == PathwayPortalType.In) {
+			if(portal != null && portal.Enabled && portal.Type == PortalType.Entry) {
 				return GetCell(portal.OtherPathwayPortal.Position);
 			}
 		}

@@ -50,10 +50,10 @@ public class Cell : MonoBehaviour
 			_currentPortal = value;
 			if (_currentPortal == null)
 				return;
-			// An exit (Out) portal takes the direction of the cell at the portal's position as it
+			// A target portal takes the direction of the cell at the portal's position as it
 			// stands; any other portal type takes the inverted direction. Assigning null only
 			// stores it and draws nothing.
-			SetPortal(_currentPortal.Type == PathwayPortalType.Out ? SingleScript<Board>.Instance.GetCell(_currentPortal.Position).Direction : SingleScript<Board>.Instance.GetCell(_currentPortal.Position).Direction.Invert());
+			SetPortal(_currentPortal.Type == PathwayPortalType.Target ? SingleScript<Board>.Instance.GetCell(_currentPortal.Position).Direction : SingleScript<Board>.Instance.GetCell(_currentPortal.Position).Direction.Invert());
 		}
 	}
 

@@ -148,9 +148,9 @@ namespace Assets.Scripts.Gameplay
 				otherPathwayPortal.OtherPathwayPortal = newPathwayPortal;
 				newPathwayPortal.OtherPathwayPortal = otherPathwayPortal;
 
-				// The two ends of a pair must be one In and one Out; a mismatch is only
+				// The two ends of a pair must be one Entrance and one Exit; a mismatch is only
 				// logged.
-				var otherPathwayPortalType = type.Invert();
+				var otherPathwayPortalType = type == PathwayPortalType.Entrance ? PathwayPortalType.Exit : PathwayPortalType.Entrance;
 				if (otherPathwayPortal.Type != otherPathwayPortalType)
 					UnityEngine.Debug.LogError ("Unexpected portal type : " + otherPathwayPortal.Type);
 			}
