@@ -978,10 +978,15 @@ public class Cell : MonoBehaviour
 
     public enum BorderPosEnum
 	{
-		Left,
-		Right,
-		Down,
-		Up
+		L,
+		R,
+		B,
+		T,
+		// The match suggestor's names for the same four sides.
+		Left = L,
+		Right = R,
+		Down = B,
+		Up = T
 	}
 
 	public void SetBorderOutsideCorner(string borderPos)
@@ -1028,7 +1033,7 @@ public class Cell : MonoBehaviour
 
 	public void SetSuggestionBorder(BorderPosEnum borderPos, Transform hintLine)
 	{
-		// The index is the enum's numeric value, so the order Left, Right, Down, Up must match the layout of
+		// The index is the enum's numeric value, so the order L, R, B, T must match the layout of
 		// suggestionBorderInfo.
 		CellSpritesInfo.SuggestionBorderInfo info = CellSpritesInfo.suggestionBorderInfo[(int)borderPos];
 		hintLine.parent = transform;
