@@ -1450,7 +1450,7 @@ public partial class Board : SingleScript<Board>
 				cell.OutgoingItem = null;
 		}
 
-		cell = _itemsInCells.FirstOrDefault(p => p.Value == item).Key;
+		cell = _itemsInCells[item];
 		if (cell != null) {
 			cell.CurrentItem = null;
 			_itemsInCells[cell] = null;
