@@ -429,7 +429,7 @@ public class BoardPhysicsEffects : SingleScript<BoardPhysicsEffects>
                 var scoreLabelData = target.CurrentItem != null
                     ? new ScoreLabel(target.Position, target.IsBlockingMoves ? null : new[] { target.Position } )
                     : new ScoreLabel(target.Position, butterflyType);
-                var cell = target.GetTopCellType(e => MatchThreeGame.IsAffectedCellMatchable(e.GetCellType()));
+                var cell = target.GetTopCellType(e => e.GetCellType().IsAffectedCellMatchable());
                 if(cell != null)
                     scoreLabelData.AddCellType(cell.Value);
 
@@ -521,7 +521,7 @@ public class BoardPhysicsEffects : SingleScript<BoardPhysicsEffects>
                 if(cell.CurrentItem == null)
                 {
                     scoreLabelData = new ScoreLabel(cell.Position);
-                    var topCell = cell.GetTopCellType(e => MatchThreeGame.IsAffectedCellMatchable(e.GetCellType()));
+                    var topCell = cell.GetTopCellType(e => e.GetCellType().IsAffectedCellMatchable());
                     if(topCell != null)
                         scoreLabelData.AddCellType(topCell.Value);
                 }
@@ -530,7 +530,7 @@ public class BoardPhysicsEffects : SingleScript<BoardPhysicsEffects>
                     scoreLabelData = new ScoreLabel(cell.Position, cell.CurrentItem.Type);
                     scoreLabelData.AddItemType(cell.CurrentItem.SpecialType);
 
-                    var topCell = cell.GetTopCellType(e => MatchThreeGame.IsAffectedCellMatchable(e.GetCellType()));
+                    var topCell = cell.GetTopCellType(e => e.GetCellType().IsAffectedCellMatchable());
                     if(topCell != null)
                         scoreLabelData.AddCellType(topCell.Value);
                 }
