@@ -28,9 +28,15 @@ public class Localize : MonoBehaviour
         SSingleton<Localization>.Instance.AddText(this);
     }
 
+    /// <summary>
+    /// A label given no key keeps the text its code writes into it (a tutorial's message).
+    /// </summary>
     private void Start()
     {
-        DoLocalize();
+        if (!string.IsNullOrEmpty(key))
+        {
+            DoLocalize();
+        }
     }
 
     private void OnDestroy()

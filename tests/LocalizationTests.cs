@@ -40,6 +40,8 @@ namespace Game.Tests
             Assert.True(Engine.RunUntil(() => WindowController.CurrentWindowType == PopupType.GameResultWindow, 10f));
             Look();
 
+            Assert.Contains("Swap two pieces to match three of a colour", shown);
+            Assert.Contains("Level 1", shown);
             Assert.Contains("Out of moves!", shown);
             Assert.Contains("You didn't reach the target score", shown);
             Assert.DoesNotContain(shown, text => Regex.IsMatch(text, @"^([a-z0-9_]+\.[a-z0-9_.]+|witch\d|TIMER_UI_TIME_LEFT)$"));
