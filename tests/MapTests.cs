@@ -70,9 +70,9 @@ namespace Game.Tests
             Game.Command("call SceneGuiAdv.OnMapClick");
 
             MiniMapWorld[] worlds = Object.FindObjectsOfType<MiniMapWorld>().OrderBy(w => w.name).ToArray();
-            Assert.Equal(new[] { "1/15", "0/15" }, worlds.Select(w => w.GetComponentInChildren<TMPro.TextMeshProUGUI>().text));
-            Assert.Equal(new[] { true, false }, worlds.Select(w => w.transform.Find("opened").gameObject.activeSelf));
-            Assert.Equal(new[] { false, true }, worlds.Select(w => w.transform.Find("closed").gameObject.activeSelf));
+            Assert.Equal(new[] { "1/15", "0/15", "0/30", "0/30" }, worlds.Select(w => w.GetComponentInChildren<TMPro.TextMeshProUGUI>().text));
+            Assert.Equal(new[] { true, false, false, false }, worlds.Select(w => w.transform.Find("opened").gameObject.activeSelf));
+            Assert.Equal(new[] { false, true, true, true }, worlds.Select(w => w.transform.Find("closed").gameObject.activeSelf));
 
             Game.Command("call MiniMapWindow.OnWorldClicked 1");
             Game.Command("wait 3");
