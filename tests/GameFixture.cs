@@ -23,6 +23,7 @@ namespace Game.Tests
 
         protected GameTest()
         {
+            Application.persistentDataPath = DataPath;
             StaticState.Restore();
             UnityEngine.Random.InitState(1);
             Application.persistentDataPath = DataPath;
@@ -125,7 +126,6 @@ namespace Game.Tests
     {
         private static readonly List<FieldInfo> fields = new List<FieldInfo>();
         private static readonly List<(FieldInfo Field, object Value, object[] Items)> made = new List<(FieldInfo, object, object[])>();
-        private static bool saveLoaded;
 
         [ModuleInitializer]
         internal static void Find()
@@ -186,6 +186,9 @@ namespace Game.Tests
 
         internal static void Restore()
         {
+            // A reset of SaveManager's fields would run its static constructor against the folder set then; it runs here
+            // first, against the test's own folder, never the player's default one.
+            RuntimeHelpers.RunClassConstructor(typeof(SaveManager).TypeHandle);
             foreach (FieldInfo f in fields)
             {
                 f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
@@ -216,16 +219,11 @@ namespace Game.Tests
             }
         }
 
-        // The first call is the constructor's first run; later ones run it again (called by its address, as
-        // reflection does not call a static constructor).
+        // SaveManager's static constructor, run before by Restore, runs again (called by its address, as reflection does
+        // not call a static constructor twice).
         internal static unsafe void LoadSave()
         {
-            if (saveLoaded)
-            {
-                ((delegate*<void>)typeof(SaveManager).TypeInitializer.MethodHandle.GetFunctionPointer())();
-            }
-            RuntimeHelpers.RunClassConstructor(typeof(SaveManager).TypeHandle);
-            saveLoaded = true;
+            ((delegate*<void>)typeof(SaveManager).TypeInitializer.MethodHandle.GetFunctionPointer())();
         }
     }
 }
