@@ -128,6 +128,12 @@ namespace Game.Tests
                 Assert.Equal("[\"m2\"]", Server("/api/SystemMessage/ProcessApprovedLiveRequests"));
                 Assert.Equal("[\"m3\"]", Server("/api/SystemMessage/ProcessApprovedBlockerHelpRequests"));
                 Assert.Equal("[\"m4\",\"m5\"]", Server("/api/SystemMessage/ProcessGifts"));
+
+                // A later sync (a buy-later order's) reads back the key the server was told of.
+                SyncWithBackendResult? synced = null;
+                BackendInteractor.TrySyncWithBackend(result => synced = result, new DataMerger(DataMergeType.TakeLocal, false));
+                Assert.True(Engine.RunUntil(() => synced != null, 10f));
+                Assert.Equal(SyncWithBackendResult.SyncSuccess, synced);
             });
         }
 

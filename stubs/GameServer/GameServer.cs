@@ -125,7 +125,9 @@ namespace GameServer
         {
             try
             {
-                return JsonMapper.ToObject(body);
+                // A bare value (SaveKeys posts the number of keys) is kept as its text.
+                JsonData data = JsonMapper.ToObject(body);
+                return data.GetJsonType() != JsonType.None ? data : new JsonData(body);
             }
             catch (JsonException)
             {
