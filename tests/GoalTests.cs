@@ -30,8 +30,12 @@ namespace Game.Tests
             PlayerProfile.Init();
             if (level > 5)
             {
-                // The second world's blocker, opened by a friend.
+                // The second world's blocker (and past level 10 the third's), opened by a friend.
                 SaveManager.SaveBlockerState(BlockerState.UnblockedByFriend, 1);
+                if (level > 10)
+                {
+                    SaveManager.SaveBlockerState(BlockerState.UnblockedByFriend, 2);
+                }
                 NSSingleton<BlockerController>.I.Load();
             }
             Game.Command("call SceneGuiWelcom.OnPlayClick");
@@ -39,7 +43,7 @@ namespace Game.Tests
             Assert.True(Engine.RunUntil(() => MapWorldsSetter.Exists && MapWorldsSetter.I.isInited, 30f));
             Engine.Run(2f);
             UnityEngine.Random.InitState(seed);
-            LevelItemsProvider.I.GetLevelItemLocal(level - 1).OnClick();
+            LevelItemsProvider.I.GetLevelItemGlobal(level - 1).OnClick();
             Engine.Run(1f);
             Assert.Equal(PopupType.StartLevelWindow, WindowController.CurrentWindowType);
         }
@@ -162,7 +166,7 @@ namespace Game.Tests
 
         // Chocolate grows a cell each move in which none of its colour is eaten; matches beside it eat it.
         [Theory]
-        [InlineData(6, GoalInfo.GoalType.BlackChocolate, 1)]
+        [InlineData(9, GoalInfo.GoalType.BlackChocolate, 1)]
         [InlineData(7, GoalInfo.GoalType.WhiteChocolate, 1)]
         [InlineData(10, GoalInfo.GoalType.Chocolate, 1)]
         public void ChocolateLevelIsWonByEatingAllItsChocolate(int level, GoalInfo.GoalType goal, int seed)
@@ -176,12 +180,12 @@ namespace Game.Tests
         [Fact]
         public void SpreadersLevelIsWonBySpreadingOverTheBoard()
         {
-            EnterLevel(9);
+            EnterLevel(11);
             Assert.Equal(GoalInfo.GoalType.Spread, Board.Goal.GoalType);
             // The counter counts the cells spread so far.
             Assert.Equal("0/" + Board.Goal.MaxGoalCounter, GoalsLabel.text);
             Assert.True(GoalsLabel.gameObject.activeSelf);
-            PlayUntilWon(9);
+            PlayUntilWon(11);
             Assert.Equal(Board.Goal.MaxGoalCounter, Board.Goal.GoalCounter);
         }
 
@@ -219,6 +223,37 @@ namespace Game.Tests
                 Assert.True(target == null);
             }
             Assert.True(Engine.RunUntil(() => !Board.TutorialBlocksTouch && Board.GetItems().All(i => i.CanBeTouched), 20f));
+            Assert.DoesNotContain("Exception", Log.ToString());
+        }
+
+        // A tutorial that tells of its level's goal is played on a level of that goal: its swaps made with the two pieces
+        // it shows and its messages tapped away, it ends and leaves the whole board to the player.
+        [Theory]
+        [InlineData(6, GoalInfo.GoalType.Bear)]
+        [InlineData(11, GoalInfo.GoalType.Spread)]
+        [InlineData(17, GoalInfo.GoalType.Spread)]
+        [InlineData(26, GoalInfo.GoalType.HoneyBear)]
+        public void ATutorialIsPlayedToItsEndOnALevelOfTheGoalItTeaches(int level, GoalInfo.GoalType goal)
+        {
+            EnterLevel(level, skipTutorial: false);
+            Assert.Equal(goal, Board.Goal.GoalType);
+            Tutorial tutorial = Object.FindObjectOfType<Tutorial>();
+            Assert.True(tutorial.gameObject.activeSelf);
+            for (int step = 0; step < 6 && tutorial.gameObject.activeSelf; step++)
+            {
+                Item[] shown = Board.GetItems().Where(i => i.CanBeTouched).ToArray();
+                if (!Board.TutorialBlocksTouch && shown.Length == 2)
+                {
+                    Swipe(Board.GetPositionByItem(shown[0]), Board.GetPositionByItem(shown[1]));
+                    continue;
+                }
+                Game.Touch(new Vector2(540, 960));
+                Game.Command("wait 3");
+            }
+            Assert.False(tutorial.gameObject.activeSelf);
+            Assert.False(Board.TutorialBlocksTouch);
+            Assert.All(Board.GetItems(), item => Assert.True(item.CanBeTouched));
+            Assert.DoesNotContain("Corrupted tutorial", Log.ToString());
             Assert.DoesNotContain("Exception", Log.ToString());
         }
 

@@ -60,11 +60,12 @@ namespace Game.Tests
         [InlineData(3, GoalInfo.GoalType.HoneyBear)]
         [InlineData(4, GoalInfo.GoalType.Bottle)]
         [InlineData(5, GoalInfo.GoalType.Bubble)]
-        [InlineData(6, GoalInfo.GoalType.BlackChocolate)]
+        [InlineData(6, GoalInfo.GoalType.Bear)]
         [InlineData(7, GoalInfo.GoalType.WhiteChocolate)]
         [InlineData(8, GoalInfo.GoalType.Bear)]
-        [InlineData(9, GoalInfo.GoalType.Spread)]
+        [InlineData(9, GoalInfo.GoalType.BlackChocolate)]
         [InlineData(10, GoalInfo.GoalType.Chocolate)]
+        [InlineData(11, GoalInfo.GoalType.Spread)]
         public void EveryBundledLevelParsesIntoAValidLevelOfItsGoal(int n, GoalInfo.GoalType goal)
         {
             var state = GameInfoStateProvider.Provide(n - 1);
@@ -105,8 +106,8 @@ namespace Game.Tests
             Assert.Equal(3, GameInfoStateProvider.Provide(2).HoneyBears.Positions.Count);
             Assert.Equal((5, 2), (GameInfoStateProvider.Provide(3).BottleInfo.TargetCount, GameInfoStateProvider.Provide(3).BottleInfo.StartCount));
             Assert.Equal(new Position(3, 0), GameInfoStateProvider.Provide(4).BubbleInfo.Positions.Single());
-            Assert.Equal(2, GameInfoStateProvider.Provide(5).Cells.Count(c => c.Type.Contains("B")));
-            Assert.Equal(1, GameInfoStateProvider.Provide(8).Cells.Count(c => c.Type.Contains("S")));
+            Assert.Equal(2, GameInfoStateProvider.Provide(8).Cells.Count(c => c.Type.Contains("B")));
+            Assert.Equal(1, GameInfoStateProvider.Provide(10).Cells.Count(c => c.Type.Contains("S")));
         }
 
         [Fact]
