@@ -274,13 +274,7 @@ namespace UnityEngine
                         .FirstOrDefault(t => t.Name == (string)component && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract);
                     if (added != null && go.GetComponent(added) == null)
                     {
-                        Component addedScript = go.AddComponent(added);
-                        // Its references to the kinds of component the part already carries are those (a label's Localize
-                        // writes the label's own text).
-                        foreach (FieldInfo f in SerializedFields.Of(added).Where(f => typeof(Component).IsAssignableFrom(f.FieldType) && f.GetValue(addedScript) == null))
-                        {
-                            f.SetValue(addedScript, go.GetComponents<Component>().FirstOrDefault(c => c != addedScript && f.FieldType.IsInstanceOfType(c)));
-                        }
+                        go.AddComponent(added);
                         SerializedFields.FillPrefab(go);
                     }
                 }
