@@ -197,18 +197,12 @@ namespace UnityEngine
                 double number = value.IsInt ? (int)value : value.IsLong ? (long)value : (double)value;
                 return Convert.ChangeType(number, type);
             }
-            if ((type.IsInterface || type.IsAbstract && typeof(Component).IsAssignableFrom(type)) && prefab != null)
+            if (typeof(Object).IsAssignableFrom(type) || type.IsInterface && prefab != null)
             {
-                // A part carrying the script that does what the interface or the abstract script asks.
-                GameObject go = (GameObject)PrefabPart(value, typeof(GameObject), prefab);
-                return go.GetComponents<Component>().FirstOrDefault(type.IsInstanceOfType);
-            }
-            if (typeof(Object).IsAssignableFrom(type))
-            {
-                bool part = prefab != null && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type));
+                // A part of an interface or abstract script's type is the part carrying the listed script that derives from it.
+                bool part = prefab != null && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) || type.IsInterface);
                 return part ? PrefabPart(value, type, prefab) : Load((string)value, type);
             }
-
             if (type.IsArray)
             {
                 Type element = type.GetElementType();
