@@ -51,8 +51,9 @@ namespace Game.Tests
         // The scene the host process is started with (none: scene 0).
         protected string HostScene;
 
-        // The map of a player (past the start dialog) whose save holds the given number of won levels.
-        protected void OpenMap(int levelsWon = 0)
+        // The map of a player (past the start dialog) whose save holds the given number of won levels (and what `save`
+        // adds).
+        protected void OpenMap(int levelsWon = 0, Action save = null)
         {
             Game.Start();
             SaveManager.DeleteAll();
@@ -61,7 +62,9 @@ namespace Game.Tests
                 SaveManager.SaveLevelProgress(level, new LevelStats { State = LevelState.Done, Score = 100, Stars = 1 });
             }
             SaveManager.SaveIsStartDialogShown(true);
+            save?.Invoke();
             PlayerProfile.Init();
+            NSSingleton<BlockerController>.I.Load();
             Game.Command("call SceneGuiWelcom.OnPlayClick");
             Game.Command("call GuestWindow.OnPlayClick");
             Assert.True(Engine.RunUntil(() => MapWorldsSetter.Exists && MapWorldsSetter.I.isInited, 30f));

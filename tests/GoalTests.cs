@@ -16,32 +16,19 @@ namespace Game.Tests
         // start window opened by its item.
         private void OpenStartWindow(int level, int seed = 1, System.Action save = null)
         {
-            Game.Start();
-            SaveManager.DeleteAll();
-            for (int won = 0; won < level - 1; won++)
+            OpenMap(level - 1, () =>
             {
-                SaveManager.SaveLevelProgress(won, new LevelStats { State = LevelState.Done, Score = 100, Stars = 1 });
-            }
-            SaveManager.SaveIsStartDialogShown(true);
-            if (save != null)
-            {
-                save();
-            }
-            PlayerProfile.Init();
-            if (level > 5)
-            {
-                // The second world's blocker (and past level 10 the third's), opened by a friend.
-                SaveManager.SaveBlockerState(BlockerState.UnblockedByFriend, 1);
-                if (level > 10)
+                save?.Invoke();
+                if (level > 5)
                 {
-                    SaveManager.SaveBlockerState(BlockerState.UnblockedByFriend, 2);
+                    // The second world's blocker (and past level 10 the third's), opened by a friend.
+                    SaveManager.SaveBlockerState(BlockerState.UnblockedByFriend, 1);
+                    if (level > 10)
+                    {
+                        SaveManager.SaveBlockerState(BlockerState.UnblockedByFriend, 2);
+                    }
                 }
-                NSSingleton<BlockerController>.I.Load();
-            }
-            Game.Command("call SceneGuiWelcom.OnPlayClick");
-            Game.Command("call GuestWindow.OnPlayClick");
-            Assert.True(Engine.RunUntil(() => MapWorldsSetter.Exists && MapWorldsSetter.I.isInited, 30f));
-            Engine.Run(2f);
+            });
             UnityEngine.Random.InitState(seed);
             LevelItemsProvider.I.GetLevelItemGlobal(level - 1).OnClick();
             Engine.Run(1f);

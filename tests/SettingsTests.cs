@@ -19,20 +19,7 @@ namespace Game.Tests
         [Fact]
         public void TheMapsAndALevelsSettingsListEveryRowOpenTheirLinksAndExitLeavesEach()
         {
-            Game.Start();
-            SaveManager.DeleteAll();
-            for (int won = 0; won < 8; won++)
-            {
-                SaveManager.SaveLevelProgress(won, new LevelStats { State = LevelState.Done, Score = 100, Stars = 1 });
-            }
-            SaveManager.SaveIsStartDialogShown(true);
-            SaveManager.SaveBlockerState(BlockerState.UnblockedByFriend, 1);
-            PlayerProfile.Init();
-            NSSingleton<BlockerController>.I.Load();
-            Game.Command("call SceneGuiWelcom.OnPlayClick");
-            Game.Command("call GuestWindow.OnPlayClick");
-            Assert.True(Engine.RunUntil(() => MapWorldsSetter.Exists && MapWorldsSetter.I.isInited, 30f));
-            Game.Command("wait 2");
+            OpenMap(8, () => SaveManager.SaveBlockerState(BlockerState.UnblockedByFriend, 1));
 
             Game.Command("call SettingsButton.OnClick");
             Assert.Equal(EveryRow, Rows());
