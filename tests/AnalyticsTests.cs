@@ -19,14 +19,7 @@ namespace Game.Tests
         [Fact]
         public void TheLaunchALevelsStartAndFinishAndAGoldSpendReachThePhonesAnalyticsWithThePlayerAndTheTicket()
         {
-            Game.Start();
-            SaveManager.DeleteAll();
-            PlayerProfile.Init();
-            Game.Command("call SceneGuiWelcom.OnPlayClick");
-            Game.Command("call GuestWindow.OnPlayClick");
-            Assert.True(Engine.RunUntil(() => SingleScript<Board>.Exists, 30f));
-            Game.Command("wait 4");
-            Game.Command("call Tutorial.SkipTutorial");
+            EnterFirstLevel();
             PlayerProfile.IncreaseGold(100, false);
             WindowController.I.OpenWindow(PopupType.OutOfMovesWindow, new OutOfMovesGameOverReason(0, GoalInfo.GoalType.Score));
             Engine.Run(2f);

@@ -15,30 +15,6 @@ namespace Game.Tests
 
         private int Score { get { return SingleScript<GameController>.I.ScoreValue; } }
 
-        // A new player's Play goes straight to level 1; the goal banner closes by itself.
-        private void EnterLevel(bool skipTutorial = true)
-        {
-            // A new player, with an empty save.
-            Game.Start();
-            SaveManager.DeleteAll();
-            PlayerProfile.Init();
-            Game.Command("call SceneGuiWelcom.OnPlayClick");
-            Game.Command("wait 3");
-            Game.Command("call GuestWindow.OnPlayClick");
-            for (int i = 0; i < 30 && !SingleScript<Board>.Exists; i++)
-            {
-                Game.Command("wait 1");
-            }
-            Assert.True(SingleScript<Board>.Exists, Log.ToString());
-            Game.Command("wait 4");
-            if (skipTutorial)
-            {
-                // The level's tutorial, skipped as its skip button does.
-                Game.Command("call Tutorial.SkipTutorial");
-                Game.Command("wait 1");
-            }
-        }
-
         // Where a cell is on the phone's screen, as the board camera shows it.
         private Vector2 Screen(Position position)
         {
@@ -146,7 +122,7 @@ namespace Game.Tests
         [Fact]
         public void FirstLevelsTutorialLeadsThroughThreeSwapsThenFreesTheBoard()
         {
-            EnterLevel(skipTutorial: false);
+            EnterFirstLevel(skipTutorial: false);
             for (int step = 0; step < 3; step++)
             {
                 Assert.True(Engine.RunUntil(() => !Board.TutorialBlocksTouch && Board.GetItems().Any(i => !i.CanBeTouched), 10f), "step " + step);
@@ -169,7 +145,7 @@ namespace Game.Tests
         [Fact]
         public void LevelOneBuildsItsBoardInTheGameScene()
         {
-            EnterLevel();
+            EnterFirstLevel();
 
             Assert.Contains("Game", Engine.LoadedScenes);
             Assert.Equal(49, Board.GetCells().Count());
@@ -184,7 +160,7 @@ namespace Game.Tests
         [Fact]
         public void EveryNewBoardOfTheLevelHoldsNoMatch()
         {
-            EnterLevel();
+            EnterFirstLevel();
             for (int board = 0; board < 6; board++)
             {
                 Assert.False(HoldsMatch(Colours()));
@@ -196,7 +172,7 @@ namespace Game.Tests
         [Fact]
         public void SwipeThatMakesALineRemovesItScoresCostsAMoveAndRefills()
         {
-            EnterLevel();
+            EnterFirstLevel();
             SuggestionInfo move = SuggestedMove();
             Item moved = Board.GetItemByPosition(move.MoveFromPosition);
 
@@ -211,7 +187,7 @@ namespace Game.Tests
         [Fact]
         public void SwipeWithoutALineSwapsBackAndCostsNoMove()
         {
-            EnterLevel();
+            EnterFirstLevel();
             Position[] pair = QuietPair();
             ItemType first = Board.GetItemType(pair[0]), second = Board.GetItemType(pair[1]);
 
@@ -226,7 +202,7 @@ namespace Game.Tests
         [Fact]
         public void FourInARowMakesALinePieceThatClearsItsWholeLineWhenMatched()
         {
-            EnterLevel();
+            EnterFirstLevel();
             // Row 0: R R B R G Y G, and row 1 with a red above the blue: swapping it down lines up four reds.
             ItemType[] row0 = { ItemType.Red, ItemType.Red, ItemType.Blue, ItemType.Red, ItemType.Green, ItemType.Yellow, ItemType.Green };
             ItemType[] row1 = { ItemType.Green, ItemType.Yellow, ItemType.Red, ItemType.Yellow, ItemType.Pink, ItemType.Green, ItemType.Pink };
@@ -264,7 +240,7 @@ namespace Game.Tests
         [Fact]
         public void ReachingTheScoreGoalShowsTheBannerThenTheResultWithStarsAndTheLevelIsDone()
         {
-            EnterLevel();
+            EnterFirstLevel();
             SingleScript<GameController>.I.AddScore(1000);
             Board.MovesLeft = 1;
             SuggestionInfo move = SuggestedMove();
@@ -289,7 +265,7 @@ namespace Game.Tests
         [Fact]
         public void BombFromAnLMatchGoesOffTwiceAndClearsItsSquare()
         {
-            EnterLevel();
+            EnterFirstLevel();
             ItemType[] plain = { ItemType.Blue, ItemType.Green, ItemType.Yellow, ItemType.Pink };
             for (int c = 0; c < 7; c++)
             {
@@ -335,7 +311,7 @@ namespace Game.Tests
         [InlineData(SpecialItemType.ColorBomb)]
         public void ButterflySwappedWithAUniversalOrColourBombFiresAndTheTurnEnds(SpecialItemType bomb)
         {
-            EnterLevel();
+            EnterFirstLevel();
             ItemType[] plain = { ItemType.Blue, ItemType.Green, ItemType.Yellow, ItemType.Pink };
             for (int c = 0; c < 7; c++)
             {
@@ -362,7 +338,7 @@ namespace Game.Tests
         [Fact]
         public void StarsLightAsTheScorePassesEachThreshold()
         {
-            EnterLevel();
+            EnterFirstLevel();
             OrientationPanel panel = SceneGuiGame.Instance.PortraitPanel;
             Func<float> bar = () => panel._progBar.rectTransform.rect.height;
             float empty = bar();
@@ -381,7 +357,7 @@ namespace Game.Tests
         [Fact]
         public void ReachingTheGoalWithMovesLeftCrushesThemThenShowsTheResultAndTheLevelIsDone()
         {
-            EnterLevel();
+            EnterFirstLevel();
             SingleScript<GameController>.I.AddScore(1000);
             Board.MovesLeft = 4;
             SuggestionInfo move = SuggestedMove();
@@ -402,7 +378,7 @@ namespace Game.Tests
         [Fact]
         public void OutOfMovesOffersMovesThenShowsTheLostResult()
         {
-            EnterLevel();
+            EnterFirstLevel();
 
             PlayToLastMove();
             Assert.Equal(PopupType.OutOfMovesWindow, WindowController.CurrentWindowType);
@@ -423,7 +399,7 @@ namespace Game.Tests
         [Fact]
         public void RetryFromTheResultRestartsTheLevel()
         {
-            EnterLevel();
+            EnterFirstLevel();
             PlayToLastMove();
             Game.Command("call OutOfMovesWindow.ActivateRetryGame");
             Game.Command("wait 10");
@@ -439,7 +415,7 @@ namespace Game.Tests
         [Fact]
         public void LollipopBoosterDestroysTheTouchedPieceAndIsSpentWithoutAMove()
         {
-            EnterLevel();
+            EnterFirstLevel();
             PlayerProfile.ChangeBoostersAmount(BoosterType.LollipopBoost, 1 - PlayerProfile.GetBoostersAmount(BoosterType.LollipopBoost));
             Position target = At(3, 3);
             Item piece = Board.GetItemByPosition(target);
@@ -456,7 +432,7 @@ namespace Game.Tests
         [Fact]
         public void BoosterWithNoneOwnedOpensTheShopInsteadOfActing()
         {
-            EnterLevel();
+            EnterFirstLevel();
             PlayerProfile.ChangeBoostersAmount(BoosterType.LollipopBoost, -PlayerProfile.GetBoostersAmount(BoosterType.LollipopBoost));
 
             Game.Command("call SceneGuiGame.OnBoosterClick " + (int)BoosterType.LollipopBoost);

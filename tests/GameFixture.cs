@@ -51,6 +51,30 @@ namespace Game.Tests
         // The scene the host process is started with (none: scene 0).
         protected string HostScene;
 
+        // A new player's Play goes straight to level 1; the goal banner closes by itself.
+        protected void EnterFirstLevel(bool skipTutorial = true)
+        {
+            // A new player, with an empty save.
+            Game.Start();
+            SaveManager.DeleteAll();
+            PlayerProfile.Init();
+            Game.Command("call SceneGuiWelcom.OnPlayClick");
+            Game.Command("wait 3");
+            Game.Command("call GuestWindow.OnPlayClick");
+            for (int i = 0; i < 30 && !SingleScript<Board>.Exists; i++)
+            {
+                Game.Command("wait 1");
+            }
+            Assert.True(SingleScript<Board>.Exists, Log.ToString());
+            Game.Command("wait 4");
+            if (skipTutorial)
+            {
+                // The level's tutorial, skipped as its skip button does.
+                Game.Command("call Tutorial.SkipTutorial");
+                Game.Command("wait 1");
+            }
+        }
+
         // The map of a player (past the start dialog) whose save holds the given number of won levels (and what `save`
         // adds).
         protected void OpenMap(int levelsWon = 0, Action save = null)
