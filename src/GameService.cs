@@ -4,18 +4,19 @@
 /// </summary>
 public class GameService : NSSingleton<GameService>
 {
-    public bool IsConnected { get; private set; }
+    public bool IsConnected
+    {
+        get { return GooglePlayConnection.IsConnected; }
+    }
 
     public GameService()
     {
-        IsConnected = SaveManager.GetGooglePlayLoggedIn();
-        if (IsConnected)
+        if (SaveManager.GetGooglePlayLoggedIn())
             GooglePlayConnection.Instance.Connect();
     }
 
     public void SetService(bool value)
     {
-        IsConnected = value;
         SaveManager.SetGooglePlayLoggedIn(value);
         if (value)
             GooglePlayConnection.Instance.Connect();
