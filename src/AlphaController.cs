@@ -86,13 +86,13 @@ public class AlphaController : MonoBehaviour
         }
         target.SetAlpha(targetAlpha);
 
-        // lastAction is not cleared after a normal finish, so the next interruption runs this
-        // callback a second time.
+        // State is cleared before the callback runs, so the callback may start another fade.
+        lastAction = null;
+        isChangeingState = false;
+        currentChangingStateCoroutine = null;
         if (afterChangeStateAction != null)
         {
             afterChangeStateAction();
         }
-        isChangeingState = false;
-        currentChangingStateCoroutine = null;
     }
 }
