@@ -8,7 +8,7 @@ public static class AndroidNativeCalls
 {
     public static string  GetSimOperator() 
     {
-        var telephonyManager = new AndroidJavaObject("android.telephony.TelephonyManager");
+        var telephonyManager = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity").Call<AndroidJavaObject>("getSystemService", new AndroidJavaClass("android.content.Context").GetStatic<string>("TELEPHONY_SERVICE"));
         int simState = (int)telephonyManager.Call<int>("getSimState");
         if (simState == telephonyManager.GetStatic<int>("SIM_STATE_READY"))
         {
@@ -21,7 +21,7 @@ public static class AndroidNativeCalls
 
     public static string GetSimCountry()
     {
-        var telephonyManager = new AndroidJavaObject("android.telephony.TelephonyManager");
+        var telephonyManager = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity").Call<AndroidJavaObject>("getSystemService", new AndroidJavaClass("android.content.Context").GetStatic<string>("TELEPHONY_SERVICE"));
         int simState = telephonyManager.Call<int>("getSimState");
         if (simState == telephonyManager.GetStatic<int>("SIM_STATE_READY"))
         {
