@@ -78,6 +78,7 @@ namespace Assets.Scripts.Gameplay {
         {
             // Subscribes on every Init. The target cell is stored so the destination can be
             // recomputed after a screen change.
+            ScreenController.ScreenTypeChanged_Event -= OnScreenTypeChanged;
             ScreenController.ScreenTypeChanged_Event += OnScreenTypeChanged;
             targetCellPosition = targetCellPos;
 
@@ -110,6 +111,7 @@ namespace Assets.Scripts.Gameplay {
 
             movePosition.MovePositionTo(beginPosition, targetPosition, () =>
             {
+                ScreenController.ScreenTypeChanged_Event -= OnScreenTypeChanged;
                 finished();
                 Deinit();
             }, BUTTERFLY_MOVE_TIME);
