@@ -126,7 +126,7 @@ namespace Assets.Scripts.Gameplay {
 			AddScoreLabel(
 				new ScoreLabel(
 					center,
-					positions.ToList().Where(e => gameBoard.GetCellNew(e) != null && !gameBoard.GetCellNew(e).CurrentItem.IsSecondTime).ToList(),
+					positions.ToList().Where(e => gameBoard.GetCellNew(e) != null && gameBoard.GetCellNew(e).CurrentItem != null && !gameBoard.GetCellNew(e).CurrentItem.IsSecondTime).ToList(),
 					cellTypes,
 					matchType
 				)
