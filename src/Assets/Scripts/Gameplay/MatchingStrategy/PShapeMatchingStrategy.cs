@@ -20,6 +20,7 @@ namespace Assets.Scripts.Gameplay.MatchingStrategy
                 {
                     if (bitMask[x, y] && bitMask[x + 1, y] && bitMask[x, y + 1] && bitMask[x + 1, y + 1])
                     {
+                        matchPositions.Clear();
                         matchPositions.Add(new Position(x, y));
                         matchPositions.Add(new Position(x + 1, y));
                         matchPositions.Add(new Position(x, y + 1));
