@@ -114,8 +114,7 @@ namespace Assets.Scripts.Gameplay
 			if (ReferenceEquals(null, obj)) return false;
 			if (ReferenceEquals(this, obj)) return true;
 			if (obj.GetType() != this.GetType()) return false;
-			// Equality uses only UniqueStr, but the hash is per instance, so equal labels can land
-			// in different buckets of a hash set or dictionary.
+			// Equality uses only UniqueStr, and the hash is derived from it as well.
 			if (UniqueStr != ((ScoreLabel)obj).UniqueStr)
 				return false;
 			return true;
@@ -123,7 +122,7 @@ namespace Assets.Scripts.Gameplay
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return UniqueStr != null ? UniqueStr.GetHashCode() : 0;
 		}
 
 		public enum MatchType
