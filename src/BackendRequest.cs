@@ -23,6 +23,8 @@ public class BackendRequest
 
     bool handleRequestCallback = true;
 
+    int attempt;
+
     public BackendRequest(Action<Action, Action> request)
     {
         if (request == null)
@@ -39,9 +41,14 @@ public class BackendRequest
     void TrySendRequest()
     {
         state = BackendRequestState.Processing;
-        // The timer is not cancelled on success; it is harmless because handleRequestCallback is
-        // already false by then.
-        DeferredRun.Run(MAX_REQUEST_TIME, Cancel);
+        // The timer is not cancelled on success; it only acts on the attempt that started it.
+        attempt++;
+        int currentAttempt = attempt;
+        DeferredRun.Run(MAX_REQUEST_TIME, () =>
+        {
+            if (currentAttempt == attempt)
+                Cancel();
+        });
 
         SendRequest();
     }
