@@ -3234,9 +3234,10 @@ public partial class Board : SingleScript<Board>
 		
 		var shuffledItems = Shuffler.DoShuffle(items, shufflingStrategy);
 		
-		// The shuffler returns null when no layout with a possible move exists. _shufflingNow and
-		// CanTouch are not restored in that case.
+		// The shuffler returns null when no layout with a possible move exists. _shufflingNow is
+		// cleared, but CanTouch is not restored in that case.
 		if(shuffledItems == null) {
+			_shufflingNow = false;
 			return false;
 		}
 		
