@@ -145,11 +145,12 @@ public class BundleController : SSingleton<BundleController>
         using (WWW loader = new WWW(link + bundleName + quality))
         {
             yield return loader;
-            // On error the in-progress flag stays true and queued callbacks are never called, so
-            // BundlesLoaded stays false and no new download starts for this name.
+            // On error the in-progress entry is cleared so a later Load starts a new download;
+            // queued callbacks stay queued until a download for this name succeeds.
             if (loader.error != null)
             {
                 Debug.LogError("WWW download had an error: " + loader.error);
+                _loadingInProgress.Remove(bundleName);
                 yield break;
             }
 
