@@ -141,6 +141,10 @@ public class CameraBordersAlphaEffect : MonoBehaviour
         uvSize.y = uvMax.y - uvMin.y;
 
         mat.SetVector("uv_info", new Vector4(uvMin.x, uvMin.y, uvSize.x, uvSize.y));
+        if (cube != null) {
+            cube.sharedMaterial = mat;
+            cube.sharedMaterial.mainTexture = image.sprite.texture;
+        }
     }
 
     /// <summary>
