@@ -536,6 +536,7 @@ public class CameraMover : SingleScript<CameraMover>
 			if (!endRunCalled && timeToCallCallback < goneTime)
 			{
 				endRunCalled = true;
+				CurrentMoveCallback = null;
 				if (endRun != null)
 				{
 					endRun();
@@ -548,8 +549,8 @@ public class CameraMover : SingleScript<CameraMover>
 
 		if (!endRunCalled)
 		{
-			// Cleared only on the late path. After the early call the field still holds the
-			// callback, so a later touch can run it again.
+			// Cleared here on the late path. The early path clears it when it runs the
+			// callback, so a later touch cannot run it again.
 			CurrentMoveCallback = null;
 			if (endRun != null)
 			{
