@@ -119,9 +119,9 @@ public static class CardCollectionsRewarder
         List<CardCollectionType> cardCollectionTypes = new List<CardCollectionType>();
 
         int maxIndex = 0;
-        // maxIndex = 1 + 2 + ... + (targetWorld - 1); e.g. targetWorld 3 gives 3, so worlds 0 and
-        // 1 are picked with odds 1:2.
-        for (int i = 0; i < targetWorld - 1; i++)
+        // maxIndex = 1 + 2 + ... + targetWorld; e.g. targetWorld 3 gives 6, so worlds 0, 1 and
+        // 2 are picked with odds 1:2:3.
+        for (int i = 0; i < targetWorld; i++)
         {
             maxIndex += i + 1;
         }
