@@ -484,7 +484,11 @@ public class EatChocolateGoal : IGoal
             List<Position> blackChocolatePositions;
             List<Position> white1ChocolatePositions;
             List<Position> white2ChocolatePositions;
+            bool whiteEaten = whiteWasEaten, blackEaten = blackWasEaten;
+            ResetEatenColorsAfterChocolateGrow();
             GetChocolatePositions(chocolatePositions, out blackChocolatePositions, out white2ChocolatePositions, out white1ChocolatePositions);
+            whiteWasEaten = whiteEaten;
+            blackWasEaten = blackEaten;
             Debug.Log(blackChocolatePositions.Count + white2ChocolatePositions.Count + white1ChocolatePositions.Count);
             return blackChocolatePositions.Count + white2ChocolatePositions.Count + white1ChocolatePositions.Count;
         }
