@@ -82,7 +82,8 @@ public class FortuneWheelContentWindow : BaseWindow
     private void InitInfoWindow()
     {
         infoContent.SetActive(true);
-        description.ResetLocalizationText(INFO_TITLE_KEY);
+        title.ResetLocalizationText(INFO_TITLE_KEY);
+        description.ResetLocalizationText(INFO_DESCRIPTION_KEY);
     }
 
     private void InitRewardWindow(DailyBonusPack jackpotPack)
