@@ -105,8 +105,8 @@ public class GooglePlaySettingPanel : ISettingPanel
     }
 
     /// <summary>
-    /// Same polling as the Amazon panel, but with a 10 second limit. On timeout only a warning is
-    /// logged and callBack is not called.
+    /// Same polling as the Amazon panel, but with a 10 second limit. On timeout a warning is
+    /// logged, input is enabled again and callBack is not called.
     /// </summary>
     private IEnumerator cDoThroughGooglePlayConnection(bool login, Action callBack)
     {
@@ -116,6 +116,7 @@ public class GooglePlaySettingPanel : ISettingPanel
             if (timer < 0)
             {
                 Debug.LogWarning("Connection to google play time out!");
+                EventSystemController.SetInputEnabled(true);
                 yield break;
             }
             timer -= Time.deltaTime;
