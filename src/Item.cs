@@ -505,6 +505,7 @@ public class Item : Script
         {
             DestroyChildEffect(timerBombEffect);
             childEffects.Remove(timerBombEffect);
+            timerBombEffect = null;
         }
     }
 
