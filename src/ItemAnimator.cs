@@ -15,6 +15,7 @@ public class ItemAnimator : MonoBehaviour
     private const string PLAY_SUGGESTED_MATCH_ANIM_NAME = "caps{0}_hint_{1}";
     private const string SUGGESTED_MATCH_ADDITIONAL_ITEMS_ANIM_NAME = "caps3_hint";
     [SerializeField] private Animator _spriteAnimator;
+    private int _playVersion;
 
     /// <summary>
     /// Maps the number of cells passed to the landing squash clip. Values above 8 use the clip for
@@ -152,6 +153,7 @@ public class ItemAnimator : MonoBehaviour
     public void AnimateCantSwipe(Direction direction, Action callback)
     {
         var anim = WRONG_SWAP_PREFIX + direction.ToString().ToLower();
+        _playVersion++;
         _spriteAnimator.enabled = true;
         // Plays on layer 1 from the start of the clip. The callback runs once the clip's length
         // has passed.
@@ -177,6 +179,7 @@ public class ItemAnimator : MonoBehaviour
 
     private void PlayAnimation(string animationName)
     {
+        _playVersion++;
         _spriteAnimator.enabled = true;
         _spriteAnimator.Play(animationName);
     }
@@ -188,9 +191,13 @@ public class ItemAnimator : MonoBehaviour
     [AnimationEvent]
     public void StoppedCallback()
     {
+        var version = _playVersion;
         DeferredRun.Run(0.1f, () =>
         {
-            _spriteAnimator.enabled = false;
+            if (version == _playVersion)
+            {
+                _spriteAnimator.enabled = false;
+            }
         });
     }
 }
