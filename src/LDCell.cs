@@ -98,7 +98,7 @@ public class LDCell : MonoBehaviour
             {
                 HasRope = false;
                 IsGoal = false;
-                generatorInfo = null;
+                GeneratorInfo = null;
                 Portal = null;
 
                 SetItemType(ItemType.None);
