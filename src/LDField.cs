@@ -68,6 +68,7 @@ public class LDField : SingleScript<LDField>
 
         // Must run before the counts are updated, because ClearCells walks the old dimensions.
         ClearCells();
+        cameraCorners.Clear();
 
         CurrentRowsCount = rowsCount;
         CurrentColumnsCount = columnsCount;
@@ -420,7 +421,7 @@ public class LDField : SingleScript<LDField>
             }
         }
 
-        // CreateNew does not reset this list. Re-adding in stored order numbers the corners 1..n
+        // CreateNew also resets this list. Re-adding in stored order numbers the corners 1..n
         // in that order.
         cameraCorners.Clear();
         foreach (var cameraPosition in level.CameraPositions)
