@@ -67,9 +67,23 @@ public class LDFilesBrowserWindow : LDBaseWindow
 		// and hides it.
 		backButton.SetActive(CurrentPath.Count(x => x.Equals('/')) > 1);
 		currentFileText.text = string.Empty;
-		var directories = Directory.GetDirectories(CurrentPath).Select(x => Path.GetFileName(x)).ToArray();
+		string[] directories;
+		string[] files;
+		try
+		{
+			directories = Directory.GetDirectories(CurrentPath).Select(x => Path.GetFileName(x)).ToArray();
+			files = Directory.GetFiles(CurrentPath).Select(x => Path.GetFileName(x)).ToArray();
+		}
+		catch (Exception e)
+		{
+			if (!(e is IOException || e is UnauthorizedAccessException) || CurrentPath == DefaultDataPath)
+				throw;
+			Debug.LogWarning("Cannot read folder " + CurrentPath + ": " + e.Message);
+			CurrentPath = DefaultDataPath;
+			UpdateBrowser();
+			return;
+		}
 		UpdateDirectories(directories);
-		var files = Directory.GetFiles(CurrentPath).Select(x => Path.GetFileName(x)).ToArray();
 		UpdateFiles(files);
 		currentPathLabel.text = CurrentPath;
 
