@@ -25,6 +25,7 @@ public class LDFilesManager : NSSingleton<LDFilesManager>
         catch (Exception ioExp)
         {
             Debug.LogError(ioExp.Message);
+            throw;
         }
 
     }
