@@ -88,7 +88,7 @@ namespace Lanmevio.Taldador.Container
                 // Last resort: one piece of the rarest colour becomes the most common one before a
                 // second attempt.
                 var c4 = colours.Last();
-                table.Replace(c1, c4, colourCounts);
+                table.Replace(c4, c1, colourCounts);
                 shuffle = BuildTable(table, colourCounts);
             }
             return shuffle;
@@ -151,6 +151,7 @@ namespace Lanmevio.Taldador.Container
                 foreach (var col in colours)
                 {
                     matchedCol = col;
+                    newTable = table.ConstructEmptyTable();
                     var pointsToPut = moveFigure.Take(moveFigure.Count() - 1);
                     if (pointsToPut.Select(position => newTable.ColourAt(position)).Any(color => color != ItemType.None && color != matchedCol))
                     {
@@ -180,6 +181,7 @@ namespace Lanmevio.Taldador.Container
                         {
                             continue;
                         }
+                        var figurePlaced = true;
                         for (var i = 0; i < moveFigure.Count() - 1; i++)
                         {
                             if (newTable.ColourAt(moveFigure[i]) != matchedCol)
@@ -187,10 +189,15 @@ namespace Lanmevio.Taldador.Container
                                 newTable.AddCrystal(moveFigure[i], matchedCol);
                                 if (newTable.CheckConditionsWithPoint(moveFigure[i]) == false)
                                 {
-                                    continue;
+                                    figurePlaced = false;
+                                    break;
                                 }
                                 counts[matchedCol]--;
                             }
+                        }
+                        if (!figurePlaced)
+                        {
+                            continue;
                         }
                         if (newTable.ColourAt(moveFigure.Last()) != col2)
                         {
