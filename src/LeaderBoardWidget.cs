@@ -254,11 +254,11 @@ public class LeaderBoardWidget : BaseWindow
 			newItem.SetFriend(i + 1 + (meAdded ? 1 : 0), highScores[i].friendID, highScores[i].highscore, _isHorizontal);
 			i++;
 		}
-		// The player is also placed 1st when no friend scored lower. AddMe adds nothing unless the
-		// level is Done.
+		// The player is placed after every friend when no friend scored lower. AddMe adds nothing
+		// unless the level is Done.
 		if (!meAdded)
 		{
-			AddMe(1);
+			AddMe(i + 1);
 			meAdded = true;
 		}
 		ResetPosition();
