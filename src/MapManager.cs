@@ -315,7 +315,6 @@ public class MapManager : SingleScript<MapManager>
 
     private void OpenBlockerWindow(BlockerItem currentBlocker, int lastLevel)
     {
-        var lastLevelLocalIndex = CurrentMapScene.ToLocalLevelIndex(lastLevel);
         DoAfterStarAnimationComplete(lastLevel - 1, () =>
                                                     {
                                                         DoAfterBonusEventWindow(() =>
@@ -324,9 +323,9 @@ public class MapManager : SingleScript<MapManager>
                                                                                 });
                                                     });
 
-        // World index is looked up from the local index of lastLevel, not the global level number.
+        // World index is looked up from the global level number of lastLevel.
         if(NeedNewLevelEffect)
-            BlockerController.Instance.SetBlockerState(AdventureSceneConfig.Instance.GetWorldIndexOfLevel(lastLevelLocalIndex),
+            BlockerController.Instance.SetBlockerState(AdventureSceneConfig.Instance.GetWorldIndexOfLevel(lastLevel),
                                                 BlockerState.InProgress);
     }
 
