@@ -24,6 +24,7 @@ public class MiniMap : MonoBehaviour
     private GameObject playerIcon;
     private RectTransform mRectTransform;
     private bool playerAvatarWasSorted;
+    private readonly List<Transform> sortedPlayerItems = new List<Transform>();
 
     #region Properties
 
@@ -186,13 +187,24 @@ public class MiniMap : MonoBehaviour
     }
 
     /// <summary>
-    /// Reuses the first cloned icon, so the player keeps one position for the object's lifetime.
+    /// Reuses the first cloned icon and moves it, with its re-parented parts, to the given level.
     /// </summary>
     private MiniMapPlayer SetPlayerOnMap(int lastLevel)
     {
         if (playerIcon == null)
         {
             playerIcon = fClonePlayerItem(lastLevel);
+        }
+        else
+        {
+            GameObject placed = fClonePlayerItem(lastLevel);
+            Vector3 delta = placed.transform.localPosition - playerIcon.transform.localPosition;
+            Destroy(placed);
+            playerIcon.transform.localPosition += delta;
+            foreach (Transform item in sortedPlayerItems)
+            {
+                item.localPosition += delta;
+            }
         }
         MiniMapPlayer avatarParams = playerIcon.GetComponent<MiniMapPlayer>();
         avatarParams.SetUser(ProxyOrganism.Instance.Me, true, false);
@@ -233,6 +245,7 @@ public class MiniMap : MonoBehaviour
         float posOffsetX = item.anchoredPosition.x * playerRoot.localScale.x;
 
         item.SetParent(item.parent.parent);
+        sortedPlayerItems.Add(item);
 
         item.localScale = Vector3.one * scaleX;
         item.anchoredPosition = playerRoot.anchoredPosition + new Vector2(posOffsetX, 0);
