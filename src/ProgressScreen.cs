@@ -175,8 +175,12 @@ public class ProgressScreen : Script
             splashScreen.color = fadeColor;
             yield return null;
         }
-        // The slow fill to 85% starts only after the splash has faded.
-        fInitProgressScreen();
+        // The slow fill to 85% starts only after the splash has faded, and only if GameLoaded has
+        // not been called yet.
+        if (!WaitingForClose)
+        {
+            fInitProgressScreen();
+        }
         UnityEngine.Object.Destroy(splashScreen.gameObject);
         yield return new WaitForSeconds(1f);
         if (ProgressScreen.SplashHidden != null)
