@@ -52,10 +52,10 @@ public class ResourcesController : SSingleton<ResourcesController> {
 	}
 	
 	/// <summary>
-	/// Loading with typeof(object) accepts whatever asset sits at the path.
+	/// Loading with typeof(UnityEngine.Object) accepts whatever asset sits at the path.
 	/// </summary>
 	IEnumerator LoadAssetAsync(string assetPath, Action<object> callback) {
-		yield return StartCoroutine(LoadAssetAsync(assetPath, callback, typeof(object)));
+		yield return StartCoroutine(LoadAssetAsync(assetPath, callback, typeof(UnityEngine.Object)));
 	}
 
 	IEnumerator LoadAssetAsync(string assetPath, Action<object> callback, Type type) {
