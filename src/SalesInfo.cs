@@ -241,8 +241,8 @@ public static class SalesInfo
                 ImageDownloadFinished(url, filePath, www.bytes);
             else
             {
-                // On failure the queued callbacks are not invoked and the URL stays in
-                // downloadsInProgress, so later requests for it only queue and wait.
+                // On failure the queued callbacks get a null sprite and the URL leaves
+                // downloadsInProgress, so a later request starts a new download.
                 ImageDownloadFinished(url, filePath, null);
                 Debug.LogError("Can't get image " + downloadUrl + ", " + www.error);
             }
@@ -275,6 +275,13 @@ public static class SalesInfo
                     downloadsInProgress.Remove(url);
                 }
             });
+        }
+        else if (downloadsInProgress.ContainsKey(url))
+        {
+            var callbacks = downloadsInProgress[url];
+            downloadsInProgress.Remove(url);
+            foreach (var pending in callbacks)
+                pending.Invoke(null);
         }
     }
 
