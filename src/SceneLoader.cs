@@ -287,7 +287,7 @@ public class SceneLoader : SingleScript<SceneLoader>
 	public static void WaitUntilLoaded(IEnumerator coroutine)
 	{
 		GameObject waiterGameObject = new GameObject("WaiterGameObject");
-		MonoBehaviour mono = waiterGameObject.AddComponent<MonoBehaviour>();
+		MonoBehaviour mono = waiterGameObject.AddComponent<Script>();
 		mono.StartCoroutine(coroutine);
 	}
 
@@ -361,7 +361,7 @@ public class SceneLoader : SingleScript<SceneLoader>
 
 	private void OnHideDone()
 	{
-		if (showIsInProgress)
+		if (!showIsInProgress)
 		{
 			EventSystemController.SetInputEnabled(true);
 		}
