@@ -85,15 +85,23 @@ public class ScreenSizeFitter : MonoBehaviour
 	{
 		if (Screen.width < Screen.height)
 		{
-			// Fit only shrinks. If the panel already fits, it is left unchanged.
+			// Fit only shrinks. If the panel already fits, it is kept at its design size.
 			if ((float)Screen.width < OriginSize.x)
 			{
 				fSetWrapperSize(new Vector2(Screen.width, OriginSize.y / OriginSize.x * (float)Screen.width));
+			}
+			else
+			{
+				fSetWrapperSize(OriginSize);
 			}
 		}
 		else if ((float)Screen.height < OriginSize.y)
 		{
 			fSetWrapperSize(new Vector2(OriginSize.x / OriginSize.y * (float)Screen.height, Screen.height));
+		}
+		else
+		{
+			fSetWrapperSize(OriginSize);
 		}
 	}
 
@@ -104,8 +112,8 @@ public class ScreenSizeFitter : MonoBehaviour
 			fSetWrapperScale(size);
 			return;
 		}
-		rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, size.x);
-		rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, size.y);
+		rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, size.x / canvas.transform.localScale.x);
+		rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, size.y / canvas.transform.localScale.x);
 	}
 
 	private void fSetWrapperScale(Vector2 size)
