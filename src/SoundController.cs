@@ -313,7 +313,7 @@ public class SoundController : SSingleton<SoundController>
 	{
 		SaveManager.SaveSoundSet(new SoundSet() {
 			CanPlayMusic = SoundController.CanPlayMusic,
-			CanPlaySounds = SoundController.CanPlaySounds,
+			CanPlaySounds = SoundController._canPlaySounds,
 			MusicVolume = SSingleton<SoundController>.Instance.mMusicVolume,
 			SoundVolume = SSingleton<SoundController>.Instance.mSoundVolume
 		});
