@@ -7,6 +7,9 @@ public static class ThreadedRandom
     public static int Range(int min, int max)
     {
         // min is inclusive and max is exclusive, so Range(0, 3) yields 0, 1 or 2.
-        return _rand.Next(min, max);
+        lock (_rand)
+        {
+            return _rand.Next(min, max);
+        }
     }
 }
