@@ -90,6 +90,8 @@ public class Tutorial : MonoBehaviour
 
     void OnDestroy()
     {
+        // The drawer is a plain serialized object, so the engine does not call its OnDestroy.
+        uiTutorialDrawer.OnDestroy();
         // The board can be destroyed before this object, so it is checked before unsubscribing.
         if (SingleScript<Board>.Exists && levelNumber <= MAX_LEVEL_TO_HELP_MATCHING)
         {

@@ -122,7 +122,7 @@ public class UITutorialDrawer
         shadowTexturePixels = new Color32[shadowTexture.width * shadowTexture.height];
     }
 
-	private void OnDestroy()
+	public void OnDestroy()
 	{
 		// The controller may already be gone during teardown, so unsubscribe only while it still
 		// exists.
