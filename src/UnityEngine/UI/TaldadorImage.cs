@@ -184,7 +184,7 @@ namespace UnityEngine.UI
 			// tiles gives 3.
 			float num5 = (num3 - x) / num;
 			float num6 = (num4 - y) / num2;
-			bool flag2 = rectInd == -1;
+			bool flag2 = rectInd == -1 && sprite != null;
 			if (flag2)
 			{
 				int num7 = Rects.IndexOf((RectInfo a) => a != null && a.spriteName == sprite.name);
@@ -193,6 +193,10 @@ namespace UnityEngine.UI
 				{
 					// Takes the first empty slot for a sprite that has not been seen before.
 					int num8 = Rects.IndexOf((RectInfo a) => a == null || string.IsNullOrEmpty(a.spriteName));
+					if (num8 == -1)
+					{
+						return;
+					}
 					RectInfo newInfo = new RectInfo();
 					newInfo.spriteName = sprite.name;
 					newInfo.rect = new Vector4(vector3.x, vector3.y, vector4.x - vector3.x, vector4.y - vector3.y);
