@@ -107,10 +107,10 @@ public class YarnHillInfo
 
             if (out_info == null)
             {
-                // Falls back to the "ALL" entry; this pass does not skip null entries or null
+                // Falls back to the "ALL" entry; this pass skips null entries and null
                 // country codes, and gives null when none fits.
                 out_info = possibleVisuals.FirstOrDefault(a => {
-                    return a.countryCode.ToLower() == VisualInfo.COUNTRY_CODE_UNIVERSAL.ToLower();
+                    return a != null && a.countryCode != null && a.countryCode.ToLower() == VisualInfo.COUNTRY_CODE_UNIVERSAL.ToLower();
                 });
             }
 
