@@ -182,6 +182,20 @@ namespace Game.Tests
             Assert.Equal(bonus, result.RespawnedItems.Select(i => (SpecialItemType?)i.SpecialType).SingleOrDefault());
         }
 
+        [Fact]
+        public void APShapeTakesOnlyItsOwnCellsWhenALoneSquareOfItsColourComesFirst()
+        {
+            var square = new[] { (0, 0), (1, 0), (0, 1), (1, 1) };
+            var pShape = new[] { (4, 3), (5, 3), (4, 4), (5, 4), (6, 3) };
+            var board = StartLevel(0);
+            Paint(board, square.Concat(pShape).ToArray());
+
+            var result = board.Game.CheckExistingMatches(null);
+
+            Assert.Equal(2, result.MatchedItemsGroups.Count);
+            Assert.Contains(result.MatchedItemsGroups, g => g.OrderBy(p => p.Col * 10 + p.Row).SequenceEqual(pShape.Select(p => new Position(p.Item1, p.Item2)).OrderBy(p => p.Col * 10 + p.Row)));
+        }
+
         [Theory]
         [InlineData(SpecialItemType.Flash, SpecialItemType.Flash, typeof(UniversalBombWithUniversalBombMatchingStrategy))]
         [InlineData(SpecialItemType.ColorBomb, SpecialItemType.ColorBomb, typeof(ColorBombWithColorBombMatchingStrategy))]
