@@ -18,10 +18,10 @@ public static class ActionableCellFactory
             level = i > 0 && cellType[i] == cellType[i - 1] ? level + 1 : 1;
             switch (cellType[i])
             {
-                case 'C': cell.Add(level == 1 ? (IStackableCell)new Ice1StackableCell() : new Ice2StackableCell()); break;
+                case 'C': cell.Add(level == 1 ? new Ice1StackableCell() : new Ice2StackableCell()); break;
                 case 'R': cell.Add(CreateRock(level)); break;
                 case 'B': cell.Add(new BlackChocolateStackableCell()); break;
-                case 'W': cell.Add(level == 1 ? (IStackableCell)new WhiteChocolate1StackableCell() : new WhiteChocolate2StackableCell()); break;
+                case 'W': cell.Add(level == 1 ? new WhiteChocolate1StackableCell() : new WhiteChocolate2StackableCell()); break;
                 case 'S': cell.Add(new SpreaderStackableCell()); break;
                 case 'X': cell.Add(new CageStackableCell()); break;
                 case 'I': cell.Add(new ItemStackableCell()); break;

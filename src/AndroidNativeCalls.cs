@@ -9,7 +9,7 @@ public static class AndroidNativeCalls
     public static string  GetSimOperator() 
     {
         var telephonyManager = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity").Call<AndroidJavaObject>("getSystemService", new AndroidJavaClass("android.content.Context").GetStatic<string>("TELEPHONY_SERVICE"));
-        int simState = (int)telephonyManager.Call<int>("getSimState");
+        int simState = telephonyManager.Call<int>("getSimState");
         if (simState == telephonyManager.GetStatic<int>("SIM_STATE_READY"))
         {
             return telephonyManager.Call<string>("getSimOperator");

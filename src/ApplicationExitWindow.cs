@@ -17,9 +17,9 @@ public class ApplicationExitWindow : BaseWindow
   /// </summary>
   public override void OnPhysicsEscapeButtonClicked()
   {
-    if (!((UnityEngine.Object) SSingleton<WindowController>.Instance != (UnityEngine.Object) null))
+    if (!(SSingleton<WindowController>.Instance != null))
       return;
-    SSingleton<WindowController>.Instance.CloseWindow((Action) null, 0.0f);
+    SSingleton<WindowController>.Instance.CloseWindow(null, 0.0f);
   }
 
   /// <summary>
@@ -35,16 +35,16 @@ public class ApplicationExitWindow : BaseWindow
     SoundController.PlaySound(AudioClipName.btn_click);
     // Input is blocked so a second tap during the delay cannot queue another quit.
     this.SetInputActive(false);
-    this.RunDeferred(BUTTON_ACTION_DELAY, (Action) (() =>
+    this.RunDeferred(BUTTON_ACTION_DELAY, () =>
     {
-      SSingleton<WindowController>.Instance.CloseWindow((Action) null, 0.0f);
+      SSingleton<WindowController>.Instance.CloseWindow(null, 0.0f);
       Application.Quit();
-    }));
+    });
   }
 
   public void OnExitClick()
   {
     SoundController.PlaySound(AudioClipName.btn_click);
-    SSingleton<WindowController>.Instance.CloseWindow((Action) null, BUTTON_ACTION_DELAY);
+    SSingleton<WindowController>.Instance.CloseWindow(null, BUTTON_ACTION_DELAY);
   }
 }

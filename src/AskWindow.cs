@@ -37,7 +37,7 @@ public class AskWindow : BaseWindow
   private GameObject _keysIcon;
   [SerializeField]
   private ActiveButtonSettings _activeButtonAsk;
-  private AskWindow.AskListItem _inGameList = new AskWindow.AskListItem() { Items = (List<FriendItem>) null };
+  private AskWindow.AskListItem _inGameList = new AskWindow.AskListItem() { Items = null };
   private List<string> _excludedFriendsIds = new List<string>();
   private const int SHOW_ITEMS_LIMIT = 50;
   private static bool _askProcessing;
@@ -48,7 +48,7 @@ public class AskWindow : BaseWindow
 
   private void Awake()
   {
-    if ((UnityEngine.Object) this.defaulItem != (UnityEngine.Object) null)
+    if (this.defaulItem != null)
       this.defaulItem.gameObject.SetActive(false);
     // Logging out destroys the built rows so the next open rebuilds them for the new account.
     SSingleton<FacebookController>.Instance.OnLogOutEvent += new Action(this.ResetLists);
@@ -56,7 +56,7 @@ public class AskWindow : BaseWindow
 
   public override void InitializeView(WindowTransitionInfo transitionInfo, object param)
   {
-    this._mAsker = (IAsker) null;
+    this._mAsker = null;
     // Localize has to run before FillFriends because it sets _excludedFriendsIds, which decides
     // the ordering and the per-row excluded flag.
     this.Localize(param);
@@ -68,13 +68,13 @@ public class AskWindow : BaseWindow
   public override void WarmUp()
   {
     this.ResetLists();
-    DeferredRun.Run((Func<bool>) (() => PlayerProfile.IsReady), (Action) (() =>
+    DeferredRun.Run(() => PlayerProfile.IsReady, () =>
     {
       this.FillFriends(SingleScript<ProxyOrganism>.Instance.GetFriendInGameList());
       // Marked pre-warmed only after every row reports Loaded, so the first real open can reuse
       // the rows.
-      DeferredRun.Run((Func<bool>) (() => this._inGameList.FriendsLoaded), (Action) (() => this.isPreWarmed = true));
-    }));
+      DeferredRun.Run(() => this._inGameList.FriendsLoaded, () => this.isPreWarmed = true);
+    });
   }
 
   private void Localize(object param)
@@ -87,34 +87,34 @@ public class AskWindow : BaseWindow
     switch (this._mAsker.Type)
     {
       case AskerType.Lives:
-        if ((UnityEngine.Object) this.windowTitle != (UnityEngine.Object) null)
+        if (this.windowTitle != null)
           this.windowTitle.ResetLocalizationText("ask_lives.title");
-        if ((UnityEngine.Object) this.textLabel != (UnityEngine.Object) null)
+        if (this.textLabel != null)
           this.textLabel.ResetLocalizationText("ask_lives.text_ask_for_life_friends");
-        if ((UnityEngine.Object) this.askButtonLabel != (UnityEngine.Object) null)
+        if (this.askButtonLabel != null)
           this.askButtonLabel.ResetLocalizationText("ask_lives.button_ask_life");
-        if ((UnityEngine.Object) this.inviteButtonLabel != (UnityEngine.Object) null)
+        if (this.inviteButtonLabel != null)
           this.inviteButtonLabel.ResetLocalizationText("ask_lives.button_invite_friends");
-        if ((UnityEngine.Object) this.selectAllToggleLabel != (UnityEngine.Object) null)
+        if (this.selectAllToggleLabel != null)
           this.selectAllToggleLabel.ResetLocalizationText("ask_lives.checkbox_text");
-        if ((UnityEngine.Object) this._liveIcon != (UnityEngine.Object) null)
+        if (this._liveIcon != null)
           this._liveIcon.SetActive(true);
         // This assigns the profile's own list, not a copy, so later changes to that list show up
         // here. Purge replaces the field instead of clearing it.
         this._excludedFriendsIds = SingleScript<ProxyOrganism>.Instance.LivesSentFriends;
         break;
       case AskerType.Keys:
-        if ((UnityEngine.Object) this.windowTitle != (UnityEngine.Object) null)
+        if (this.windowTitle != null)
           this.windowTitle.ResetLocalizationText("ask_keys.title");
-        if ((UnityEngine.Object) this.textLabel != (UnityEngine.Object) null)
+        if (this.textLabel != null)
           this.textLabel.ResetLocalizationText("ask_keys.text_ask_for_keys_friends");
-        if ((UnityEngine.Object) this.askButtonLabel != (UnityEngine.Object) null)
+        if (this.askButtonLabel != null)
           this.askButtonLabel.ResetLocalizationText("ask_keys.button_ask_keys");
-        if ((UnityEngine.Object) this.inviteButtonLabel != (UnityEngine.Object) null)
+        if (this.inviteButtonLabel != null)
           this.inviteButtonLabel.ResetLocalizationText("ask_keys.button_invite_friends");
-        if ((UnityEngine.Object) this.selectAllToggleLabel != (UnityEngine.Object) null)
+        if (this.selectAllToggleLabel != null)
           this.selectAllToggleLabel.ResetLocalizationText("ask_keys.checkbox_text");
-        if ((UnityEngine.Object) this._keysIcon != (UnityEngine.Object) null)
+        if (this._keysIcon != null)
           this._keysIcon.SetActive(true);
         this._excludedFriendsIds = SingleScript<ProxyOrganism>.Instance.BlockerSentFriends;
         break;
@@ -124,7 +124,7 @@ public class AskWindow : BaseWindow
   public override void Purge()
   {
     // This is static, so it is shared by all AskWindow instances and has to be cleared here.
-    AskWindow._currentAskedItem = (FriendItem) null;
+    AskWindow._currentAskedItem = null;
     // Stops a half-finished fill. The rows already made stay in _inGameList, and IsGenerated is
     // true from then on.
     this.StopAllCoroutines();
@@ -135,28 +135,28 @@ public class AskWindow : BaseWindow
   public void Exit()
   {
     SoundController.PlaySound(AudioClipName.btn_click);
-    SSingleton<WindowController>.Instance.CloseWindowInSequence((Action) null, (object) null, BUTTON_ACTION_DELAY);
+    SSingleton<WindowController>.Instance.CloseWindowInSequence(null, null, BUTTON_ACTION_DELAY);
   }
 
   public override void OnPhysicsEscapeButtonClicked()
   {
-    if (!((UnityEngine.Object) SSingleton<WindowController>.Instance != (UnityEngine.Object) null))
+    if (!(SSingleton<WindowController>.Instance != null))
       return;
-    SSingleton<WindowController>.Instance.CloseWindowInSequence((Action) null, (object) null, 0.0f);
+    SSingleton<WindowController>.Instance.CloseWindowInSequence(null, null, 0.0f);
   }
 
   private void FillFriends(List<FBUser> friends)
   {
     List<FBUser> users = new List<FBUser>();
-    List<FBUser> fbUserList = friends.Where<FBUser>((Func<FBUser, bool>) (a => a.isInGame && !this._excludedFriendsIds.Contains(a.Id))).ToList<FBUser>();
+    List<FBUser> fbUserList = friends.Where<FBUser>(a => a.isInGame && !this._excludedFriendsIds.Contains(a.Id)).ToList<FBUser>();
     fbUserList.Shuffle<FBUser>();
-    users.AddRange((IEnumerable<FBUser>) fbUserList);
-    fbUserList = friends.Where<FBUser>((Func<FBUser, bool>) (a => a.isInGame && this._excludedFriendsIds.Contains(a.Id))).ToList<FBUser>();
+    users.AddRange(fbUserList);
+    fbUserList = friends.Where<FBUser>(a => a.isInGame && this._excludedFriendsIds.Contains(a.Id)).ToList<FBUser>();
     fbUserList.Shuffle<FBUser>();
-    users.AddRange((IEnumerable<FBUser>) fbUserList);
-    fbUserList = friends.Where<FBUser>((Func<FBUser, bool>) (a => !a.isInGame)).ToList<FBUser>();
+    users.AddRange(fbUserList);
+    fbUserList = friends.Where<FBUser>(a => !a.isInGame).ToList<FBUser>();
     fbUserList.Shuffle<FBUser>();
-    users.AddRange((IEnumerable<FBUser>) fbUserList);
+    users.AddRange(fbUserList);
     if (this._fillFriendsCoroutine != null)
       this.StopCoroutine(this._fillFriendsCoroutine);
     this._fillFriendsCoroutine = this.FillFriendsCoroutine(users);
@@ -189,7 +189,7 @@ public class AskWindow : BaseWindow
         newAskItem.gameObject.name = i.ToString() + "_" + showedFriends[i].Id + "_" + showedFriends[i].isInGame.ToString() + "_" + this._excludedFriendsIds.Contains(showedFriends[i].Id).ToString();
         newAskItem.transform.SetAsLastSibling();
         this._inGameList.Items.Add(newAskItem);
-        bool isSelected = (UnityEngine.Object) this.selectAllToggle != (UnityEngine.Object) null && this.selectAllToggle.isOn;
+        bool isSelected = this.selectAllToggle != null && this.selectAllToggle.isOn;
         newAskItem.SetFriend(showedFriends[i], this._excludedFriendsIds.Contains(showedFriends[i].Id), isSelected);
         if (SingleScript<AuthProvider>.Instance.IsVK)
           newAskItem.InitVKItem(showedFriends[i].isInGame);
@@ -199,17 +199,17 @@ public class AskWindow : BaseWindow
         if (j == 3)
         {
           j = 0;
-          yield return (object) new WaitForEndOfFrame();
+          yield return new WaitForEndOfFrame();
         }
       }
-      this._fillFriendsCoroutine = (IEnumerator) null;
+      this._fillFriendsCoroutine = null;
     }
   }
 
   private FriendItem InstantiateFriendItem()
   {
     FriendItem newInstance = UnityEngine.Object.Instantiate<FriendItem>(this.defaulItem);
-    newInstance.transform.SetParent((Transform) this.contentBoard);
+    newInstance.transform.SetParent(this.contentBoard);
     // SetParent keeps the world scale by default, so the local scale is reset to avoid inheriting
     // a canvas scale factor.
     newInstance.transform.localScale = UnityEngine.Vector3.one;
@@ -246,7 +246,7 @@ public class AskWindow : BaseWindow
     this.SetUiStateByAnySelected();
     // Deferred a frame so the layout has sized the content first. A value of 1 scrolls a vertical
     // list to the top.
-    DeferredRun.RunNextFrame_s((Action) (() => this._scrollbar.value = 1f));
+    DeferredRun.RunNextFrame_s(() => this._scrollbar.value = 1f);
   }
 
   private void SetUiStateByAnySelected()
@@ -260,12 +260,12 @@ public class AskWindow : BaseWindow
     bool isEnabled = this._inGameList.IsGenerated && this._inGameList.Items.Count > 0;
     // The select-all toggle is checked only when every row is on, and is disabled when the list is
     // missing or empty.
-    this.SetSelectAllToggleState(isEnabled && this._inGameList.Items.TrueForAll((Predicate<FriendItem>) (item => item.Toggle.isOn)), isEnabled, false);
+    this.SetSelectAllToggleState(isEnabled && this._inGameList.Items.TrueForAll(item => item.Toggle.isOn), isEnabled, false);
   }
 
   private void SetSelectAllToggleState(bool state, bool isEnabled, bool sendCallback)
   {
-    if (!((UnityEngine.Object) this.selectAllToggle != (UnityEngine.Object) null))
+    if (!(this.selectAllToggle != null))
       return;
     this.selectAllToggle.Set(state, sendCallback);
     this.selectAllToggle.enabled = isEnabled;
@@ -289,11 +289,11 @@ public class AskWindow : BaseWindow
 
   private void SetButtonStateByAnySelected()
   {
-    if (!((UnityEngine.Object) this._activeButtonAsk != (UnityEngine.Object) null))
+    if (!(this._activeButtonAsk != null))
       return;
     // Items may be null before the first fill, which makes this throw.
     bool flag1 = this._inGameList.Items.Count > 0;
-    bool flag2 = this._inGameList.Items.Any<FriendItem>((Func<FriendItem, bool>) (t => t.Toggle.isOn));
+    bool flag2 = this._inGameList.Items.Any<FriendItem>(t => t.Toggle.isOn);
     bool flag3 = flag1 && flag2;
     this._activeButtonAsk.SetButtonState(flag3);
     // Locked while nothing is selected so other code cannot re-enable the Ask button.
@@ -307,7 +307,7 @@ public class AskWindow : BaseWindow
     SoundController.PlaySound(AudioClipName.btn_click_2);
     AskWindow.AskListItem _list = new AskWindow.AskListItem()
     {
-      Items = new List<FriendItem>((IEnumerable<FriendItem>) this._inGameList.Items)
+      Items = new List<FriendItem>(this._inGameList.Items)
     };
     List<string> checkedFriends = new List<string>();
     if (_list.Items != null)
@@ -320,17 +320,17 @@ public class AskWindow : BaseWindow
       }
     }
     else
-      Debug.LogError((object) "list.Items is null while asking lives");
+      Debug.LogError("list.Items is null while asking lives");
     // The same send runs on both of the two outcome callbacks; an empty selection sends nothing
     // and leaves the window open.
-    InternetConnection.DoWithInternet((Action<Action>) (callback => DeferredRun.Run(BUTTON_ACTION_DELAY, callback)), (Action) null, (Action) (() => this.AskFriends(checkedFriends)), (Action) (() => this.AskFriends(checkedFriends)), (Action) null, this.ShowedAs, true);
+    InternetConnection.DoWithInternet(callback => DeferredRun.Run(BUTTON_ACTION_DELAY, callback), null, () => this.AskFriends(checkedFriends), () => this.AskFriends(checkedFriends), null, this.ShowedAs, true);
   }
 
   private void AskFriends(List<string> checkedFriends)
   {
     if (checkedFriends.Count <= 0)
       return;
-    Debug.Log((object) ("Ask " + (object) checkedFriends.Count));
+    Debug.Log("Ask " + checkedFriends.Count);
     this._mAsker.Ask(true, checkedFriends);
     SSingleton<WindowController>.Instance.CloseWindow();
   }
@@ -348,12 +348,12 @@ public class AskWindow : BaseWindow
     // Windows opened from the level start or result screens close only this window; otherwise two
     // windows in the sequence are closed.
     if (SSingleton<WindowController>.I.SequenceContains(PopupType.StartLevelWindow) || SSingleton<WindowController>.I.SequenceContains(PopupType.GameResultWindow))
-      SSingleton<WindowController>.I.CloseWindowInSequence((Action) null, (object) null, BUTTON_ACTION_DELAY);
+      SSingleton<WindowController>.I.CloseWindowInSequence(null, null, BUTTON_ACTION_DELAY);
     else
-      SSingleton<WindowController>.I.CloseWindowInSequence(2, (Action) null, BUTTON_ACTION_DELAY, (object) null);
+      SSingleton<WindowController>.I.CloseWindowInSequence(2, null, BUTTON_ACTION_DELAY, null);
     if (checkedFriends == null)
     {
-      Debug.Log((object) "InviteFriends: checkedFriends == null");
+      Debug.Log("InviteFriends: checkedFriends == null");
     }
     else
     {
@@ -403,7 +403,7 @@ public class AskWindow : BaseWindow
     if (!toggle.isOn && this.selectAllToggle.isOn)
       this.selectAllToggle.Set(false, false);
     else
-      this.selectAllToggle.Set(this._inGameList.Items.All<FriendItem>((Func<FriendItem, bool>) (itm => itm.Toggle.isOn)), false);
+      this.selectAllToggle.Set(this._inGameList.Items.All<FriendItem>(itm => itm.Toggle.isOn), false);
     this.SetButtonStateByAnySelected();
   }
 
@@ -415,7 +415,7 @@ public class AskWindow : BaseWindow
   [UICallback]
   public void OnInviteFriendsClicked()
   {
-    this.RunDeferred(BUTTON_ACTION_DELAY, (Action) (() => PlatformSpecificFactory.InviteButtonAction()));
+    this.RunDeferred(BUTTON_ACTION_DELAY, () => PlatformSpecificFactory.InviteButtonAction());
   }
 
   private class AskListItem
@@ -443,8 +443,8 @@ public class AskWindow : BaseWindow
       if (this._items == null)
         return;
       for (int index = 0; index < this._items.Count; ++index)
-        UnityEngine.Object.Destroy((UnityEngine.Object) this._items[index].gameObject);
-      this._items = (List<FriendItem>) null;
+        UnityEngine.Object.Destroy(this._items[index].gameObject);
+      this._items = null;
     }
 
     /// <summary>
@@ -456,7 +456,7 @@ public class AskWindow : BaseWindow
       get
       {
         if (this._items != null)
-          return this._items.All<FriendItem>((Func<FriendItem, bool>) (i => i.Loaded));
+          return this._items.All<FriendItem>(i => i.Loaded);
         return false;
       }
     }

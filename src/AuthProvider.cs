@@ -69,7 +69,7 @@ public class AuthProvider : SingleScript<AuthProvider>
     /// <summary>
     /// Social network type.
     /// </summary>
-    private System.Nullable<SocialNetwork> socialNetwork = (System.Nullable<SocialNetwork>)null;
+    private System.Nullable<SocialNetwork> socialNetwork = null;
     public SocialNetwork SocialNetwork
     {
         get

@@ -47,7 +47,7 @@ public class BackgroundFitter : Script
 
     private void fFitBackground()
     {
-        float num = (float)Screen.width / (float)Screen.height;
+        float num = (float)Screen.width / Screen.height;
         // Wider than 1.6 gives no shift. For example, at 9:16 the ratio is 0.5625, so the shift is
         // 1.0375 and the result is about 0.87 of offset.
         float num2 = ((num <= 1.6f) ? (1.6f - num) : 0f);

@@ -60,7 +60,7 @@ public abstract class BaseWindow : Script
 	{
 		// The closing animator is kept off while the window is open; enabling it in Close is what
 		// starts the closing animation.
-		if ((UnityEngine.Object)animatorClosing != (UnityEngine.Object)null)
+		if (animatorClosing != null)
 		{
 			animatorClosing.enabled = false;
 		}
@@ -107,7 +107,7 @@ public abstract class BaseWindow : Script
 						callbacks[i]();
 		};
 
-		if ((UnityEngine.Object)animatorClosing != (UnityEngine.Object)null)
+		if (animatorClosing != null)
 		{
 			animatorClosing.enabled = true;
 			DeferredRun.Run(CLOSING_TIME, closeAction);

@@ -1067,7 +1067,7 @@ public partial class Board : SingleScript<Board>
 	public GameObject CreateGeneratorMask(Position position)
 	{
 		var coordinates = GetBoardCoordinates(position);
-		var mask = (Instantiate(generatorMaskPrefab) as GameObject).transform;
+		var mask = Instantiate(generatorMaskPrefab).transform;
 		mask.parent = GeneratorsMasksRoot;
 		mask.transform.localPosition = coordinates;
 		return mask.gameObject;
@@ -1233,7 +1233,7 @@ public partial class Board : SingleScript<Board>
 
 	public void CreateCell(Position position, IActionableCell actCell, Direction? direction)
 	{	
-		var cell = Instantiate(GameCell) as Cell;
+		var cell = Instantiate(GameCell);
 		cell.transform.parent = CellsRoot;
 		cell.transform.localPosition = GetBoardCoordinates(position);
 		cell.Position = position;
@@ -2046,7 +2046,7 @@ public partial class Board : SingleScript<Board>
 	/// <param name="goingToBomb">IsGoingToBomb.</param>
 	Item InstantiateItem(ItemType itemType, SpecialItemType specialType, bool goingToBomb, object specialTypeParam)
 	{
-		var item = Instantiate(GameItem) as Item;
+		var item = Instantiate(GameItem);
 		
 		item.transform.parent = ItemsRoot;
 		// New items are parked far off-screen until the caller places them, so they never flash at
@@ -2073,7 +2073,7 @@ public partial class Board : SingleScript<Board>
 		// -90°.
 		center /= arrangement.Count;
 		
-		var goal = Instantiate(GameGoal) as Goal;
+		var goal = Instantiate(GameGoal);
 		goal.transform.parent = GoalsRoot;
 		goal.transform.localPosition = center;
 		if(!isVertical) {
@@ -2086,7 +2086,7 @@ public partial class Board : SingleScript<Board>
 	
 	public void DrawHoneyBear(Position position)
 	{
-		var goal = Instantiate(GameGoal) as Goal;
+		var goal = Instantiate(GameGoal);
 		var coordinates = GetBoardCoordinates(position);
 		goal.transform.parent = GoalsRoot;
 		goal.transform.localPosition = coordinates;

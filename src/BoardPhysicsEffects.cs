@@ -1037,7 +1037,7 @@ public class BoardPhysicsEffects : SingleScript<BoardPhysicsEffects>
 
     private Transform PhysicsEffect(Transform effectPrefab, Vector3 effectPosition, bool globalPosition = true)
     {
-        Transform effect = Instantiate(effectPrefab) as Transform;
+        Transform effect = Instantiate(effectPrefab);
 
         // Effects are parented to boardRoot before being placed, so a local position is taken
         // relative to the board.

@@ -41,23 +41,23 @@ public class BonusEventsActivator : NSSingleton<BonusEventsActivator>
     bonusEvent1.NotificationLevel = 2;
     bonusEvent1.EventType = "MTSGoldBonusPack";
     bonusEvent1.WindowType = PopupType.MTSBonusEventWindow;
-    bonusEvent1.Notification = (Action) (() =>
+    bonusEvent1.Notification = () =>
     {
       SingleScript<SceneGuiAdv>.Instance.OpenPopup(PopupType.MTSBonusEventWindow);
-    });
+    };
     // This event can never be enabled, whatever its duration says.
-    bonusEvent1.EnableCondition = (Func<bool>) (() => false);
+    bonusEvent1.EnableCondition = () => false;
     bonusEvent1.Duration = new BonusEventDuration("01/01/2016", "01/12/2016");
     list.Add(bonusEvent1);
     BonusEvent bonusEvent2 = new BonusEvent();
     bonusEvent2.NotificationLevel = 2;
     bonusEvent2.EventType = "ValentinesBonusEvent";
     bonusEvent2.WindowType = PopupType.ValentinesBonusEventWindow;
-    bonusEvent2.Notification = (Action) (() =>
+    bonusEvent2.Notification = () =>
     {
-      SSingleton<WindowController>.Instance.OpenWindow(PopupType.ValentinesBonusEventWindow, (object) null, 0.1f);
-    });
-    bonusEvent2.EnableCondition = (Func<bool>) (() => !SaveManager.GetHolidayIsCompleted(SSingleton<HolidayController>.I.GetHolidayType()));
+      SSingleton<WindowController>.Instance.OpenWindow(PopupType.ValentinesBonusEventWindow, null, 0.1f);
+    };
+    bonusEvent2.EnableCondition = () => !SaveManager.GetHolidayIsCompleted(SSingleton<HolidayController>.I.GetHolidayType());
     bonusEvent2.Duration = new BonusEventDuration(SSingleton<HolidayController>.Instance.GetHolidayStartDate(), SSingleton<HolidayController>.Instance.GetHolidayEndDate());
     list.Add(bonusEvent2);
     BonusEvent bonusEvent3 = new BonusEvent();
@@ -66,38 +66,38 @@ public class BonusEventsActivator : NSSingleton<BonusEventsActivator>
     bonusEvent3.NotificationLevel = 7;
     bonusEvent3.EventType = "ValentinesBonusEvent";
     bonusEvent3.WindowType = PopupType.ValentinesBonusEventWindow;
-    bonusEvent3.Notification = (Action) (() =>
+    bonusEvent3.Notification = () =>
     {
-      SSingleton<WindowController>.Instance.OpenWindow(PopupType.ValentinesBonusEventWindow, (object) null, 0.1f);
-    });
-    bonusEvent3.EnableCondition = (Func<bool>) (() => !SaveManager.GetHolidayIsCompleted(SSingleton<HolidayController>.I.GetHolidayType()));
+      SSingleton<WindowController>.Instance.OpenWindow(PopupType.ValentinesBonusEventWindow, null, 0.1f);
+    };
+    bonusEvent3.EnableCondition = () => !SaveManager.GetHolidayIsCompleted(SSingleton<HolidayController>.I.GetHolidayType());
     bonusEvent3.Duration = new BonusEventDuration(SSingleton<HolidayController>.Instance.GetHolidayStartDate(), SSingleton<HolidayController>.Instance.GetHolidayEndDate());
     list.Add(bonusEvent3);
     BonusEvent bonusEvent4 = new BonusEvent();
     bonusEvent4.NotificationLevel = 8;
     bonusEvent4.EventType = "StarterPackEvent";
     bonusEvent4.WindowType = PopupType.StarterPackWindow;
-    bonusEvent4.Notification = (Action) (() =>
+    bonusEvent4.Notification = () =>
     {
-      SSingleton<WindowController>.Instance.OpenWindow(PopupType.StarterPackWindow, (object) null, 0.1f);
-    });
-    bonusEvent4.EnableCondition = (Func<bool>) (() => !SaveManager.GetStarterPackIsBought() && !PlatformSpecificFactory.GetGoldPriceSetter().NeedToInitPaymentsMaker() && PlatformSpecificFactory.GetGoldPriceSetter().UniquePriceExists(IPayments.GetProductId(NSSingleton<SpecialPurchasePacksManager>.I.GetPackNum(SpecialPurchasePack.FakeOldStarterPack))) && PlatformSpecificFactory.GetGoldPriceSetter().UniquePriceExists(IPayments.GetProductId(NSSingleton<SpecialPurchasePacksManager>.I.GetPackNum(SpecialPurchasePack.StarterPack))));
+      SSingleton<WindowController>.Instance.OpenWindow(PopupType.StarterPackWindow, null, 0.1f);
+    };
+    bonusEvent4.EnableCondition = () => !SaveManager.GetStarterPackIsBought() && !PlatformSpecificFactory.GetGoldPriceSetter().NeedToInitPaymentsMaker() && PlatformSpecificFactory.GetGoldPriceSetter().UniquePriceExists(IPayments.GetProductId(NSSingleton<SpecialPurchasePacksManager>.I.GetPackNum(SpecialPurchasePack.FakeOldStarterPack))) && PlatformSpecificFactory.GetGoldPriceSetter().UniquePriceExists(IPayments.GetProductId(NSSingleton<SpecialPurchasePacksManager>.I.GetPackNum(SpecialPurchasePack.StarterPack)));
     bonusEvent4.Duration = new BonusEventDuration(SaveManager.GetFirstLaunchDate(), SaveManager.GetFirstLaunchDate() + StarterPack.EVENT_DURATION);
     bonusEvent4.ContinuousNotification = true;
     bonusEvent4.TryToOpenWindowOnlyAfterBonusWindowsOrAtSceneLoad = true;
     // Once the starter pack has been shown, it reappears only after at least 4 hours have passed
     // since it was last shown.
-    bonusEvent4.OpenBonusEventWindowAdditionalCondition = (Func<bool>) (() => !StarterPackWindow.Shown || (DateTime.Now - SaveManager.GetStarterPackShownDate()).TotalHours >= 4.0);
+    bonusEvent4.OpenBonusEventWindowAdditionalCondition = () => !StarterPackWindow.Shown || (DateTime.Now - SaveManager.GetStarterPackShownDate()).TotalHours >= 4.0;
     list.Add(bonusEvent4);
     BonusEvent bonusEvent5 = new BonusEvent();
     bonusEvent5.NotificationLevel = 5;
     bonusEvent5.EventType = "FortuneWheel";
     bonusEvent5.WindowType = PopupType.FortuneWheelWindow;
-    bonusEvent5.Notification = (Action) (() =>
+    bonusEvent5.Notification = () =>
     {
-      SSingleton<WindowController>.Instance.OpenWindow(PopupType.FortuneWheelWindow, (object) null, 0.1f);
-    });
-    bonusEvent5.EnableCondition = (Func<bool>) (() => !NSSingleton<DailyBonusManager>.Instance.ActivatedToday);
+      SSingleton<WindowController>.Instance.OpenWindow(PopupType.FortuneWheelWindow, null, 0.1f);
+    };
+    bonusEvent5.EnableCondition = () => !NSSingleton<DailyBonusManager>.Instance.ActivatedToday;
     bonusEvent5.Duration = new BonusEventDuration(DateTime.MinValue, DateTime.MaxValue);
     bonusEvent5.AdditionalWindows = new PopupType[1]
     {
@@ -112,23 +112,23 @@ public class BonusEventsActivator : NSSingleton<BonusEventsActivator>
     bonusEvent6.NotificationLevel = -1;
     bonusEvent6.EventType = "Sale";
     bonusEvent6.WindowType = PopupType.SaleWindow;
-    bonusEvent6.Notification = (Action) (() =>
+    bonusEvent6.Notification = () =>
     {
-      SSingleton<WindowController>.Instance.OpenWindow(PopupType.SaleWindow, (object) null, 0.1f);
-    });
-    bonusEvent6.EnableCondition = (Func<bool>) (() => false);
+      SSingleton<WindowController>.Instance.OpenWindow(PopupType.SaleWindow, null, 0.1f);
+    };
+    bonusEvent6.EnableCondition = () => false;
     bonusEvent6.Duration = new BonusEventDuration(DateTime.MinValue, DateTime.MaxValue);
     list.Add(bonusEvent6);
     this.bonusEvents = list;
     this.activatorEnabled = this.IsActivatorEnabled();
     // If a window sequence closes outside the adventure or holiday scene, or no event starts, the
     // show is reported as ended.
-    WindowController.LastWindowInSequenceClose_Event += (Action<PopupType>) (aWindow =>
+    WindowController.LastWindowInSequenceClose_Event += aWindow =>
     {
-      if (SceneLoader.CurScene != Scenes.AdventureScene && SceneLoader.CurScene != Scenes.HolidayScene || this.TryToRunBonusEventsNotifications((Action) null, aWindow))
+      if (SceneLoader.CurScene != Scenes.AdventureScene && SceneLoader.CurScene != Scenes.HolidayScene || this.TryToRunBonusEventsNotifications(null, aWindow))
         return;
       this.EventsShowEnded();
-    });
+    };
   }
 
   /// <summary>
@@ -140,11 +140,11 @@ public class BonusEventsActivator : NSSingleton<BonusEventsActivator>
     SalesContainer info = SalesInfo.GetInfo();
     // The old Sale entries are removed before either early return, so when no sales are saved
     // there is no sale event.
-    this.bonusEvents.RemoveAll((Predicate<BonusEvent>) (a => a.EventType == "Sale"));
+    this.bonusEvents.RemoveAll(a => a.EventType == "Sale");
     string sales = SaveManager.GetSales();
-    List<string> saveSales = (List<string>) null;
+    List<string> saveSales = null;
     if (!string.IsNullOrEmpty(sales))
-      saveSales = ((IEnumerable<string>) sales.Split(new char[1]{ ',' }, StringSplitOptions.RemoveEmptyEntries)).ToList<string>();
+      saveSales = sales.Split(new char[1]{ ',' }, StringSplitOptions.RemoveEmptyEntries).ToList<string>();
     else
       return;
     if (info == null || info.items == null)
@@ -152,7 +152,7 @@ public class BonusEventsActivator : NSSingleton<BonusEventsActivator>
     // Picks the first sale that is within its min/max dates, priced, saved, unexpired, unbought
     // and has an icon. It must also come after the starter pack, measured from its purchase or
     // from the end of its window.
-    SaleInfo saleInfo = info.items.FirstOrDefault<SaleInfo>((Func<SaleInfo, bool>) (a =>
+    SaleInfo saleInfo = info.items.FirstOrDefault<SaleInfo>(a =>
     {
       DateTime dateTime;
       // When no date has been stored yet, dateTime comes back from SaveManager with no stored
@@ -164,13 +164,13 @@ public class BonusEventsActivator : NSSingleton<BonusEventsActivator>
         return false;
       if (!PlatformSpecificFactory.GetGoldPriceSetter().UniquePriceExists(a.productId) || PlatformSpecificFactory.GetGoldPriceSetter().NeedToInitPaymentsMaker())
         return false;
-      if (!saveSales.Contains(a.saleId) || !((DateTime.UtcNow - dateTime).TotalSeconds < (double) a.duration) || SaveManager.GetSaleBought(a.saleId) || (UnityEngine.Object) a.icon == (UnityEngine.Object) null)
+      if (!saveSales.Contains(a.saleId) || !((DateTime.UtcNow - dateTime).TotalSeconds < a.duration) || SaveManager.GetSaleBought(a.saleId) || a.icon == null)
         return false;
       if (SaveManager.GetStarterPackIsBought())
-        return (DateTime.Now - SaveManager.GetStarterPackShownDate()).TotalSeconds > (double) a.timeAfterStarterPackBought;
+        return (DateTime.Now - SaveManager.GetStarterPackShownDate()).TotalSeconds > a.timeAfterStarterPackBought;
       TimeSpan timeAfterStarterPack = DateTime.UtcNow - (SaveManager.GetFirstLaunchDate() + StarterPack.EVENT_DURATION);
-      return timeAfterStarterPack.TotalSeconds > 0.0 && timeAfterStarterPack.TotalSeconds > (double) a.timeAfterStarterPackPassed;
-    }));
+      return timeAfterStarterPack.TotalSeconds > 0.0 && timeAfterStarterPack.TotalSeconds > a.timeAfterStarterPackPassed;
+    });
     if (saleInfo != null)
     {
       DateTime testedDate;
@@ -194,13 +194,13 @@ public class BonusEventsActivator : NSSingleton<BonusEventsActivator>
       bonusEvent1.WindowType = PopupType.SaleWindow;
       bonusEvent1.ContinuousNotification = true;
       bonusEvent1.TryToOpenWindowOnlyAfterBonusWindowsOrAtSceneLoad = true;
-      bonusEvent1.Notification = (Action) (() =>
+      bonusEvent1.Notification = () =>
       {
-        SSingleton<WindowController>.Instance.OpenWindow(PopupType.SaleWindow, (object) saleInfo, 0.1f);
-      });
-      bonusEvent1.EnableCondition = (Func<bool>) (() => !SaveManager.GetSaleBought(saleInfo.saleId));
+        SSingleton<WindowController>.Instance.OpenWindow(PopupType.SaleWindow, saleInfo, 0.1f);
+      };
+      bonusEvent1.EnableCondition = () => !SaveManager.GetSaleBought(saleInfo.saleId);
       bonusEvent1.Duration = new BonusEventDuration(from, to);
-      bonusEvent1.OpenBonusEventWindowAdditionalCondition = (Func<bool>) (() => !saleInfo.shown || (DateTime.UtcNow - SaveManager.GetSaleShownDate(saleInfo.saleId)).TotalHours >= 4.0);
+      bonusEvent1.OpenBonusEventWindowAdditionalCondition = () => !saleInfo.shown || (DateTime.UtcNow - SaveManager.GetSaleShownDate(saleInfo.saleId)).TotalHours >= 4.0;
       BonusEvent bonusEvent2 = bonusEvent1;
       this.bonusEvents.Add(bonusEvent2);
       // The widget is refreshed only when the adventure GUI exists, which lets this also run from
@@ -210,7 +210,7 @@ public class BonusEventsActivator : NSSingleton<BonusEventsActivator>
         BonusEventWidget widget = SingleScript<SceneGuiAdv>.I.BonusWidgets.GetWidget(bonusEvent2.EventType);
         widget.SetText(saleInfo.widgetKey);
         widget.SetIcon(saleInfo.icon);
-        SingleScript<SceneGuiAdv>.I.BonusWidgets.RecalculateActiveWidgets((object) PopupType.None);
+        SingleScript<SceneGuiAdv>.I.BonusWidgets.RecalculateActiveWidgets(PopupType.None);
       }
     }
     this.activatorEnabled = this.IsActivatorEnabled();
@@ -219,7 +219,7 @@ public class BonusEventsActivator : NSSingleton<BonusEventsActivator>
   public void PreloadWindows()
   {
     // The check uses one entry per EventType, so the Valentines window is preloaded only once.
-    foreach (BonusEvent bonusEvent in LinqExtensions.DistinctBy<BonusEvent, string>((IEnumerable<BonusEvent>) this.bonusEvents, (Func<BonusEvent, string>) (i => i.EventType)).ToList<BonusEvent>())
+    foreach (BonusEvent bonusEvent in LinqExtensions.DistinctBy<BonusEvent, string>(this.bonusEvents, i => i.EventType).ToList<BonusEvent>())
     {
       if (bonusEvent.Enabled)
         this.PreloadWindow(bonusEvent);
@@ -235,7 +235,7 @@ public class BonusEventsActivator : NSSingleton<BonusEventsActivator>
     // Sales are refreshed first so a newly qualifying sale can be chosen in this same call.
     this.UpdateSalesInfo();
     // Nothing starts while an activation is pending or while another window has focus.
-    if (!this.activatorEnabled || this.activationInProgress || (UnityEngine.Object) SSingleton<WindowController>.I.FocusWindow != (UnityEngine.Object) null)
+    if (!this.activatorEnabled || this.activationInProgress || SSingleton<WindowController>.I.FocusWindow != null)
     {
       if (finish != null)
         finish();
@@ -253,7 +253,7 @@ public class BonusEventsActivator : NSSingleton<BonusEventsActivator>
     if (this.onActiveEventsDone != null)
     {
       this.onActiveEventsDone();
-      this.onActiveEventsDone = (Action) null;
+      this.onActiveEventsDone = null;
     }
     return false;
   }
@@ -273,10 +273,10 @@ public class BonusEventsActivator : NSSingleton<BonusEventsActivator>
   public void BonusEventActivation(Func<bool> endActivationConditions)
   {
     this.activationInProgress = true;
-    DeferredRun.Run(endActivationConditions, (Action) (() =>
+    DeferredRun.Run(endActivationConditions, () =>
     {
       this.activationInProgress = false;
-    }));
+    });
   }
 
   public BonusEventDuration GetDurationByEventType(string eventType)
@@ -284,7 +284,7 @@ public class BonusEventsActivator : NSSingleton<BonusEventsActivator>
     List<BonusEvent> bonusEventsByEventType = this.GetBonusEventsByEventType(eventType);
     if (bonusEventsByEventType.Count > 0)
       return bonusEventsByEventType[0].Duration;
-    return (BonusEventDuration) null;
+    return null;
   }
 
   public bool HasAnotherBonusEventForNotification()
@@ -294,12 +294,12 @@ public class BonusEventsActivator : NSSingleton<BonusEventsActivator>
 
   public bool IsBonusEventEnabled(string eventType)
   {
-    return this.GetBonusEventsByEventType(eventType).Any<BonusEvent>((Func<BonusEvent, bool>) (i => i.Enabled));
+    return this.GetBonusEventsByEventType(eventType).Any<BonusEvent>(i => i.Enabled);
   }
 
   private bool IsActivatorEnabled()
   {
-    foreach (BonusEvent bonusEvent in LinqExtensions.DistinctBy<BonusEvent, string>((IEnumerable<BonusEvent>) this.bonusEvents, (Func<BonusEvent, string>) (i => i.EventType)).ToList<BonusEvent>())
+    foreach (BonusEvent bonusEvent in LinqExtensions.DistinctBy<BonusEvent, string>(this.bonusEvents, i => i.EventType).ToList<BonusEvent>())
     {
       if (bonusEvent.Enabled)
         return true;
@@ -324,8 +324,8 @@ public class BonusEventsActivator : NSSingleton<BonusEventsActivator>
       return;
     // Any stops at the first entry whose notification succeeds, so only one window opens. All
     // entries are still marked as notified.
-    bonusEvents.Any<BonusEvent>((Func<BonusEvent, bool>) (i => i.TryNotificate(byPlayer)));
-    bonusEvents.ForEach((Action<BonusEvent>) (i => i.SetAlreadyNotificated()));
+    bonusEvents.Any<BonusEvent>(i => i.TryNotificate(byPlayer));
+    bonusEvents.ForEach(i => i.SetAlreadyNotificated());
     this.EventOpenedByPlayer = byPlayer;
   }
 
@@ -335,7 +335,7 @@ public class BonusEventsActivator : NSSingleton<BonusEventsActivator>
       return;
     this.EventOpenedByPlayer = byPlayer;
     bonusEvent.TryNotificate(byPlayer);
-    this.GetAvailableBonusEventsByEventType(bonusEvent.EventType).ForEach((Action<BonusEvent>) (i => i.SetAlreadyNotificated()));
+    this.GetAvailableBonusEventsByEventType(bonusEvent.EventType).ForEach(i => i.SetAlreadyNotificated());
   }
 
   private List<BonusEvent> GetNextBonusEventForNotification(PopupType lastWindow = PopupType.None)
@@ -343,7 +343,7 @@ public class BonusEventsActivator : NSSingleton<BonusEventsActivator>
     // Skips the type whose window has just closed. Events flagged
     // TryToOpenWindowOnlyAfterBonusWindowsOrAtSceneLoad qualify only at None, or after one of this
     // list's own windows closes.
-    BonusEvent bonusEvent = this.bonusEvents.FirstOrDefault<BonusEvent>((Func<BonusEvent, bool>) (i => !i.AlreadyNotificated && i.IsAvailable && (i.NeedToShow() && (!i.TryToOpenWindowOnlyAfterBonusWindowsOrAtSceneLoad || lastWindow == PopupType.None || this.bonusEvents.Any<BonusEvent>((Func<BonusEvent, bool>) (a => a.WindowType == lastWindow)))) && lastWindow != i.WindowType));
+    BonusEvent bonusEvent = this.bonusEvents.FirstOrDefault<BonusEvent>(i => !i.AlreadyNotificated && i.IsAvailable && (i.NeedToShow() && (!i.TryToOpenWindowOnlyAfterBonusWindowsOrAtSceneLoad || lastWindow == PopupType.None || this.bonusEvents.Any<BonusEvent>(a => a.WindowType == lastWindow))) && lastWindow != i.WindowType);
     if (bonusEvent == null)
       return new List<BonusEvent>();
     return this.GetAvailableBonusEventsByEventType(bonusEvent.EventType);
@@ -351,20 +351,20 @@ public class BonusEventsActivator : NSSingleton<BonusEventsActivator>
 
   private List<BonusEvent> GetAvailableBonusEventsByEventType(string eventType)
   {
-    return this.bonusEvents.Where<BonusEvent>((Func<BonusEvent, bool>) (i =>
+    return this.bonusEvents.Where<BonusEvent>(i =>
     {
       if (i.EventType == eventType)
         return i.IsAvailable;
       return false;
-    })).ToList<BonusEvent>();
+    }).ToList<BonusEvent>();
   }
 
   private List<BonusEvent> GetBonusEventsByEventType(string eventType)
   {
-    return this.bonusEvents.Where<BonusEvent>((Func<BonusEvent, bool>) (i =>
+    return this.bonusEvents.Where<BonusEvent>(i =>
     {
       return i.EventType == eventType;
-    })).ToList<BonusEvent>();
+    }).ToList<BonusEvent>();
   }
 
   private void EventsShowStarted()
@@ -373,12 +373,12 @@ public class BonusEventsActivator : NSSingleton<BonusEventsActivator>
     if (this.eventsShowStarted)
       return;
     this.eventsShowStarted = true;
-    BonusEventsActivator.OnEventsShowStart((object) this);
+    BonusEventsActivator.OnEventsShowStart(this);
   }
 
   private void EventsShowEnded()
   {
     this.eventsShowStarted = false;
-    BonusEventsActivator.OnEventsShowDone((object) this);
+    BonusEventsActivator.OnEventsShowDone(this);
   }
 }

@@ -31,6 +31,6 @@ public class BonusEventsWindow : BaseWindow
 
   private void OnExitClicked()
   {
-    SSingleton<WindowController>.Instance.CloseWindowInSequence((Action) null, (object) null, BaseWindow.BUTTON_ACTION_DELAY);
+    SSingleton<WindowController>.Instance.CloseWindowInSequence(null, null, BaseWindow.BUTTON_ACTION_DELAY);
   }
 }

@@ -25,7 +25,7 @@ public class CellDescriptionWindow : BaseWindow
 	public override void OnPhysicsEscapeButtonClicked()
 	{
 		// Escape behaves like the exit button.
-		if ((UnityEngine.Object)SSingleton<WindowController>.Instance != (UnityEngine.Object)null)
+		if (SSingleton<WindowController>.Instance != null)
 		{
 			OnExitClick();
 		}

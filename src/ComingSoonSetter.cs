@@ -30,7 +30,7 @@ public class ComingSoonSetter : SingleScript<ComingSoonSetter> {
     }
 
     private ComingSoonWidget Instantiate() {
-        var widget = (Instantiate(_comingSoonPrefab, Vector3.zero, Quaternion.identity) as GameObject).GetComponent<ComingSoonWidget>();
+        var widget = Instantiate(_comingSoonPrefab, Vector3.zero, Quaternion.identity).GetComponent<ComingSoonWidget>();
         widget.transform.SetParent(_comingSoonRoot);
         return widget;
     }

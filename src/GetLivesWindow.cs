@@ -86,7 +86,7 @@ public class GetLivesWindow : BaseWindow
         {
 			// Respawn time is stored in minutes and the timer takes seconds: for example, a value
 			// of 30 becomes 1800 seconds.
-			TimeBars[i].SetTimer((double)(SSingleton<DynamicVariables>.Instance.HeartRespTime * 60), SingleScript<ResourcesManager>.Instance.GoneTime.TotalSeconds, "no_more_lives.text_");
+			TimeBars[i].SetTimer(SSingleton<DynamicVariables>.Instance.HeartRespTime * 60, SingleScript<ResourcesManager>.Instance.GoneTime.TotalSeconds, "no_more_lives.text_");
 			TimeBars[i].SetTickSound(AudioClipName.blocker_timer);
         }
 

@@ -35,7 +35,7 @@ public class InviteFriendsWindow : BaseWindow
 		frndItems = new List<FriendItem> (friendList.Length);
 		foreach (var user in friendList)
         {
-            FriendItem fItem = Instantiate (defaulItem) as FriendItem;
+            FriendItem fItem = Instantiate (defaulItem);
             fItem.transform.SetParent (contentBoard);
             fItem.gameObject.SetActive (true);
             fItem.SetFriend (user, false, true);
@@ -66,10 +66,10 @@ public class InviteFriendsWindow : BaseWindow
 
         // Up to 4 rows the board keeps a fixed minimum height of 380; above that it grows by HEIGH
         // per row.
-        contentBoard.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, colItemsNum > 4 ? (float)(colItemsNum)*HEIGH : 380f);
+        contentBoard.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, colItemsNum > 4 ? colItemsNum*HEIGH : 380f);
 		for (int i = 0; i < frndItems.Count; i++) 
 		{
-            (frndItems[i].transform as RectTransform).anchoredPosition = new Vector3( Calc.IsEven(i) ? -X_POS : X_POS, -((int)((float)i*0.5f))*HEIGH - HEIGH*0.5f );
+            (frndItems[i].transform as RectTransform).anchoredPosition = new Vector3( Calc.IsEven(i) ? -X_POS : X_POS, -((int)(i*0.5f))*HEIGH - HEIGH*0.5f );
 			frndItems[i].transform.localScale = Vector3.one;
 		}
 	}

@@ -465,7 +465,7 @@ public class LDCell : MonoBehaviour
 
         if (isItemPlaceable && itemInfo != null)
         {
-            SetItemType(itemInfo.Type == ItemType.None ? (ItemType?) null : itemInfo.Type);
+            SetItemType(itemInfo.Type == ItemType.None ? null : itemInfo.Type);
             SetItemSpecialType(itemInfo.SpecialType, itemInfo.SpecialItemTypeParam);
         }
     }

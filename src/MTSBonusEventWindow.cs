@@ -19,13 +19,13 @@ public class MTSBonusEventWindow : BonusEventsWindow
   {
     IGoldPriceSetter goldPriceSetter = PlatformSpecificFactory.GetGoldPriceSetter();
     // The old price comes from pack 1 and the new price from pack 5, to show the discount.
-    goldPriceSetter.SetPrice(IPayments.GetProductId(1), (Action<string>) (output => this.oldPrice.text = output));
-    goldPriceSetter.SetPrice(IPayments.GetProductId(5), (Action<string>) (output => this.newPrice.text = output));
+    goldPriceSetter.SetPrice(IPayments.GetProductId(1), output => this.oldPrice.text = output);
+    goldPriceSetter.SetPrice(IPayments.GetProductId(5), output => this.newPrice.text = output);
   }
 
   public void OnEventButtonClick()
   {
     SoundController.PlaySound(AudioClipName.btn_click_2);
-    this.MakeOrder(5, false, (IPaymentModel) null);
+    this.MakeOrder(5, false, null);
   }
 }

@@ -40,7 +40,7 @@ public class MapPortalsSetter : SingleScript<MapPortalsSetter>
     }
 
     private PortalWidget Instantiate() {
-        var portalWidget = (Instantiate(_portalPrefab, Vector3.zero, Quaternion.identity) as GameObject).GetComponent<PortalWidget>();
+        var portalWidget = Instantiate(_portalPrefab, Vector3.zero, Quaternion.identity).GetComponent<PortalWidget>();
         portalWidget.transform.SetParent(_portalsRoot);
         return portalWidget;
     }

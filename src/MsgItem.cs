@@ -72,7 +72,7 @@ public class MsgItem : MonoBehaviour
 
             // Rows whose template has no toggle get a fake toggler so IsOn callers need no null
             // checks.
-            mToggler = _subItem.Toggle != null ? new TogglerNorm(_subItem.Toggle) : (IToggler)new TogglerFake();
+            mToggler = _subItem.Toggle != null ? new TogglerNorm(_subItem.Toggle) : new TogglerFake();
 
             mToggler.SetOn(true);
 

@@ -1026,7 +1026,7 @@ public static class SaveManager
             // store 2.
             mContainer.GetSaver(SavingType.Normal).SaveInt(BlockerStateKey + blockerNumber, Mathf.Max((int)blockerState, localBlockerState));
 
-            if((int)blockerState == (int)BlockerState.Level1Passed)
+            if(blockerState == (int)BlockerState.Level1Passed)
             {
                 var localLevelStartTimeRaw = mContainer.GetSaver(SavingType.Normal).GetString(BlockerLastTimeKey, null);
 

@@ -281,8 +281,8 @@ public class SceneGuiGame : SceneGui<SceneGuiGame>
 
 		// Star lines are placed as a fraction of the third-star score, e.g. 1000/3000 puts the
 		// first line one third up the bar; a third-star score of 0 divides by zero.
-		float val1 = (float)SingleScript<Board>.I.curGameInfoState.LevelOptionsInfo.FirstStarScore / (float)SingleScript<Board>.I.curGameInfoState.LevelOptionsInfo.ThirdStarScore;
-		float val2 = (float)SingleScript<Board>.I.curGameInfoState.LevelOptionsInfo.SecondStarScore / (float)SingleScript<Board>.I.curGameInfoState.LevelOptionsInfo.ThirdStarScore;
+		float val1 = (float)SingleScript<Board>.I.curGameInfoState.LevelOptionsInfo.FirstStarScore / SingleScript<Board>.I.curGameInfoState.LevelOptionsInfo.ThirdStarScore;
+		float val2 = (float)SingleScript<Board>.I.curGameInfoState.LevelOptionsInfo.SecondStarScore / SingleScript<Board>.I.curGameInfoState.LevelOptionsInfo.ThirdStarScore;
 		LandscapePanel._lines[0].transform.localPosition = bottomPos + new Vector3(0, val1 * height, 0);
 		LandscapePanel._lines[1].transform.localPosition = bottomPos + new Vector3(0, val2 * height, 0);
 

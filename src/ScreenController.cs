@@ -88,7 +88,7 @@ public class ScreenController : SSingleton<ScreenController>
 
     private float CalcRatio( int width, int height )
     {
-        return ((float)width) / ((float)height);
+        return ((float)width) / height;
     }
 
     private void GetScreenSize( out int width, out int height )
@@ -121,7 +121,7 @@ public class ScreenController : SSingleton<ScreenController>
         const float     ratio_4_3 = 4.0f / 3.0f;
         const float     ratio_16_9 = 16.0f / 9.0f;
 
-        float     screenratio = ((float)Width) / ((float)Height);
+        float     screenratio = ((float)Width) / Height;
 
         if (screenratio < 1)
         {

@@ -48,7 +48,7 @@ public class ScreenSizeFitter : MonoBehaviour
 	{
 		// screenWidth starts at 0, so the first LateUpdate always fits. Only a width change
 		// triggers a refit.
-		if (!screenWidth.Equals((float)Screen.width))
+		if (!screenWidth.Equals(Screen.width))
 		{
 			screenWidth = Screen.width;
 			fChangeWrapper(fillTheScreen);
@@ -73,11 +73,11 @@ public class ScreenSizeFitter : MonoBehaviour
 		{
 			// Portrait fill: height matches the screen and width keeps the aspect. 400x800 on a
 			// 1080x1920 screen gives 960x1920.
-			fSetWrapperSize(new Vector2(OriginSize.x / OriginSize.y * (float)Screen.height, Screen.height));
+			fSetWrapperSize(new Vector2(OriginSize.x / OriginSize.y * Screen.height, Screen.height));
 		}
 		else
 		{
-			fSetWrapperSize(new Vector2(Screen.width, OriginSize.y / OriginSize.x * (float)Screen.width));
+			fSetWrapperSize(new Vector2(Screen.width, OriginSize.y / OriginSize.x * Screen.width));
 		}
 	}
 
@@ -86,18 +86,18 @@ public class ScreenSizeFitter : MonoBehaviour
 		if (Screen.width < Screen.height)
 		{
 			// Fit only shrinks. If the panel already fits, it is kept at its design size.
-			if ((float)Screen.width < OriginSize.x)
+			if (Screen.width < OriginSize.x)
 			{
-				fSetWrapperSize(new Vector2(Screen.width, OriginSize.y / OriginSize.x * (float)Screen.width));
+				fSetWrapperSize(new Vector2(Screen.width, OriginSize.y / OriginSize.x * Screen.width));
 			}
 			else
 			{
 				fSetWrapperSize(OriginSize);
 			}
 		}
-		else if ((float)Screen.height < OriginSize.y)
+		else if (Screen.height < OriginSize.y)
 		{
-			fSetWrapperSize(new Vector2(OriginSize.x / OriginSize.y * (float)Screen.height, Screen.height));
+			fSetWrapperSize(new Vector2(OriginSize.x / OriginSize.y * Screen.height, Screen.height));
 		}
 		else
 		{

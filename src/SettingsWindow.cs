@@ -144,7 +144,7 @@ public class SettingsWindow : BaseWindow
 		{
 			// Slot i is the position panel i had in the authored layout. Every panel must have a
 			// RectTransform.
-			panelPositions[i] = ((Component)settingPanels.Values[i].SettingsPanel).GetComponent<RectTransform>().anchoredPosition;
+			panelPositions[i] = settingPanels.Values[i].SettingsPanel.GetComponent<RectTransform>().anchoredPosition;
 		}
 	}
 

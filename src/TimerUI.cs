@@ -152,7 +152,7 @@ public class TimerUI : Script
     // Shorter spans show the two largest non-zero units.
     if (timeSpan.TotalDays > 7.0)
       return this.GetFormattedTimeString(timeSpan.Days / 7, this.weeksString, timeSpan.Days % 7, this.daysString);
-    return timeSpan.Days > 0 ? this.GetFormattedTimeString(timeSpan.Days, this.daysString, timeSpan.Hours, this.hoursString) : (timeSpan.Hours > 0 ? this.GetFormattedTimeString(timeSpan.Hours, this.hoursString, timeSpan.Minutes, this.minutesString) : (timeSpan.Minutes > 0 ? this.GetFormattedTimeString(timeSpan.Minutes, this.minutesString, timeSpan.Seconds, this.secondsString) : string.Format("{0}{1}", (object) timeSpan.Seconds, (object) this.secondsString)));
+    return timeSpan.Days > 0 ? this.GetFormattedTimeString(timeSpan.Days, this.daysString, timeSpan.Hours, this.hoursString) : (timeSpan.Hours > 0 ? this.GetFormattedTimeString(timeSpan.Hours, this.hoursString, timeSpan.Minutes, this.minutesString) : (timeSpan.Minutes > 0 ? this.GetFormattedTimeString(timeSpan.Minutes, this.minutesString, timeSpan.Seconds, this.secondsString) : string.Format("{0}{1}", timeSpan.Seconds, this.secondsString)));
   }
 
   private string GetLeftTimeAsTime()
@@ -160,12 +160,12 @@ public class TimerUI : Script
     double num = this.totalSeconds - this.timer;
     // Minutes are not wrapped into hours: 3725 seconds shows "62:05". Negative time shows "0:0",
     // not "00:00".
-    return num < 0.0 ? "0:0" : string.Format("{0:D2}:{1:D2}", (object) ((int) num / 60), (object) ((int) num % 60));
+    return num < 0.0 ? "0:0" : string.Format("{0:D2}:{1:D2}", (int) num / 60, (int) num % 60);
   }
 
   private string GetFormattedTimeString(int firstTimeValue, string firstFormatString, int secondTimeValue, string secondFormatString)
   {
-    return string.Format("{0}{1} {2}{3}", (object) firstTimeValue, (object) firstFormatString, (object) secondTimeValue, (object) secondFormatString);
+    return string.Format("{0}{1} {2}{3}", firstTimeValue, firstFormatString, secondTimeValue, secondFormatString);
   }
 
   [Serializable]
@@ -180,7 +180,7 @@ public class TimerUI : Script
     {
       get
       {
-        return (UnityEngine.Object) this.progressBody != (UnityEngine.Object) null;
+        return this.progressBody != null;
       }
     }
 

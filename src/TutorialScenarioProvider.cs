@@ -535,7 +535,7 @@ public static class TutorialScenarioProvider
 			Position preferPosition = new Position(2, 2);
 			// The cast picks the array overload. A bare null would match both the single-type and
 			// the array overload, so the call would be ambiguous.
-			SuggestionInfo suggestionInfo = MatchSuggestor.FindSuggestedMatch3Combination((ISuggestionType[])null, FindingSuggestionOption.Any, preferPosition, false);
+			SuggestionInfo suggestionInfo = MatchSuggestor.FindSuggestedMatch3Combination(null, FindingSuggestionOption.Any, preferPosition, false);
 			if (suggestionInfo != null)
 			{
 				firstStep.SuggestionInfo = suggestionInfo;

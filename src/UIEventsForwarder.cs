@@ -72,16 +72,16 @@ public class UIEventsForwarder : Graphic, IPointerClickHandler, ISubmitHandler, 
   {
     // SendMessage reaches every component on the target's GameObject that has a method with this
     // name. DontRequireReceiver keeps a missing handler from logging an error.
-    this.target.SendMessage(method, (object) eventData, SendMessageOptions.DontRequireReceiver);
+    this.target.SendMessage(method, eventData, SendMessageOptions.DontRequireReceiver);
   }
 
   private void Forward(string method, BaseEventData eventData)
   {
-    this.target.SendMessage(method, (object) eventData, SendMessageOptions.DontRequireReceiver);
+    this.target.SendMessage(method, eventData, SendMessageOptions.DontRequireReceiver);
   }
 
   private void Forward(string method, PointerEventData eventData)
   {
-    this.target.SendMessage(method, (object) eventData, SendMessageOptions.DontRequireReceiver);
+    this.target.SendMessage(method, eventData, SendMessageOptions.DontRequireReceiver);
   }
 }

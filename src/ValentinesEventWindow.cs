@@ -42,26 +42,26 @@ public class ValentinesEventWindow : BonusEventsWindow
     SoundController.PlaySound(AudioClipName.btn_click_2);
     // Leaving for the holiday scene blocks notifications until that scene becomes current.
     if (!SSingleton<HolidayController>.Instance.PlayingHolidayLevel)
-      NSSingleton<BonusEventsActivator>.Instance.BonusEventActivation((System.Func<bool>) (() => SceneLoader.CurScene == Scenes.HolidayScene));
+      NSSingleton<BonusEventsActivator>.Instance.BonusEventActivation(() => SceneLoader.CurScene == Scenes.HolidayScene);
     this.OpenAdventureScene();
   }
 
   private void OpenAdventureScene()
   {
-    SSingleton<WindowController>.Instance.CloseWindow((System.Action) (() =>
+    SSingleton<WindowController>.Instance.CloseWindow(() =>
     {
-      SingleScript<SceneLoader>.I.ShowThroughAlpha((System.Action) (() =>
+      SingleScript<SceneLoader>.I.ShowThroughAlpha(() =>
       {
         // The scene is chosen by toggling: a player inside the holiday level goes back to
         // adventure, and anyone else goes to the holiday scene.
         Scenes sceneType = !SSingleton<HolidayController>.Instance.PlayingHolidayLevel ? Scenes.HolidayScene : Scenes.AdventureScene;
         ISceneLoadAffecter[] sceneLoadAffecters = new ISceneLoadAffecter[1]
         {
-          (ISceneLoadAffecter) SSingleton<WindowController>.Instance
+          SSingleton<WindowController>.Instance
         };
         bool animate = false;
         SceneLoader.LoadScene(sceneType, sceneLoadAffecters, animate);
-      }));
-    }), BaseWindow.BUTTON_ACTION_DELAY);
+      });
+    }, BaseWindow.BUTTON_ACTION_DELAY);
   }
 }

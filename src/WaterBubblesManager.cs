@@ -47,7 +47,7 @@ public class WaterBubblesManager : SSingleton<WaterBubblesManager>
     {
         // Example: width 9 and water level 12 give 9/3 + 9/3 = 6 bubbles. The water level is
         // capped at 9.
-        maxBubbles = (int)boardWidth / 3 + Mathf.Min(waterLevel, 9)/3;
+        maxBubbles = boardWidth / 3 + Mathf.Min(waterLevel, 9)/3;
 
         // The upper bound is exclusive, so columns run from 1 to boardWidth-1.
         int col = UnityEngine.Random.Range(1, boardWidth);

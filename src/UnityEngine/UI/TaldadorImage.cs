@@ -230,7 +230,7 @@ namespace UnityEngine.UI
 				newColor = color;
 				// Alpha points into this slot's columns. Slot 3 gives (3 + 0.5) * 2 / 64 =
 				// 0.109375, which falls between its columns 6 and 7.
-				newColor.a = ((float)rectInfo.blockIndex + 0.5f) * (float)BlockWidth / (float)infoTex.width;
+				newColor.a = (rectInfo.blockIndex + 0.5f) * BlockWidth / infoTex.width;
 				// Repeat counts are scaled by 1/100 so that counts up to 100 fit a 0..1 channel.
 				// For example, 3 repeats becomes 0.03.
 				newColor.g = num5 / 100f;
@@ -330,7 +330,7 @@ namespace UnityEngine.UI
 			int num = Mathf.RoundToInt(vector2.x);
 			int num2 = Mathf.RoundToInt(vector2.y);
 			// Sprite padding is expressed as fractions of the sprite's size.
-			Vector4 vector3 = new Vector4(vector.x / (float)num, vector.y / (float)num2, ((float)num - vector.z) / (float)num, ((float)num2 - vector.w) / (float)num2);
+			Vector4 vector3 = new Vector4(vector.x / num, vector.y / num2, (num - vector.z) / num, (num2 - vector.w) / num2);
 			// Preserving aspect shrinks the longer side and shifts the result by the pivot. For
 			// example, a 200x100 sprite in a 100x100 rect gets a height of 50 and moves up by 50 *
 			// pivot.y.
