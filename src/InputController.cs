@@ -186,11 +186,11 @@ public class InputController : SingleScript<InputController> {
     /// </summary>
     void fForceEndTouch2() {
         if ( TouchEnded_Event != null ) {
-            var ctoere = new ScreenTouch() {
+            var currTouch = new ScreenTouch() {
                 position = _currentTouchPos,
                 prevPosition = _currentTouchPos
             };
-            TouchEnded_Event( ctoere );
+            TouchEnded_Event( currTouch );
         }
     }
 

@@ -101,11 +101,11 @@ public class MatchThreeGame
     /// </summary>
     private static CheckMatchesResult Aftermath(GameBoardAbstraction gameBoardAbstraction, IEnumerable<IMatchingEffect> initialEffects)
     {
-        var cellularAllomorphs = initialEffects.Select(e => e.GetEffects(gameBoardAbstraction));
+        var localImpacts = initialEffects.Select(e => e.GetEffects(gameBoardAbstraction));
 
         var result = new CheckMatchesResult();
 
-        foreach (var localImpact in cellularAllomorphs)
+        foreach (var localImpact in localImpacts)
         {
             var matchedItems = localImpact.MatchedItems
                 .Where(x =>
