@@ -28,8 +28,7 @@ public class LevelItemsProvider : SingleScript<LevelItemsProvider>
 
 	public int GetLevelItemIndexForLevel( int completedLevel )
 	{
-		int num = completedLevel;
-		return num;
+		return completedLevel;
 	}
 
 	public int GetLevelItemIndexByPlayerLevel( bool byHandleNewLevel = false )

@@ -134,9 +134,7 @@ public class ScreenController : SSingleton<ScreenController>
 
         float     screens = screenratio - ratio_4_3;
 
-        float     tmppp = screens / range;
-        
-        return tmppp;
+        return screens / range;
     }
     #endregion
 }
