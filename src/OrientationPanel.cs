@@ -98,8 +98,8 @@ public class OrientationPanel : MonoBehaviour
 
     public void HandleResolutionChanged()
     {
-        // Blend weight for the square layout: Lerp at 0 gives the wide layout and at 1 gives the
-        // square one.
+        // Blend weight for the wide layout (0 at 4:3, 1 at 16:9): Lerp at 0 gives the square layout
+        // and at 1 gives the wide one.
         float num = SSingleton<ScreenController>.I.Get4_3Coeff();
         // Only transforms listed in the wide layout are touched; an entry only in the square
         // layout is never applied.
