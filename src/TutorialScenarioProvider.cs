@@ -12,9 +12,6 @@ using UnityEngine;
 
 public static class TutorialScenarioProvider
 {
-	/// <summary>
-	/// The Radius values of 78f written out in the steps below match this value.
-	/// </summary>
 	private const float DEFAULT_RADIUS_FOR_HIGHLIGHT = 78f;
 
 	private const int ACHIEVE_SCORE_TUTORIAL_LEVEL_NUMBER = 1;
@@ -33,10 +30,6 @@ public static class TutorialScenarioProvider
 
 	private const int LOLLYPOPS_TUTORIAL_LEVEL_NUMBER = 8;
 
-	/// <summary>
-	/// Only some of these numbers appear here; the literal keys in the dictionaries below, not
-	/// these constants, decide which level gets a tutorial, so change both together.
-	/// </summary>
 	private const int SPREADER_TUTORIAL_LEVEL_NUMBER = 11;
 
 	private const int COLOR_BOMB_TUTORIAL_LEVEL_NUMBER = 17;
@@ -59,27 +52,27 @@ public static class TutorialScenarioProvider
 	{
 
 		{
-			2,
+			LINE_BOMB_TUTORIAL_LEVEL_NUMBER,
 			SpecialItemType.HorizontalLine
 		},
 
 		{
-			3,
+			BOMB_TUTORIAL_LEVEL_NUMBER,
 			SpecialItemType.Bomb
 		},
 
 		{
-			4,
+			UNIVERSAL_BOMB_TUTORIAL_LEVEL_NUMBER,
 			SpecialItemType.Flash
 		},
 
 		{
-			7,
+			BUTTERFLIES_TUTORIAL_LEVEL_NUMBER,
 			SpecialItemType.Butterfly
 		},
 
 		{
-			17,
+			COLOR_BOMB_TUTORIAL_LEVEL_NUMBER,
 			SpecialItemType.ColorBomb
 		}
 	};
@@ -92,77 +85,77 @@ public static class TutorialScenarioProvider
 	{
 
 		{
-			1,
+			ACHIEVE_SCORE_TUTORIAL_LEVEL_NUMBER,
 			new Func<TutorialScenario>(AchieveScoreTutorial)
 		},
 
 		{
-			2,
+			LINE_BOMB_TUTORIAL_LEVEL_NUMBER,
 			new Func<TutorialScenario>(LineBombTutorial)
 		},
 
 		{
-			3,
+			BOMB_TUTORIAL_LEVEL_NUMBER,
 			new Func<TutorialScenario>(BombTutorial)
 		},
 
 		{
-			4,
+			UNIVERSAL_BOMB_TUTORIAL_LEVEL_NUMBER,
 			new Func<TutorialScenario>(UniversalBombTutorial)
 		},
 
 		{
-			5,
+			BONUS_MATCH_TUTORIAL_LEVEL_NUMBER,
 			new Func<TutorialScenario>(BonusMatchTutorial)
 		},
 
 		{
-			6,
+			BEARS_TUTORIAL_LEVEL_NUMBER,
 			new Func<TutorialScenario>(BearsTutorial)
 		},
 
 		{
-			7,
+			BUTTERFLIES_TUTORIAL_LEVEL_NUMBER,
 			new Func<TutorialScenario>(BatterfliesTutorial)
 		},
 
 		{
-			8,
+			LOLLYPOPS_TUTORIAL_LEVEL_NUMBER,
 			new Func<TutorialScenario>(LollypopsTutorial)
 		},
 
 		{
-			11,
+			SPREADER_TUTORIAL_LEVEL_NUMBER,
 			new Func<TutorialScenario>(SpreaderTutorial)
 		},
 
 		{
-			17,
+			COLOR_BOMB_TUTORIAL_LEVEL_NUMBER,
 			new Func<TutorialScenario>(ColorBombTutorial)
 		},
 
 		{
-			26,
+			HONEY_BEARS_TUTORIAL_LEVEL_NUMBER,
 			new Func<TutorialScenario>(HoneyBearsTutorial)
 		},
 
 		{
-			56,
+			BOTTLES_TUTORIAL_LEVEL_NUMBER,
 			new Func<TutorialScenario>(BottlesTutorial)
 		},
 
 		{
-			71,
+			LADDYBUG_TUTORIAL_LEVEL_NUMBER,
 			new Func<TutorialScenario>(LaddybugTutorial)
 		},
 
 		{
-			101,
+			CHOCOLATE_TUTORIAL_LEVEL,
 			new Func<TutorialScenario>(ChocolateTutorial)
 		},
 
 		{
-			321,
+			TIMER_BOMBTUTORIAL_LEVEL,
 			new Func<TutorialScenario>(TimerBombTutorial)
 		}
 	};
@@ -274,7 +267,7 @@ public static class TutorialScenarioProvider
 		{
 			LocalizeString = Localization.Value("tutorial.gold_scissors_1", true),
 			TargetBoosterType = BoosterType.LollipopXBoost,
-			Radius = 78f
+			Radius = DEFAULT_RADIUS_FOR_HIGHLIGHT
 		};
 		tutorialScenario.Steps.Add(activateBoosterTutorialStep);
 		UseBoosterTutorialStep useBoosterTutorialStep = new UseBoosterTutorialStep
@@ -291,7 +284,7 @@ public static class TutorialScenarioProvider
 		{
 			LocalizeString = Localization.Value("tutorial.scissors_1", true),
 			TargetBoosterType = BoosterType.LollipopBoost,
-			Radius = 78f
+			Radius = DEFAULT_RADIUS_FOR_HIGHLIGHT
 		};
 		tutorialScenario.Steps.Add(activateBoosterTutorialStep);
 		UseBoosterTutorialStep useBoosterTutorialStep2 = new UseBoosterTutorialStep
@@ -344,7 +337,7 @@ public static class TutorialScenarioProvider
 		lookAtTutorialStep.UseAutofade = false;
 		LookAtTutorialStep lookAtTutorialStep2 = lookAtTutorialStep;
 		lookAtTutorialStep2.LocalizeString = Localization.Value("tutorial.bears_2", true);
-		lookAtTutorialStep2.Radius = 78f;
+		lookAtTutorialStep2.Radius = DEFAULT_RADIUS_FOR_HIGHLIGHT;
 		// The lambda reads the goals object's position each time it is called, so it follows the
 		// object if it moves after the step starts.
 		lookAtTutorialStep2.InitAction = delegate
@@ -621,7 +614,7 @@ public static class TutorialScenarioProvider
 		lookAtTutorialStep.UseAutofade = false;
 		LookAtTutorialStep lookAtTutorialStep2 = lookAtTutorialStep;
 		lookAtTutorialStep2.LocalizeString = secondStepLocalization;
-		lookAtTutorialStep2.Radius = 78f;
+		lookAtTutorialStep2.Radius = DEFAULT_RADIUS_FOR_HIGHLIGHT;
 		lookAtTutorialStep2.InitAction = delegate
 		{
 			lookAtTutorialStep2.FindTargetPositionFunc = (() => SingleScript<SceneGuiGame>.Instance.GoalsEffectObject.position);
