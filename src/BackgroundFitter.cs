@@ -50,10 +50,10 @@ public class BackgroundFitter : Script
         float num = (float)Screen.width / Screen.height;
         // Wider than 1.6 gives no shift. For example, at 9:16 the ratio is 0.5625, so the shift is
         // 1.0375 and the result is about 0.87 of offset.
-        float num2 = ((num <= 1.6f) ? (1.6f - num) : 0f);
+        float num2 = ((num <= DEFAULT_RESOLUTION) ? (DEFAULT_RESOLUTION - num) : 0f);
         // 1.6 minus the super-tall ratio 0.409 is 1.191, so at that ratio the shift is exactly one
         // offset.
-        base.transform.localPosition = originPosition + num2 / 1.1909091f * new Vector3(offset.x, offset.y, 0f);
+        base.transform.localPosition = originPosition + num2 / OFFSET_COEFF * new Vector3(offset.x, offset.y, 0f);
         fBoundsConditions();
     }
 

@@ -4228,7 +4228,7 @@ public partial class Board : SingleScript<Board>
     	_boardSpriteRenderers.Bake();
 		SetBoardScale(UnityEngine.Vector3.one);
 		_boardAlphaController.ChangeState(show ? 1 : 0, 
-		                                  instant ? 0f : 0.3f, 
+		                                  instant ? 0f : AlphaController.SHOW_OR_HIDE_DEFAULT_TIME_SECONDS, 
 		                                  () => {
 			if(instant || !show) {
 				SetBoardScale(show ? UnityEngine.Vector3.one : UnityEngine.Vector3.zero);

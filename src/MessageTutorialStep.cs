@@ -20,7 +20,7 @@ public class MessageTutorialStep : TutorialStep
 		}
 		// Touches are ignored for the first half second, so a tap already in progress does not
 		// dismiss the message at once.
-		DeferredRun.Run(0.5f, delegate
+		DeferredRun.Run(CAN_BE_INTERRUPTED_DELAY_SECONDS, delegate
 		{
 			canBeInterrupted = true;
 		});

@@ -115,9 +115,9 @@ public class ProgressBar : MonoBehaviour
         switch (speed)
         {
             case ProgressFillingSpeed.Slow:
-                return 0.00105f;
+                return FILLING_SPEED_SLOW;
             case ProgressFillingSpeed.Fast:
-                return 0.1f;
+                return FILLING_SPEED_FAST;
             case ProgressFillingSpeed.Immediate:
                 // Immediate covers the whole remaining gap in one frame.
                 return 1f - currProgress;
@@ -130,12 +130,12 @@ public class ProgressBar : MonoBehaviour
     {
         // The spin rate scales with bar width against 720. Slow gives 1.47 units per frame at
         // width 720, Fast about 140, and Immediate none.
-        float num = progressWidth / 720f;
+        float num = progressWidth / WIDTH_SPEED_SET_FOR;
         float num2 = 1f;
         switch (speed)
         {
             case ProgressFillingSpeed.Fast:
-                num2 = 95.2381f;
+                num2 = FILLING_SPEED_DIFFERENCE_FACTOR;
                 break;
             case ProgressFillingSpeed.Immediate:
                 num2 = 0f;
@@ -146,7 +146,7 @@ public class ProgressBar : MonoBehaviour
         {
             num2 = 0.2f;
         }
-        return 1.4699999f * num2 * num;
+        return HEAD_ROTATION_SPEED * num2 * num;
     }
 
     private IEnumerator cSetProgress(float progress, ProgressFillingSpeed speed)

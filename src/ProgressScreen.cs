@@ -171,7 +171,7 @@ public class ProgressScreen : Script
         while (!splashScreen.color.a.Equals(0f))
         {
             // Alpha falls by 0.2 a frame, so a fully opaque splash is gone in 5 frames.
-            fadeColor.a = Mathf.Max(0f, fadeColor.a - 0.2f);
+            fadeColor.a = Mathf.Max(0f, fadeColor.a - HIDE_SPLASH_SCREEN_SPEED);
             splashScreen.color = fadeColor;
             yield return null;
         }

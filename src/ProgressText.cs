@@ -102,7 +102,7 @@ public class ProgressText : MonoBehaviour
                 // back to the default hint.
                 textIndex = (textIndex + 1) % textsCount + 1;
             }
-            yield return new WaitForSeconds(5f);
+            yield return new WaitForSeconds(CHANGE_TEXT_DELAY);
         }
     }
 }

@@ -82,7 +82,7 @@ public class RateAppWindow : BaseWindow
                 Stars[i].SetActive(false);
             }
         };
-        RunDeferred(0.1f, callback);
+        RunDeferred(BUTTON_ACTION_DELAY, callback);
     }
 
     public void OnRateClick()
@@ -114,7 +114,7 @@ public class RateAppWindow : BaseWindow
             }
             fCloseWindow();
         };
-        RunDeferred(0.1f, callback);
+        RunDeferred(BUTTON_ACTION_DELAY, callback);
     }
 
     public void OnExitClick()
