@@ -297,14 +297,14 @@ public class RequestController : SSingleton<RequestController>
 	
 	public static void PostLogInfo(string log)
 	{
-        PlatformSpecificFactory.CreatePostAsyncCall().Execute("/api/Session/LogInfo", new um<string>(log), s => Debug.Log(s), s => { });
+        PlatformSpecificFactory.CreatePostAsyncCall().Execute("/api/Session/LogInfo", new ValueModel<string>(log), s => Debug.Log(s), s => { });
 	}
 
 	public static void PostLogError(string log)
 	{
         PlatformSpecificFactory.CreatePostAsyncCall().Execute(
 			"/api/Session/LogError", 
-			new um<string>(log), 
+			new ValueModel<string>(log), 
 			s => Debug.Log("PostError success" + s), 
 			s => Debug.Log("PostError failed: " + s));
 	}
@@ -319,7 +319,7 @@ public class RequestController : SSingleton<RequestController>
     {
         PlatformSpecificFactory.CreatePostAsyncCall().Execute(
             "/api/Session/PostUserCountry",
-            new um<string>(country),
+            new ValueModel<string>(country),
             s => Debug.Log(s),
             s => { });		
     }

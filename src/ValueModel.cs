@@ -1,11 +1,11 @@
 /// <summary>
 /// A single value sent to the backend as a JSON object: {"Value": ...}.
 /// </summary>
-public class um<T>
+public class ValueModel<T>
 {
     public T Value;
 
-    public um(T value)
+    public ValueModel(T value)
     {
         Value = value;
     }
