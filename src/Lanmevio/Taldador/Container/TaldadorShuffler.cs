@@ -142,7 +142,6 @@ namespace Lanmevio.Taldador.Container
             }
             var colours = new List<ItemType>(colourCounts.Keys);
             colours.Sort(new MyColourComparer(colourCounts));
-            var newTable = table.ConstructEmptyTable();
             // Tries every figure, then every colour by falling count, then every second colour for
             // the last cell, until a fill succeeds or time runs out.
             foreach (var moveFigure in moveFigures)
@@ -151,7 +150,7 @@ namespace Lanmevio.Taldador.Container
                 foreach (var col in colours)
                 {
                     matchedCol = col;
-                    newTable = table.ConstructEmptyTable();
+                    var newTable = table.ConstructEmptyTable();
                     var pointsToPut = moveFigure.Take(moveFigure.Count() - 1);
                     if (pointsToPut.Select(position => newTable.ColourAt(position)).Any(color => color != ItemType.None && color != matchedCol))
                     {
