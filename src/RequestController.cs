@@ -96,7 +96,7 @@ public class RequestController : SSingleton<RequestController>
 		}
 		
 		string xorEncriptedUserId = CryptographyHelper.XorEncrypt(userId, appId);
-		string apiCall = string.Format("/api/Authorization/EncLogin{0}?authKey={1}", snName, xorEncriptedUserId);
+		string apiCall = string.Format("/api/Authorization/EncLogin{0}?authKey={1}", snName, Uri.EscapeDataString(xorEncriptedUserId));
 
 		var getAsyncCall = PlatformSpecificFactory.CreateGetAsyncCall();
 	    getAsyncCall.Execute(apiCall, success, fail, 5, false);
