@@ -22,11 +22,11 @@ public class GuestWindow : BaseWindow
 	public void OnPlayClick()
 	{
 		SoundController.PlaySound(AudioClipName.btn_click_2);  
-        SetInputActive(false);
 
-		// SetInputActive(false) has already run, so a blocked tap leaves input disabled.
 		if(SSingleton<FacebookController>.Instance.IsBlockedByProgress)
 			return;
+
+        SetInputActive(false);
 
 		RequestController.PostStatisticsLog(new ButtonPressedEvent(ButtonNames.Play_Guest.ToString()), AnalyticsReportType.BasicEvent);
 		PlatformSpecificFactory.GetGameStarter().StartGame();

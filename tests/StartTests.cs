@@ -62,6 +62,21 @@ namespace Game.Tests
             Assert.True(SaveManager.GetGuestWindowWasOpened());
         }
 
+        // Play tapped while a Facebook sign-in runs is ignored, and the window still takes taps.
+        [Fact]
+        public void PlayTappedWhileSigningInLeavesInputOn()
+        {
+            Game.Start();
+            Game.Command("call SceneGuiWelcom.OnPlayClick");
+            Action<FB_Result> tap = result => Game.Command("call GuestWindow.OnPlayClick");
+            SPFacebook.OnAuthCompleteAction += tap;
+            FacebookController.I.TryLogin(success => { });
+            SPFacebook.OnAuthCompleteAction -= tap;
+
+            Assert.Equal(PopupType.GuestWindow, WindowController.CurrentWindowType);
+            Assert.True(EventSystemController.EventSystem.enabled);
+        }
+
         // A player with progress (the backend knows a won level) goes to the map.
         [Fact]
         public void PlayerWithProgressGoesToTheMap()
