@@ -36,8 +36,8 @@ public class LDFilesManager : NSSingleton<LDFilesManager>
 
         LevelModel levelModel = new LevelModel();
 
-        // Files are read in order and the first failure stops the rest, so fields after it keep
-        // their defaults. The model is still returned.
+        // Files are read in order and the first failure stops the rest and is thrown on, so no
+        // half-filled model is returned.
         try
         {
             levelModel.Level = File.ReadAllText(path + "Level" + levelNumber + ".txt");
@@ -48,6 +48,7 @@ public class LDFilesManager : NSSingleton<LDFilesManager>
         catch (Exception ioExp)
         {
             Debug.LogError(ioExp.Message);
+            throw;
         }
 
         return levelModel;

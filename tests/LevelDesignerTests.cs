@@ -103,6 +103,24 @@ namespace Game.Tests
             Assert.Equal(8, Directory.GetFiles(levels).Length);
         }
 
+        // A level with a file missing is not loaded: the field being made stays, and so does the browser.
+        [Fact]
+        public void ALevelWithAFileMissingLeavesTheFieldAsItWas()
+        {
+            string levels = Path.Combine(assets, "StreamingAssets", "Levels");
+            Directory.CreateDirectory(levels);
+            File.Copy(Path.Combine(AppContext.BaseDirectory, "Resources", "Levels", "Level5.txt"), Path.Combine(levels, "Level5.txt"));
+
+            string output = RunHostProcess("call LDWindowsController.OpenWindow NewLevel",
+                "type LDNewLevelWindow.columnsCountField 7", "type LDNewLevelWindow.rowsCountField 8", "call LDNewLevelWindow.OkClicked",
+                "call LDWindowsController.OpenWindow FilesBrowser LDFilesBrowserWindowModel(Load)",
+                "call LDFilesBrowserWindow.DirectoryClicked StreamingAssets", "call LDFilesBrowserWindow.DirectoryClicked Levels",
+                "call LDFilesBrowserWindow.FileClicked Level5.txt", "call LDFilesBrowserWindow.OkClicked", "show");
+
+            Assert.Equal(8, output.Split('\n').Count(l => l == "field |I:|I:|I:|I:|I:|I:|I:|"));
+            Assert.Contains("text currentPathLabel: " + levels + "/\n", output);
+        }
+
         [Fact]
         public void TheDefaultFilesUpdaterWritesTheServersFilesIntoTheDataFolder()
         {
